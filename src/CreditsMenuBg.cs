@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CreditsMenuBg : MonoBehaviour
+{
+	void OnSortedMouseUpAsButton()
+	{
+		// Clicking the background advances at once, without waiting for the timer.
+		transform.parent.GetComponent<CreditsMenu>().ShowNextPage();
+	}
+}

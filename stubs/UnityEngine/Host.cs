@@ -153,8 +153,102 @@ namespace UnityEngine
 			ResetInput();
 		}
 
-		static void MouseMessages() { }
-		static void EndInputFrame() { }
-		static void ResetInput() { }
+		// Device input, the stand-in for the touch screen: a press and a release, each a frame, with one touch.
+		public static void Click(Vector3 screenPoint)
+		{
+			Input.s_MousePosition = screenPoint;
+			Input.s_MouseDown[0] = true;
+			Input.s_Touches.Add(new Touch { position = screenPoint, phase = TouchPhase.Began });
+			Frame();
+			Input.s_MouseUp[0] = true;
+			Input.s_Touches.Clear();
+			Input.s_Touches.Add(new Touch { position = screenPoint, phase = TouchPhase.Ended });
+			Frame();
+		}
+
+		// Clicks at the screen point where a camera that draws the object's layer shows it.
+		public static bool ClickObject(GameObject go)
+		{
+			Vector3? point = ScreenPoint(go);
+			if (point.HasValue) Click(point.Value);
+			return point.HasValue;
+		}
+
+		public static Vector3? ScreenPoint(GameObject go)
+		{
+			Vector3 world = go.transform.position;
+			foreach (Camera cam in Object.FindObjectsOfType<Camera>())
+			{
+				if (!cam.enabled || (cam.cullingMask & (1 << go.layer)) == 0) continue;
+				Vector3 p = cam.transform.position;
+				float halfH = cam.orthographicSize, halfW = cam.orthographicSize * cam.aspect;
+				var screen = new Vector3(((world.x - p.x) / halfW + 1f) * 0.5f * Screen.width, ((world.y - p.y) / halfH + 1f) * 0.5f * Screen.height, 0f);
+				if (screen.x >= 0 && screen.y >= 0 && screen.x <= Screen.width && screen.y <= Screen.height) return screen;
+			}
+			return null;
+		}
+
+		public static void KeyUp(KeyCode key) { Input.s_KeysUp.Add(key); Frame(); }
+
+		// Types into the touch keyboard opened last; done closes it.
+		public static bool Type(string text, bool done)
+		{
+			TouchScreenKeyboard kb = TouchScreenKeyboard.s_Last;
+			if (kb == null || !kb.active) return false;
+			kb.text = text;
+			if (done) { kb.done = true; kb.active = false; }
+			Frame();
+			return true;
+		}
+
+		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
+
+		static Collider2D s_MouseTarget;
+
+		// OnMouseDown / OnMouseDrag / OnMouseUp / OnMouseUpAsButton for the collider under the pointer.
+		static void MouseMessages()
+		{
+			Camera cam = Camera.main ?? Object.FindObjectOfType<Camera>();
+			if (cam == null) return;
+			Vector2 point = cam.ScreenToWorldPoint(Input.mousePosition);
+			Collider2D hit = Object.FindObjectsOfType<Collider2D>()
+				.Where(c => c.enabled && c.ContainsWorldPoint(point)).OrderBy(c => c.transform.position.z).FirstOrDefault();
+			if (Input.GetMouseButtonDown(0))
+			{
+				s_MouseTarget = hit;
+				if (hit != null) hit.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+			}
+			else if (s_MouseTarget != null && Input.GetMouseButtonUp(0))
+			{
+				Collider2D target = s_MouseTarget;
+				s_MouseTarget = null;
+				target.gameObject.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+				if (target == hit) target.gameObject.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+			}
+			else if (s_MouseTarget != null && Input.touchCount > 0)
+				s_MouseTarget.gameObject.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
+		}
+
+		// Drags from one screen point to another over a few frames.
+		public static void Drag(Vector3 from, Vector3 to, int frames)
+		{
+			Input.s_MousePosition = from;
+			Input.s_MouseDown[0] = true;
+			Input.s_Touches.Add(new Touch { position = from, phase = TouchPhase.Began });
+			Frame();
+			for (int i = 1; i <= frames; i++)
+			{
+				Vector3 p = Vector3.Lerp(from, to, (float)i / frames);
+				Input.s_Touches[0] = new Touch { position = p, deltaPosition = p - Input.s_MousePosition, deltaTime = Time.s_Step, phase = TouchPhase.Moved };
+				Input.s_MousePosition = p;
+				Frame();
+			}
+			Input.s_MouseUp[0] = true;
+			Input.s_Touches[0] = new Touch { position = to, phase = TouchPhase.Ended };
+			Frame();
+		}
+
+		static void EndInputFrame() { Input.ResetFrame(); }
+		static void ResetInput() { Input.Clear(); s_MouseTarget = null; Random.s_Rng = new System.Random(0); }
 	}
 }

@@ -88,7 +88,7 @@ public class ChainManager : Singleton<ChainManager> {
                         if(wg.IsStuckHome())
                             continue;
                     }
-                    if (creature.findPath(target, startPosition: false, navMesh: false)) {
+                    if (creature.findPath(target, cachePathLength: false, dontMultijobReserve: false)) {
                         target.startAction(creature);
                         // Job was fully assigned, do not try it on next workers
                         if(!target.needsMoreSentCreatures()) {

@@ -137,9 +137,8 @@ public class Chapel : Obstacle
 
             if (resourceType == "wood")
             {
-                // The name "wood" is stored in the Token slot.
-                m_PrayValuesMin[(int)ResourceType.Token] = tempMin;
-                m_PrayValuesMax[(int)ResourceType.Token] = tempMax;
+                m_PrayValuesMin[(int)ResourceType.Wood] = tempMin;
+                m_PrayValuesMax[(int)ResourceType.Wood] = tempMax;
             }
             else if (resourceType == "seed")
             {
@@ -165,8 +164,8 @@ public class Chapel : Obstacle
             //special resources
             else if (resourceType == "time")
             {
-                m_PraySpecialValuesMin[SpecialResource.TimeReduction] = tempMin;
-                m_PraySpecialValuesMax[SpecialResource.TimeReduction] = tempMax;
+                m_PraySpecialValuesMin[(int)SpecialResourceType.Time] = tempMin;
+                m_PraySpecialValuesMax[(int)SpecialResourceType.Time] = tempMax;
             }
         }
 
@@ -200,12 +199,12 @@ public class Chapel : Obstacle
         {
             m_PraySpecialValues[i] = 0;
         }
-        m_PrayValues[(int)ResourceType.Token] = m_PrayValuesMin[(int)ResourceType.Token];
+        m_PrayValues[(int)ResourceType.Wood] = m_PrayValuesMin[(int)ResourceType.Wood];
         m_PrayValues[(int)ResourceType.Seed] = m_PrayValuesMin[(int)ResourceType.Seed];
         m_PrayValues[(int)ResourceType.Tool] = m_PrayValuesMin[(int)ResourceType.Tool];
         m_PrayValues[(int)ResourceType.Rock] = m_PrayValuesMin[(int)ResourceType.Rock];
         m_PrayValues[(int)ResourceType.Cash] = m_PrayValuesMin[(int)ResourceType.Cash];
-        m_PraySpecialValues[SpecialResource.TimeReduction] = m_PraySpecialValuesMin[SpecialResource.TimeReduction];
+        m_PraySpecialValues[(int)SpecialResourceType.Time] = m_PraySpecialValuesMin[(int)SpecialResourceType.Time];
 
         int currentPrayBalance = 0;
         for (int i = 0; i < GameWorld.NUM_RES; i++)
@@ -233,7 +232,7 @@ public class Chapel : Obstacle
 
             switch (r)
             {
-                case 1: if (m_PrayValues[(int)ResourceType.Token] < m_PrayValuesMax[(int)ResourceType.Token]) { m_PrayValues[(int)ResourceType.Token]++; currentPrayBalance++; } break; //token
+                case 1: if (m_PrayValues[(int)ResourceType.Wood] < m_PrayValuesMax[(int)ResourceType.Wood]) { m_PrayValues[(int)ResourceType.Wood]++; currentPrayBalance++; } break; //token
 
                 case 2: if (m_PrayValues[(int)ResourceType.Seed] < m_PrayValuesMax[(int)ResourceType.Seed]) { m_PrayValues[(int)ResourceType.Seed]++; currentPrayBalance++; } break; //seed
 
@@ -243,7 +242,7 @@ public class Chapel : Obstacle
 
                 case 5: if (m_PrayValues[(int)ResourceType.Cash] < m_PrayValuesMax[(int)ResourceType.Cash]) {m_PrayValues[(int)ResourceType.Cash]++;currentPrayBalance++;}break; //cash
 
-                case 6: if (m_PraySpecialValues[SpecialResource.TimeReduction] < m_PraySpecialValuesMax[SpecialResource.TimeReduction]) {m_PraySpecialValues[SpecialResource.TimeReduction]++;currentPrayBalance++;} break; //time reduction
+                case 6: if (m_PraySpecialValues[(int)SpecialResourceType.Time] < m_PraySpecialValuesMax[(int)SpecialResourceType.Time]) {m_PraySpecialValues[(int)SpecialResourceType.Time]++;currentPrayBalance++;} break; //time reduction
 
             }
         }

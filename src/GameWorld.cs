@@ -5,6 +5,7 @@ using System.Collections.Generic;
 public class GameWorld : StateBehaviour
 {
 	public static GameWorld Instance = null;
+	public const int NUM_RES = (int)ResourceType.Count;
 	public bool TutorialOpen { get; set; }
 	
 	public bool TrophyAllowZeroTrophy { get; set; }

@@ -86,6 +86,6 @@ public class LevelingObstacle : Obstacle {
 	}
 
 	public override int GetRaycastPriority() {
-		return (int)Layer.Object;
+		return SortedRaycast.DEFAULT_PRIORITY;
 	}
 }

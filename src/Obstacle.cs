@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Balance;
 using UnityEngine;
 
 public class Obstacle : ObjectBase

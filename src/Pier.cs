@@ -1,4 +1,3 @@
-using Balance;
 using UnityEngine;
 
 public class Pier : LevelingObstacle

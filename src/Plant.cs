@@ -74,7 +74,7 @@ public class Plant : Obstacle
         // name used in the level's list.
         string plantName = id.Substring(0, id.Length - typeLength);
 
-        LevelData level = LevelManager.Instance.CurrentLevel;
+        LevelManager.LevelData level = LevelManager.Instance.CurrentLevel;
         // AvailablePlants is read as "name level name level ..." pairs; an odd count would make
         // plants[i + 1] run past the end.
         string[] plants = level.AvailablePlants.Split(' ');

@@ -296,6 +296,7 @@ public class SaveManager : Singleton<SaveManager>
 [Serializable]
 public class SaveData : ISerializable
 {
+	public static class TrophyValue { public const int Bronze = 1, Silver = 2, Gold = 3; }
 	private Dictionary<string, int> TrophyBase = new Dictionary<string, int>();
 	private Dictionary<string,ProfileLevelData> ProfileLevelsData = new Dictionary<string,ProfileLevelData>();
 	private List<string> VillaUpgrades = new List<string>();

@@ -189,7 +189,7 @@ public class Worker : CreatureBase {
 			else
 			{
 				// While chasing in thief mode, the worker moves at the thief-mode burglar's speed.
-				CreatureBase creature = BalanceManager.Instance.GetCreatureById("burglarThiefMode");
+				BalanceManager.CreatureData creature = BalanceManager.Instance.GetCreatureById("burglarThiefMode");
 				m_Speed = creature.Speed;
 			}
 		}

@@ -139,6 +139,7 @@ public class iTween : MonoBehaviour
 	/// <summary>Ends only the tweens of the given type ("color", "move", "scale") of this object.</summary>
 	public static void Stop(GameObject target, string type)
 	{
+		s_Tweens.RemoveAll(tween => tween == null);
 		foreach (iTween tween in s_Tweens.ToArray())
 		{
 			if (tween == null || tween.m_Done)

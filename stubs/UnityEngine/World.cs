@@ -227,7 +227,9 @@ namespace UnityEngine
 				return list;
 			}
 			if (type.IsValueType || engine || !type.IsSerializable) return v;
-			object copy = Activator.CreateInstance(type, true);
+			// As Unity's serializer: a class without a parameterless constructor is made without running one.
+			object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				f.SetValue(copy, CopyValue(f.GetValue(v), map, engine));
 			return copy;

@@ -1,0 +1,348 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+// A small level scene, built as a Unity scene would hold it (scenes are not written): GameWorld, the world
+// camera (MainCamera) and the GUI camera (GuiCamera), both with SortedRaycast, the IngameMenu (tag IngameMenu)
+// with every prefab it instantiates, a grid of Fields, and the level's objects (LevelObject + ObjectBase kind).
+//   LevelScene.Register("f01", extra)  - Host.Scenes["f01"] builds it; extra(scene) runs inside the build
+//                                        (add objects with scene.Thing/Field, set prefab fields via scene.Prefabs).
+//   LevelScene.Start("f01", extra)     - profile "Ann" (or given), register, load; the briefing is up.
+//   LevelScene.BeginLevel()            - click the briefing button, then click to start: the clock runs.
+// Default objects (defaults: true): Van (worker home, VanLev workers, first is Jill), Bush1, Bush2,
+// WoodStand1 with its resource woodRes1, Tree1 (needs 2 workers), Gate1 (cantOpen), Bush3 on an island field.
+public class LevelScene
+{
+	public const int GuiLayer = 8;
+	public const float Step = 90f;   // fields are 100 x 100 sprites this far apart: each overlaps its 8 neighbours
+	public readonly string Level;
+	public readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
+	public IngameMenu Menu;
+	readonly Dictionary<Vector2, Field> m_Fields = new Dictionary<Vector2, Field>();
+
+	LevelScene(string level) { Level = level; }
+
+	public static void Register(string level = "f01", Action<LevelScene> extra = null, bool defaults = true)
+	{
+		Host.Scenes[level] = () =>
+		{
+			var s = new LevelScene(level);
+			s.BuildMenu();   // first: IngameMenu.Start makes the Clock that GameWorld.Start sets
+			s.BuildWorld();
+			if (defaults) s.DefaultObjects();
+			if (extra != null) extra(s);
+		};
+	}
+
+	public static void Start(string level = "f01", Action<LevelScene> extra = null, string player = "Ann", bool defaults = true)
+	{
+		if (player != null)
+		{
+			SaveManager save = Singleton<SaveManager>.Instance;
+			if (save.CurrentPlayer != player) { save.AddPlayer(player); save.CurrentPlayer = player; }
+		}
+		Register(level, extra, defaults);
+		Host.LoadScene(level);
+		Host.RunUntil(() => IngameMenu.Instance.MenuVisible, 2f);
+	}
+
+	// Closes the briefing with its button and gives the click that starts the level.
+	public static void BeginLevel()
+	{
+		Host.ClickObject(GameObject.Find("briefingMenu(Clone)").transform.FindChild("button").gameObject);
+		Host.Run(1f);
+		Host.Click(new Vector3(5f, 5f, 0f));
+		Host.RunUntil(() => GameWorld.Instance.IsLevelStarted, 1f);
+	}
+
+	// Builds a tree: a child takes its parent's layer and draws one order above it; sprites are 100 x 100
+	// placeholders; a TextMesh gets its MeshRenderer.
+	public static GameObject Obj(string name, Transform parent, params Type[] comps)
+	{
+		var go = new GameObject(name);
+		if (parent != null) { go.transform.parent = parent; go.transform.localPosition = Vector3.zero; go.layer = parent.gameObject.layer; }
+		foreach (Type t in comps)
+		{
+			Component c = go.GetComponent(t) ?? go.AddComponent(t);
+			if (c is SpriteRenderer) ((SpriteRenderer)c).sprite = new Sprite();
+			if (c is TextMesh) go.AddComponent<MeshRenderer>();
+			if (c is BoxCollider2D) ((BoxCollider2D)c).size = new Vector2(80f, 60f);
+			if (c is PolygonCollider2D) ((PolygonCollider2D)c).points = new[] { new Vector2(-40f, -20f), new Vector2(40f, -20f), new Vector2(40f, 20f), new Vector2(-40f, 20f) };
+		}
+		if (go.renderer != null && parent != null && parent.renderer != null) go.renderer.sortingOrder = parent.renderer.sortingOrder + 1;
+		return go;
+	}
+
+	static GameObject At(GameObject go, float x, float y) { go.transform.localPosition = new Vector3(x, y, 0f); return go; }
+	static T C<T>(GameObject go) where T : Component { return go.GetComponent<T>(); }
+	static Sprite[] Sprites(int n) { var a = new Sprite[n]; for (int i = 0; i < n; i++) a[i] = new Sprite { name = "frame" + i }; return a; }
+
+	// A prefab (an asset out of the scene); Prefabs[name] keeps it for the extra hook.
+	GameObject Prefab(string name, params Type[] comps)
+	{
+		GameObject go = Obj(name, null, comps);
+		go.layer = GuiLayer;
+		Prefabs[name] = go;
+		return go;
+	}
+	GameObject Done(GameObject prefab) { return Host.Prefab(prefab); }
+
+	// Buttons are GuiBehavior + collider + a child TextMesh.
+	static GameObject Button(string name, Transform parent, float x, float y, Type collider, params Type[] more)
+	{
+		var types = new List<Type> { typeof(SpriteRenderer), typeof(GuiBehavior), collider };
+		types.AddRange(more);
+		GameObject b = At(Obj(name, parent, types.ToArray()), x, y);
+		Obj("label", b.transform, typeof(TextMesh));
+		return b;
+	}
+
+	GameObject Particles(string name) { GameObject p = Prefab(name, typeof(ParticleSystem), typeof(MeshRenderer)); return Done(p); }
+
+	public Field Field(int col, int row) { return Field(new Vector2(-250f + Step * col, -120f + Step * row)); }
+	public Field Field(Vector2 pos)
+	{
+		Field f;
+		if (m_Fields.TryGetValue(pos, out f)) return f;
+		GameObject go = At(Obj("field" + m_Fields.Count, null, typeof(SpriteRenderer), typeof(Field)), pos.x, pos.y);
+		return m_Fields[pos] = go.GetComponent<Field>();
+	}
+
+	// A level object of kind T (an ObjectBase) on a field: frames, LevelObject with its balance ID, a collider.
+	public GameObject Thing(string name, string balanceId, Type kind, Field field, int frames = 2)
+	{
+		GameObject go = Obj(name, null, typeof(SpriteRenderer), typeof(FrameAssist), typeof(LevelObject), kind, typeof(BoxCollider2D));
+		go.transform.position = field.transform.position;
+		C<FrameAssist>(go).Frames = Sprites(frames);
+		C<SpriteRenderer>(go).sprite = C<FrameAssist>(go).Frames[0];
+		C<LevelObject>(go).BalanceID = balanceId;
+		return go;
+	}
+	public GameObject Thing(string name, string balanceId, Type kind, int col, int row, int frames = 2) { return Thing(name, balanceId, kind, Field(col, row), frames); }
+
+	void BuildWorld()
+	{
+		new GameObject("GameWorld").AddComponent<GameWorld>();
+		foreach (bool gui in new[] { false, true })
+		{
+			GameObject cam = At(Obj(gui ? "GuiCamera" : "Main Camera", null, typeof(Camera), typeof(SortedRaycast)), 0f, 0f);
+			cam.tag = gui ? "GuiCamera" : "MainCamera";
+			cam.transform.position = new Vector3(0f, 0f, gui ? -100f : -10f);   // SortedRaycastManager asks the nearer (GUI) one first
+			C<Camera>(cam).orthographicSize = 384f;
+			C<Camera>(cam).cullingMask = gui ? 1 << GuiLayer : ~(1 << GuiLayer);
+			C<SortedRaycast>(cam).LayerIdToSortOrder = new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15 };
+		}
+		for (int c = 0; c < 6; c++)
+			for (int r = 0; r < 3; r++)
+				Field(c, r);
+	}
+
+	void DefaultObjects()
+	{
+		var workers = new GameObject[2];
+		foreach (string id in new[] { "workerJill", "worker" })
+		{
+			GameObject worker = Prefab(id, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), typeof(Worker));
+			worker.layer = 0;
+			C<Animator>(worker).runtimeAnimatorController = new RuntimeAnimatorController { name = id + "_General" };
+			Creature creature = C<Creature>(worker);
+			creature.BalanceID = "worker";
+			creature.Animations = new List<CreatureAnimation>();
+			foreach (string anim in new[] { "Run", "Carry", "General", "Work", "Catch", "Water", "Paddling", "BoatIdle", "Escape" })
+				creature.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = id + "_" + anim }));
+			Worker w = C<Worker>(worker);
+			w.IsPlayerCreature = w.CanBeScared = w.CanBeStolenFrom = true;
+			w.m_CarryIcon = Obj("carryIcon", worker.transform, typeof(SpriteRenderer), typeof(FrameAssist));
+			workers[id == "worker" ? 1 : 0] = Done(worker);
+		}
+		GameObject head = Done(Prefab("head", typeof(SpriteRenderer)));
+
+		GameObject van = Thing("Van", "Van", typeof(Van), 0, 1, 4);
+		van.AddComponent<HomeObject>().m_HeadPrefabs = new List<HomeHead> { new HomeHead("workerJill", head), new HomeHead("worker", head) };
+		C<Van>(van).m_spawnPrefabJill = workers[0];
+		C<Van>(van).m_spawnPrefab = C<Van>(van).m_spawnPrefabThief = workers[1];
+		C<Van>(van).m_UpgradeIcon = Obj("upgradeIcon", van.transform, typeof(SpriteRenderer));
+
+		Thing("Bush1", "Bush", typeof(Obstacle), 2, 1);
+		Thing("Bush2", "Bush", typeof(Obstacle), 3, 0);
+		GameObject stand = Thing("WoodStand1", "WoodStand", typeof(Stand), 1, 2, 5);
+		Stand st = C<Stand>(stand);
+		st.m_GeneratedResource = Thing("woodRes1", "woodResStandOne", typeof(Obstacle), 2, 2);
+		st.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
+		st.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
+		Thing("Tree1", "Tree", typeof(Obstacle), 4, 1);
+		Thing("Gate1", "Gate", typeof(Obstacle), 5, 2);
+		Thing("Bush3", "Bush", typeof(Obstacle), Field(new Vector2(-400f, 300f)));
+	}
+
+	void BuildMenu()
+	{
+		GameObject m = Obj("IngameMenu", null, typeof(IngameMenu));
+		m.tag = "IngameMenu";
+		m.layer = GuiLayer;
+		Menu = C<IngameMenu>(m);
+		Menu.m_ResFramesPosition = new Vector2(-300f, 340f);
+		Menu.m_SpawnResDist = 30f; Menu.m_SpawnResFadeIn = Menu.m_SpawnResVisible = Menu.m_SpawnResFadeOut = 0.2f;
+		Menu.m_SummaryMenuFadeInDelay = 1f;
+
+		GameObject p = Prefab("resFrame", typeof(SpriteRenderer), typeof(GuiBehavior), typeof(ResFrame));
+		Obj("label", p.transform, typeof(TextMesh));
+		Obj("resRedFrame", p.transform, typeof(SpriteRenderer), typeof(GuiBehavior));
+		Menu.m_ResFramePrefab = Done(p);
+
+		p = Prefab("goalMenu", typeof(SpriteRenderer), typeof(GuiBehavior), typeof(GoalMenu), typeof(GuiResponsive));
+		Obj("label", p.transform, typeof(TextMesh));
+		GameObject goal = Obj("goal", p.transform, typeof(SpriteRenderer), typeof(GuiBehavior), typeof(GuiResponsive));
+		Obj("label", goal.transform, typeof(TextMesh));
+		Obj("dot", goal.transform, typeof(SpriteRenderer));
+		Obj("background", Obj("frame", p.transform, typeof(GuiResizable)).transform, typeof(SpriteRenderer));
+		Obj("ornamentL", p.transform, typeof(SpriteRenderer));
+		Obj("ornamentR", p.transform, typeof(SpriteRenderer));
+		C<GoalMenu>(p).m_GoalMobileFont = new Font { material = new Material() };
+		Menu.m_GoalMenuPrefab = Done(p);
+
+		p = Prefab("goal", typeof(Goal));
+		Obj("point", p.transform, typeof(SpriteRenderer));
+		Obj("cross", p.transform, typeof(SpriteRenderer));
+		Obj("label", p.transform, typeof(TextMesh));
+		Menu.m_GoalPrefab = Done(p);
+
+		p = At(Prefab("clock", typeof(SpriteRenderer), typeof(GuiBehavior), typeof(Clock)), 400f, 340f);
+		Obj("label", p.transform, typeof(TextMesh));
+		foreach (string bar in new[] { "gold", "silver" }) C<GuiProgressbar>(Obj(bar, p.transform, typeof(SpriteRenderer), typeof(GuiProgressbar))).m_Width = 100f;
+		Obj("tag", p.transform, typeof(SpriteRenderer));
+		Menu.m_ClockPrefab = Done(p);
+
+		p = Prefab("costTooltip", typeof(CostTooltip));
+		foreach (string t in new[] { "title", "cost", "gain", "problem" }) Obj(t, p.transform, typeof(TextMesh));
+		foreach (string bg in new[] { "tooltipGreen", "tooltipRed" })
+		{
+			GameObject b = Prefab(bg, typeof(GuiResizable));
+			Obj("background", b.transform, typeof(SpriteRenderer));
+			if (bg == "tooltipGreen") C<CostTooltip>(p).m_BackgroundGreenPrefab = Done(b); else C<CostTooltip>(p).m_BackgroundRedPrefab = Done(b);
+		}
+		GameObject res = Prefab("costResource", typeof(SpriteRenderer), typeof(GuiBehavior));
+		Obj("label", res.transform, typeof(TextMesh));
+		C<CostTooltip>(p).m_ResourcePrefab = Done(res);
+		Menu.m_CostTooltipPrefab = Done(p);
+
+		p = Prefab("choiceMenu", typeof(ChoiceMenu));
+		GameObject choice = Button("choiceButton", null, 0f, 0f, typeof(BoxCollider2D), typeof(ChoiceMenuBtn));
+		choice.layer = GuiLayer;
+		Obj("icon", choice.transform, typeof(SpriteRenderer));
+		Prefabs["choiceButton"] = choice;
+		C<ChoiceMenu>(p).m_Button = Done(choice);
+		C<ChoiceMenu>(p).m_Radius = 80f;
+		C<ChoiceMenu>(p).m_ChoiceSets = new[] { new ChoiceMenu.ChoiceSet { Name = "Bed", Icons = Sprites(3) }, new ChoiceMenu.ChoiceSet { Name = "Pot", Icons = Sprites(3) } };
+		Menu.m_ChoiceMenuPrefab = Done(p);
+
+		p = Prefab("briefingMenu", typeof(SpriteRenderer), typeof(BriefingMenu));
+		Obj("label", Obj("briefBonus", p.transform, typeof(SpriteRenderer)).transform, typeof(TextMesh));
+		Obj("briefTitle", p.transform, typeof(TextMesh));
+		GameObject intro = Obj("briefIntroFrameLong", p.transform, typeof(SpriteRenderer));
+		Obj("text", intro.transform, typeof(TextMesh));
+		Obj("briefHead", intro.transform, typeof(SpriteRenderer));
+		Button("button", p.transform, 0f, -200f, typeof(PolygonCollider2D));
+		Obj("briefBgLong", p.transform, typeof(SpriteRenderer));
+		GameObject bg2 = Prefab("briefGoal", typeof(SpriteRenderer), typeof(BriefGoal));
+		Obj("briefGoalText", bg2.transform, typeof(TextMesh));
+		Obj("cross", bg2.transform, typeof(SpriteRenderer));
+		BriefingMenu brief = C<BriefingMenu>(p);
+		brief.m_BriefGoalPrefab = Done(bg2);
+		brief.m_Heads = new List<Sprite>();
+		brief.m_BriefGoalScale = 1f;
+		brief.m_BriefFadeTime = 0.3f;
+		Menu.m_BriefingMenuPrefab = Done(p);
+
+		p = Prefab("summaryMenu", typeof(SpriteRenderer), typeof(SummaryMenu));
+		foreach (string r in new[] { "summaryTime", "summaryReward1", "summaryReward2", "summaryReward3", "summaryRewardTotal", "summaryRewardFunds" })
+		{
+			GameObject line = Obj(r, p.transform, typeof(SpriteRenderer), typeof(SummaryReward));
+			Obj("summaryRewardText", line.transform, typeof(TextMesh));
+			Obj("summaryRewardAmountText", line.transform, typeof(TextMesh));
+		}
+		foreach (string s in new[] { "summaryAward", "summaryRibbon", "summaryOrnament" }) Obj(s, p.transform, typeof(SpriteRenderer));
+		foreach (string t in new[] { "summaryTypeText", "summaryBravoText", "summarySuccessText" }) Obj(t, p.transform, typeof(TextMesh));
+		Button("summaryContinueButton", p.transform, 150f, -250f, typeof(PolygonCollider2D));
+		Button("summaryRestartButton", p.transform, -150f, -250f, typeof(PolygonCollider2D));
+		SummaryMenu sum = C<SummaryMenu>(p);
+		sum.m_TimeBonus = 1; sum.m_ResBonus = 10;
+		sum.m_SummaryBlendTime = sum.m_ComponentsBlendTime = 0.1f;
+		sum.m_LevelScoreCounterSpeed = sum.m_TimeBonusCounterSpeed = sum.m_ResBonusCounterSpeed = sum.m_TotalScoreCounterSpeed = sum.m_TotalFundsCounterSpeed = 0.5f;
+		sum.m_Awards = Sprites(2);
+		sum.m_SummaryRewardEffectPrefab = Particles("fxSummaryReward");
+		sum.m_SummaryLineEffectPrefab = Particles("fxSummaryLine");
+		Menu.m_SummaryMenuPrefab = Done(p);
+
+		p = Prefab("storyMenu", typeof(StoryMenu));
+		Button("storyButton", p.transform, 0f, -200f, typeof(PolygonCollider2D));
+		Obj("storyDiscoveryText", p.transform, typeof(TextMesh));
+		Obj("storyMysteryText", p.transform, typeof(TextMesh));
+		Obj("storyPhoto", p.transform, typeof(SpriteRenderer));
+		C<StoryMenu>(p).m_Heads = new List<Sprite>(Sprites(2));
+		Menu.m_StoryMenuPrefab = Done(p);
+
+		p = Prefab("ingameSubtitles", typeof(IngameSubtitles));
+		Obj("text", p.transform, typeof(TextMesh));
+		foreach (string part in new[] { "ingameProblemMid", "ingameProblemE", "ingameProblemW" }) Obj(part, p.transform, typeof(SpriteRenderer));
+		C<IngameSubtitles>(p).m_SubtitlePosition = new Vector2(0f, 250f);
+		C<IngameSubtitles>(p).m_FadeInTime = 0.2f;
+		Menu.m_IngameSubtitlesPrefab = Done(p);
+
+		GameObject confirm = Prefab("confirmMenu", typeof(SpriteRenderer), typeof(ConfirmMenu));
+		Button("confirmYes", confirm.transform, -100f, -100f, typeof(PolygonCollider2D));
+		Button("confirmNo", confirm.transform, 100f, -100f, typeof(PolygonCollider2D));
+		Obj("confirmText", confirm.transform, typeof(TextMesh));
+		GameObject pause = Prefab("pauseMenu", typeof(SpriteRenderer), typeof(PauseMenu), typeof(BoxCollider2D));
+		string[] pauseButtons = { "pauseButtonResume", "pauseButtonRestart", "pauseButtonMap", "pauseButtonMainMenu", "pauseButtonSettings" };
+		for (int i = 0; i < pauseButtons.Length; i++) Button(pauseButtons[i], pause.transform, 0f, 120f - 60f * i, typeof(PolygonCollider2D));
+		C<PauseMenu>(pause).m_ConfirmMenuPrefab = Done(confirm);
+		p = At(Prefab("menuButton", typeof(SpriteRenderer), typeof(MenuButton), typeof(BoxCollider2D)), 470f, -340f);
+		Obj("label", p.transform, typeof(TextMesh));
+		C<MenuButton>(p).m_PauseMenuPrefab = Done(pause);
+		Menu.m_MenuButtonPrefab = Done(p);
+
+		p = Prefab("tutorial", typeof(Tutorial), typeof(BoxCollider2D));
+		Obj("Text", p.transform, typeof(TextMesh));
+		GameObject arrow = Obj("Arrow", p.transform, typeof(SpriteRenderer), typeof(TutorialArrow));
+		C<TutorialArrow>(arrow).m_ArrowLightTransform = Obj("light", arrow.transform, typeof(SpriteRenderer)).transform;
+		Menu.m_TutorialPrefab = Done(p);
+
+		p = Prefab("bonusMenu", typeof(BonusMenu));
+		GameObject tip = Obj("bonusTooltip", p.transform, typeof(BonusTooltip), typeof(GuiResizable));
+		foreach (string t in new[] { "bonusName", "bonusDesc", "bonusStatus" }) Obj(t, tip.transform, typeof(TextMesh));
+		Obj("background", tip.transform, typeof(SpriteRenderer));
+		foreach (string bonus in new[] { "fastRun", "fastWork", "fastCash", "fastStand", "timeHalt" })
+		{
+			GameObject b = Obj("bonus_" + bonus, p.transform, typeof(SpriteRenderer), typeof(GuiBehavior), typeof(BonusButton), typeof(BoxCollider2D));
+			C<BonusButton>(b).m_BonusName = bonus;
+			Obj("bonusButtonActive", b.transform, typeof(SpriteRenderer), typeof(FrameAssist)).GetComponent<FrameAssist>().Frames = Sprites(5);
+			b.SetActive(false);   // shown by BonusMenu.initButton when unlocked
+		}
+		BonusMenu bm = C<BonusMenu>(p);
+		bm.m_InitialPosition = bm.m_InitialPositionPhone = new Vector2(0f, -340f);
+		bm.m_BtnPositionOffset = bm.m_BtnPositionOffsetPhone = new Vector2(70f, 0f);
+		bm.m_RespawnEffectPrefab = Particles("fxRespawn");
+		bm.m_ActivationEffectPrefab = Particles("fxActivation");
+		Menu.m_BonusMenuPrefab = Done(p);
+
+		p = At(Prefab("ingameTrophy", typeof(IngameTrophy)), 0f, 300f);
+		Obj("trophyIcon", p.transform, typeof(SpriteRenderer), typeof(FrameAssist));
+		Obj("trophyDescTitle", p.transform, typeof(TextMesh));
+		IngameTrophy trophy = C<IngameTrophy>(p);
+		trophy.m_FadeTime = 0.2f; trophy.m_TrophyVisibleTime = 2f; trophy.m_TitleLength = 300f;
+		Menu.m_TrophyPrefab = Done(p);
+
+		p = Prefab("resourceImage", typeof(SpriteRenderer), typeof(ResourceImage));
+		C<ResourceImage>(p).m_Map = new List<ResourceImage.ResourceMap>();
+		Obj("label", p.transform, typeof(TextMesh));
+		Menu.m_ResourceImage = Done(p);
+		p = Prefab("chainTick", typeof(SpriteRenderer), typeof(FrameAssist));
+		C<FrameAssist>(p).Frames = Sprites(2);
+		p.layer = 0;
+		Menu.m_ChainTickPrefab = Done(p);
+		Menu.m_GoalEffectPrefab = Particles("fxGoal");
+		Menu.m_FireworksPrefab = Particles("fxFireworks");
+	}
+}

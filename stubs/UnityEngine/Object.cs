@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			var found = new List<Object>();
-			foreach (GameObject go in World.Objects.ToArray())
+			foreach (GameObject go in World.Scene())
 			{
 				if (!go || !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) found.Add(go);

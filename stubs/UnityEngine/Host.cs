@@ -190,14 +190,14 @@ namespace UnityEngine
 
 		public static void KeyUp(KeyCode key) { Input.s_KeysUp.Add(key); Frame(); }
 
-		// Types into the touch keyboard opened last; done closes it.
+		// Types into the touch keyboard opened last (a frame), then done closes it (another frame), as a device does.
 		public static bool Type(string text, bool done)
 		{
 			TouchScreenKeyboard kb = TouchScreenKeyboard.s_Last;
 			if (kb == null || !kb.active) return false;
 			kb.text = text;
-			if (done) { kb.done = true; kb.active = false; }
 			Frame();
+			if (done) { kb.done = true; kb.active = false; Frame(); }
 			return true;
 		}
 

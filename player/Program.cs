@@ -1,7 +1,83 @@
-// The start: the host's part of the engine's player.
+// The start: the host's part of the engine's player. It builds the boot scenes, loads the first one and runs
+// frames; standard input stands in for the touch screen and keyboard (click <object name>, type <text>,
+// wait <seconds>, quit). After each command, and whenever a scene loads, it prints the scene's name and the
+// texts now visible, the stand-in for the screen.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
 public static class Program
 {
+	static string s_Scene;
+	static float s_LoadTime = -1f;
+
 	public static void Main(string[] args)
 	{
+		BootScenes.Register();
+		Host.LoadScene("splash");
+		Frames(30f, () => Application.loadedLevelName == "mainMenu");
+		Frames(1f, null);
+		Show();
+		string line;
+		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			int space = line.IndexOf(' ');
+			string cmd = space < 0 ? line : line.Substring(0, space), arg = space < 0 ? "" : line.Substring(space + 1).Trim();
+			float seconds = 1f;
+			if (line.Length == 0) continue;
+			Console.WriteLine("> " + line);
+			if (cmd == "quit") break;
+			else if (cmd == "click")
+			{
+				GameObject go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == arg)
+					.OrderByDescending(g => g.GetComponent<Collider2D>() != null && g.GetComponent<Collider2D>().enabled).FirstOrDefault();
+				if (go == null || !Host.ClickObject(go)) Console.WriteLine("no object named \"" + arg + "\" on the screen");
+			}
+			else if (cmd == "type") { if (!Host.Type(arg, true)) Console.WriteLine("no keyboard open"); }
+			else if (cmd != "wait" || !float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+			{
+				Console.WriteLine("commands: click <object name>, type <text>, wait <seconds>, quit");
+				continue;
+			}
+			Frames(seconds, null);
+			Show();
+		}
+		Application.Quit();
+	}
+
+	// Runs frames for some seconds (or until the condition holds), printing the screen whenever a scene loads.
+	static void Frames(float seconds, Func<bool> until)
+	{
+		for (float t = 0f; t < seconds && !Host.QuitRequested && (until == null || !until()); t += Host.FrameSeconds)
+		{
+			if (Application.loadedLevelName != s_Scene || Time.time - Time.timeSinceLevelLoad != s_LoadTime) Show();
+			Host.Frame();
+		}
+	}
+
+	// The scene's name and its visible texts: active, drawn, not transparent; grouped by root object, top to bottom.
+	static void Show()
+	{
+		s_Scene = Application.loadedLevelName;
+		s_LoadTime = Time.time - Time.timeSinceLevelLoad;
+		Console.WriteLine("[" + s_Scene + "]");
+		TextMesh[] texts = Object.FindObjectsOfType<TextMesh>();
+		var roots = texts.Select(t => t.transform.root).Distinct().ToList();
+		foreach (TextMesh t in texts.Where(Visible).OrderBy(t => roots.IndexOf(t.transform.root))
+			.ThenByDescending(t => t.transform.position.y).ThenBy(t => t.transform.position.x))
+		{
+			GameObject go = t.name == "label" ? t.transform.parent.gameObject : t.gameObject;
+			Console.WriteLine("  " + go.name + ": " + t.text.Replace("\n", " / "));
+		}
+	}
+
+	static bool Visible(TextMesh t)
+	{
+		Renderer r = t.GetComponent<Renderer>();
+		return !string.IsNullOrEmpty(t.text) && t.color.a > 0.01f
+			&& (r == null || (r.enabled && (r.sharedMaterial == null || r.sharedMaterial.color.a > 0.01f)));
 	}
 }

@@ -5,13 +5,14 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
 public static class Program
 {
 	static string s_Scene;
-	static float s_LoadTime = -1f;
+	static float s_LoadTime;
 
 	public static void Main(string[] args)
 	{
@@ -19,7 +20,6 @@ public static class Program
 		Host.LoadScene("splash");
 		Frames(30f, () => Application.loadedLevelName == "mainMenu");
 		Frames(1f, null);
-		Show();
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -43,35 +43,45 @@ public static class Program
 				continue;
 			}
 			Frames(seconds, null);
-			Show();
+			Console.Write(View());
 		}
 		Application.Quit();
 	}
 
-	// Runs frames for some seconds (or until the condition holds), printing the screen whenever a scene loads.
+	// Runs frames for some seconds (or until the condition holds). A scene that loads is printed after its first
+	// frame (its Start), or as loaded when that frame already loads the next one.
 	static void Frames(float seconds, Func<bool> until)
 	{
 		for (float t = 0f; t < seconds && !Host.QuitRequested && (until == null || !until()); t += Host.FrameSeconds)
 		{
-			if (Application.loadedLevelName != s_Scene || Time.time - Time.timeSinceLevelLoad != s_LoadTime) Show();
+			string loaded = Loaded(true) ? View() : null;
 			Host.Frame();
+			if (loaded != null) Console.Write(Loaded(false) ? loaded : View());
 		}
 	}
 
-	// The scene's name and its visible texts: active, drawn, not transparent; grouped by root object, top to bottom.
-	static void Show()
+	// Whether a scene loaded since the last call that noted it.
+	static bool Loaded(bool note)
 	{
-		s_Scene = Application.loadedLevelName;
-		s_LoadTime = Time.time - Time.timeSinceLevelLoad;
-		Console.WriteLine("[" + s_Scene + "]");
+		float loadTime = Time.time - Time.timeSinceLevelLoad;
+		if (Application.loadedLevelName == s_Scene && Math.Abs(loadTime - s_LoadTime) < Host.FrameSeconds / 2) return false;
+		if (note) { s_Scene = Application.loadedLevelName; s_LoadTime = loadTime; }
+		return true;
+	}
+
+	// The scene's name and its visible texts: active, drawn, not transparent; grouped by root object, top to bottom.
+	static string View()
+	{
+		var sb = new StringBuilder("[" + Application.loadedLevelName + "]\n");
 		TextMesh[] texts = Object.FindObjectsOfType<TextMesh>();
 		var roots = texts.Select(t => t.transform.root).Distinct().ToList();
 		foreach (TextMesh t in texts.Where(Visible).OrderBy(t => roots.IndexOf(t.transform.root))
 			.ThenByDescending(t => t.transform.position.y).ThenBy(t => t.transform.position.x))
 		{
 			GameObject go = t.name == "label" ? t.transform.parent.gameObject : t.gameObject;
-			Console.WriteLine("  " + go.name + ": " + t.text.Replace("\n", " / "));
+			sb.Append("  " + go.name + ": " + t.text.Replace("\n", " / ") + "\n");
 		}
+		return sb.ToString();
 	}
 
 	static bool Visible(TextMesh t)

@@ -166,9 +166,9 @@ public class MainMenu : MonoBehaviour
 
     void Update()
     {
-        // Closes the continue-level prompt whenever the components have been disabled by something
+        // Closes the continue-level prompt whenever the components have been enabled by something
         // else while it is open.
-        if (!m_ComponentsEnabled && m_ContinueLevelMenu.Visible)
+        if (m_ComponentsEnabled && m_ContinueLevelMenu.Visible)
         {
             m_ContinueLevelMenu.hideWithAction();
         }

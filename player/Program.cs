@@ -1,7 +1,7 @@
 // The start: the host's part of the engine's player. It builds the boot scenes, loads the first one and runs
-// frames; standard input stands in for the touch screen and keyboard (click <object name>, type <text>,
-// wait <seconds>, quit). After each command, and whenever a scene loads, it prints the scene's name and the
-// texts now visible, the stand-in for the screen.
+// frames; standard input stands in for the touch screen and keyboard (click <object name>, drag <object name>
+// <pixels>, type <text>, wait <seconds>, quit). After each command, and whenever a scene loads, it prints the
+// scene's name and the texts now visible, the stand-in for the screen.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -32,20 +32,36 @@ public static class Program
 			if (cmd == "quit") break;
 			else if (cmd == "click")
 			{
-				GameObject go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == arg)
-					.OrderByDescending(g => g.GetComponent<Collider2D>() != null && g.GetComponent<Collider2D>().enabled).FirstOrDefault();
+				GameObject go = Named(arg);
 				if (go == null || !Host.ClickObject(go)) Console.WriteLine("no object named \"" + arg + "\" on the screen");
+			}
+			else if (cmd == "drag")
+			{
+				int cut = arg.LastIndexOf(' ');
+				float dx;
+				GameObject go = cut < 0 ? null : Named(arg.Substring(0, cut));
+				Vector3? from = go == null ? null : Host.ScreenPoint(go);
+				if (from.HasValue && float.TryParse(arg.Substring(cut + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out dx))
+					Host.Drag(from.Value, from.Value + new Vector3(dx, 0f, 0f), 10);
+				else Console.WriteLine("drag <object name> <pixels to the right, negative to the left>: no such object on the screen");
 			}
 			else if (cmd == "type") { if (!Host.Type(arg, true)) Console.WriteLine("no keyboard open"); }
 			else if (cmd != "wait" || !float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
 			{
-				Console.WriteLine("commands: click <object name>, type <text>, wait <seconds>, quit");
+				Console.WriteLine("commands: click <object name>, drag <object name> <pixels>, type <text>, wait <seconds>, quit");
 				continue;
 			}
 			Frames(seconds, null);
 			Console.Write(View());
 		}
 		Application.Quit();
+	}
+
+	// The object of that name, one taking clicks first.
+	static GameObject Named(string name)
+	{
+		return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name)
+			.OrderByDescending(g => g.GetComponent<Collider2D>() != null && g.GetComponent<Collider2D>().enabled).FirstOrDefault();
 	}
 
 	// Runs frames for some seconds (or until the condition holds). A scene that loads is printed after its first

@@ -1,6 +1,7 @@
 // Stand-in for the in-app billing service (outside store): product data arrives a frame after it
 // is asked for, with the full game's display price from the setting IAP_FULLGAME_PRICE (an
-// environment variable, default "$4.99"). The store answers unpaid: restore and purchase call back
+// environment variable, default "$4.99"); with the setting IAP_STORE_OFFLINE=1 the request fails and no
+// product data arrives (no connection to the store). The store answers unpaid: restore and purchase call back
 // with false; only a test's own call (MarkPurchasedForTest) marks the full game bought.
 using System;
 using UnityEngine;
@@ -14,6 +15,7 @@ public class IAPManager : Singleton<IAPManager>
 {
 	const string PriceSetting = "IAP_FULLGAME_PRICE";
 	const string DefaultPrice = "$4.99";
+	const string OfflineSetting = "IAP_STORE_OFFLINE";
 
 	bool m_FullgamePurchased;
 	bool m_HasProductsData;
@@ -37,6 +39,11 @@ public class IAPManager : Singleton<IAPManager>
 
 	void ProductsDataReceived()
 	{
+		if (Environment.GetEnvironmentVariable(OfflineSetting) == "1")
+		{
+			m_RequestingProductsData = false;
+			return;
+		}
 		string price = Environment.GetEnvironmentVariable(PriceSetting);
 		m_ProductFullgameProduct = new IAPProduct { price = string.IsNullOrEmpty(price) ? DefaultPrice : price };
 		m_HasProductsData = true;

@@ -1,6 +1,6 @@
 // Stand-in for Play Game Services (Prime31 plugin, outside sign-in and achievement service):
-// sign-in succeeds locally; unlocked achievements and the increments made are kept in public
-// static collections; each call raises its GPGManager event as it completes (synchronously).
+// sign-in succeeds locally; unlocked achievements, the increments made and how often the achievements screen
+// was shown are kept in public statics; each call raises its GPGManager event as it completes (synchronously).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,6 +14,9 @@ public static class PlayGameServices
 
 	/// <summary>Ids of the achievements unlocked.</summary>
 	public static readonly List<string> UnlockedAchievements = new List<string>();
+
+	/// <summary>How many times the achievements screen was shown.</summary>
+	public static int AchievementsShownCount;
 
 	/// <summary>Steps added to each achievement through incrementAchievement.</summary>
 	public static readonly Dictionary<string, int> AchievementSteps = new Dictionary<string, int>();
@@ -61,6 +64,7 @@ public static class PlayGameServices
 
 	public static void showAchievements()
 	{
+		AchievementsShownCount++;
 		Debug.Log("PlayGameServices: achievements screen shown");
 	}
 

@@ -248,6 +248,25 @@ namespace UnityEngine
 			Frame();
 		}
 
+		// Two fingers move from a0, b0 to a1, b1 over a few frames (a pinch), then lift.
+		public static void Pinch(Vector3 a0, Vector3 b0, Vector3 a1, Vector3 b1, int frames)
+		{
+			Input.s_Touches.Clear();
+			Input.s_Touches.Add(new Touch { position = a0, phase = TouchPhase.Began });
+			Input.s_Touches.Add(new Touch { position = b0, phase = TouchPhase.Began });
+			Frame();
+			for (int i = 1; i <= frames; i++)
+			{
+				Vector2 a = Vector3.Lerp(a0, a1, (float)i / frames), b = Vector3.Lerp(b0, b1, (float)i / frames);
+				Input.s_Touches[0] = new Touch { position = a, deltaPosition = a - Input.s_Touches[0].position, deltaTime = Time.s_Step, phase = TouchPhase.Moved };
+				Input.s_Touches[1] = new Touch { position = b, deltaPosition = b - Input.s_Touches[1].position, deltaTime = Time.s_Step, phase = TouchPhase.Moved };
+				Frame();
+			}
+			Input.s_Touches[0] = new Touch { position = a1, phase = TouchPhase.Ended };
+			Input.s_Touches[1] = new Touch { position = b1, phase = TouchPhase.Ended };
+			Frame();
+		}
+
 		static void EndInputFrame() { Input.ResetFrame(); }
 		static void ResetInput() { Input.Clear(); s_MouseTarget = null; Random.s_Rng = new System.Random(0); }
 	}

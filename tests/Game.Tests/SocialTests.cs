@@ -33,7 +33,11 @@ public class SocialTests : GameTest
 			{ "android_crows_bronze", 3 }, { "android_crows_silver", 3 }, { "android_crows_gold", 3 }, { "android_g11_gold", 1 } };
 		Assert.Equal(expected, PlayGameServices.AchievementSteps);
 
-		social.ShowAchievements();
+		// The trophy menu shows the achievements to a signed-in player.
+		MenuScenes.Profile("Ann");
+		MenuScenes.Register();
+		Host.LoadScene("trophyMenu");
+		Host.Frame();
 		Assert.Equal(1, PlayGameServices.AchievementsShownCount);
 	}
 

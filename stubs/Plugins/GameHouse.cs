@@ -16,9 +16,13 @@ public class GameHouse : Singleton<GameHouse>
 		Debug.Log("GameHouse: requesting a promotion");
 	}
 
+	/// <summary>How many times Present was asked.</summary>
+	public int PresentCount;
+
 	/// <summary>Nothing to show: answers false.</summary>
 	public bool Present()
 	{
+		PresentCount++;
 		return false;
 	}
 }

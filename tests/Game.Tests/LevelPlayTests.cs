@@ -133,7 +133,7 @@ public class LevelPlayTests : GameTest
 	}
 
 	[Fact]
-	public void ABusyWorkerTakesTheChainedJobNextAndReplayRestartsTheLevel()
+	public void ABusyWorkerTakesTheChainedJobNextAndASlowFinishEarnsSilverThenReplayRestarts()
 	{
 		LevelScene.Start("f01");
 		LevelScene.BeginLevel();
@@ -146,11 +146,18 @@ public class LevelPlayTests : GameTest
 		Assert.True(Host.RunUntil(() => Jill().CurrentActionObject == Obj("Bush2"), 20f));
 		Assert.True(Host.RunUntil(() => Res.GetResource(ResourceType.Wood) == 4, 20f));
 		Assert.False(GameWorld.Instance.IsLevelFinished);
+		Host.FrameSeconds = 1f;
+		Host.Run(190f);   // past the expert time (3:00): gold is lost
 		Res.AddResources(new[] { 0, 0, 6, 0, 0 });   // the rest of the wood, as the van's resource gift gives it
 		Assert.True(GameWorld.Instance.IsLevelFinished);
+		Assert.True(Singleton<SaveManager>.Instance.ProfileData.GetLevelData("f01").SilverRewardEarned);
+		Assert.False(Singleton<SaveManager>.Instance.ProfileData.GetLevelData("f01").GoldRewardEarned);
 
-		GameObject replay = Find("summaryMenu(Clone)").transform.FindChild("summaryRestartButton").gameObject;
+		Transform summary = Find("summaryMenu(Clone)").transform;
+		GameObject replay = summary.FindChild("summaryRestartButton").gameObject;
 		Assert.True(Host.RunUntil(() => replay.GetComponent<PolygonCollider2D>().enabled, 10f));
+		Assert.Equal("Silver time!", Text(summary.FindChild("summaryTypeText")));
+		Assert.Equal("150", Text(summary.FindChild("summaryReward1/summaryRewardAmountText")));   // bronze + silver rewards
 		Host.ClickObject(replay);
 		Host.Frame();
 		Assert.Equal(1, Singleton<GameHouse>.Instance.PresentCount);

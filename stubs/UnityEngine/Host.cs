@@ -143,6 +143,7 @@ namespace UnityEngine
 			Scenes.Clear();
 			s_SceneOrder.Clear();
 			Time.timeScale = 1f;
+			Time.s_Step = 1f / 30f;
 			Time.time = Time.realtimeSinceStartup = Time.deltaTime = Time.s_LevelLoadTime = 0f;
 			Time.frameCount = 0;
 			Application.loadedLevelName = null;

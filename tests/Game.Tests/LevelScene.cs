@@ -10,8 +10,13 @@ using Object = UnityEngine.Object;
 //                                        (add objects with scene.Thing/Field, set prefab fields via scene.Prefabs).
 //   LevelScene.Start("f01", extra)     - profile "Ann" (or given), register, load; the briefing is up.
 //   LevelScene.BeginLevel()            - click the briefing button, then click to start: the clock runs.
-// Default objects (defaults: true): Van (worker home, VanLev workers, first is Jill), Bush1, Bush2,
+//   scene.Field(col, row)              - the grid's Field at (-250 + 90 col, -120 + 90 row); 6 x 3 are made.
+//   scene.Thing(name, balanceId, typeof(Obstacle), col, row, frames) - a level object (frame 0 = dead, to do).
+// Default objects (defaults: true): Van (worker home, VanLev workers, first is Jill "worker1"), Bush1, Bush2,
 // WoodStand1 with its resource woodRes1, Tree1 (needs 2 workers), Gate1 (cantOpen), Bush3 on an island field.
+// Prefabs by name: resFrame, goalMenu, goal, clock, costTooltip, choiceMenu, choiceButton, briefingMenu,
+// summaryMenu, storyMenu, ingameSubtitles, menuButton, pauseMenu, confirmMenu, tutorial, bonusMenu (buttons
+// bonus_<name>), ingameTrophy, resourceImage, chainTick, workerJill, worker, fx*; the instances are "<name>(Clone)".
 public class LevelScene
 {
 	public const int GuiLayer = 8;

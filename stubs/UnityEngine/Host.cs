@@ -143,6 +143,7 @@ namespace UnityEngine
 			Scenes.Clear();
 			s_SceneOrder.Clear();
 			Time.timeScale = 1f;
+			Time.s_Step = 1f / 30f;
 			Time.time = Time.realtimeSinceStartup = Time.deltaTime = Time.s_LevelLoadTime = 0f;
 			Time.frameCount = 0;
 			Application.loadedLevelName = null;
@@ -190,14 +191,14 @@ namespace UnityEngine
 
 		public static void KeyUp(KeyCode key) { Input.s_KeysUp.Add(key); Frame(); }
 
-		// Types into the touch keyboard opened last; done closes it.
+		// Types into the touch keyboard opened last (a frame), then done closes it (another frame), as a device does.
 		public static bool Type(string text, bool done)
 		{
 			TouchScreenKeyboard kb = TouchScreenKeyboard.s_Last;
 			if (kb == null || !kb.active) return false;
 			kb.text = text;
-			if (done) { kb.done = true; kb.active = false; }
 			Frame();
+			if (done) { kb.done = true; kb.active = false; Frame(); }
 			return true;
 		}
 
@@ -245,6 +246,25 @@ namespace UnityEngine
 			}
 			Input.s_MouseUp[0] = true;
 			Input.s_Touches[0] = new Touch { position = to, phase = TouchPhase.Ended };
+			Frame();
+		}
+
+		// Two fingers move from a0, b0 to a1, b1 over a few frames (a pinch), then lift.
+		public static void Pinch(Vector3 a0, Vector3 b0, Vector3 a1, Vector3 b1, int frames)
+		{
+			Input.s_Touches.Clear();
+			Input.s_Touches.Add(new Touch { position = a0, phase = TouchPhase.Began });
+			Input.s_Touches.Add(new Touch { position = b0, phase = TouchPhase.Began });
+			Frame();
+			for (int i = 1; i <= frames; i++)
+			{
+				Vector2 a = Vector3.Lerp(a0, a1, (float)i / frames), b = Vector3.Lerp(b0, b1, (float)i / frames);
+				Input.s_Touches[0] = new Touch { position = a, deltaPosition = a - Input.s_Touches[0].position, deltaTime = Time.s_Step, phase = TouchPhase.Moved };
+				Input.s_Touches[1] = new Touch { position = b, deltaPosition = b - Input.s_Touches[1].position, deltaTime = Time.s_Step, phase = TouchPhase.Moved };
+				Frame();
+			}
+			Input.s_Touches[0] = new Touch { position = a1, phase = TouchPhase.Ended };
+			Input.s_Touches[1] = new Touch { position = b1, phase = TouchPhase.Ended };
 			Frame();
 		}
 

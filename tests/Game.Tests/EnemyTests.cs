@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// Job 7's enemies (crows, ghosts, burglars): a spawner with its dynamic fields and a creature prefab that is
+// both the creature (ObstacleCreature) and the object workers are sent to (its ObstacleCreatureFake).
+public class EnemyTests : GameTest
+{
+	static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+	static SaveData Profile { get { return Singleton<SaveManager>.Instance.ProfileData; } }
+
+	static void Play(string level, Action<LevelScene> extra)
+	{
+		LevelScene.Start(level, extra);
+		LevelScene.BeginLevel();
+	}
+
+	static void Fields(GameObject go, params string[] pairs)
+	{
+		DynamicFields f = go.AddComponent<DynamicFields>();
+		for (int i = 0; i < pairs.Length; i += 2) f.AddField(new DynamicFields.Field(pairs[i], pairs[i + 1]));
+	}
+
+	// An enemy prefab: its fake obstacle (level object balanceId, turned "<id>Evil" when it attacks) before the
+	// creature, whose Awake reads the fake's field; the animations it plays.
+	static GameObject Enemy(LevelScene s, string name, string balanceId, string creatureId, Type fake, Type creature, params string[] anims)
+	{
+		GameObject go = LevelScene.Obj(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(FrameAssist), typeof(LevelObject), typeof(Creature), fake, creature, typeof(BoxCollider2D));
+		go.GetComponent<FrameAssist>().Frames = new[] { new Sprite { name = name + "0" }, new Sprite { name = name + "1" } };
+		go.GetComponent<LevelObject>().BalanceID = balanceId;
+		Creature data = go.GetComponent<Creature>();
+		data.BalanceID = creatureId;
+		data.Animations = new List<CreatureAnimation>();
+		foreach (string anim in anims) data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = name + "_" + anim }));
+		return Host.Prefab(go);
+	}
+
+	static GameObject Spawner(LevelScene s, string name, Type kind, int col, int row, params string[] fields)
+	{
+		GameObject go = LevelScene.Obj(name, null, typeof(SpriteRenderer), kind);
+		go.transform.position = s.Field(col, row).transform.position;
+		Fields(go, fields);
+		return go;
+	}
+
+	// A crow (spawnchance 100, one at a time, after 1 s) flies to the nearest collectable seed pile tagged
+	// Stealable and sits on it 10-15 s, then takes it away; a worker sent to the crow first chases it off.
+	static void CrowScene(LevelScene s)
+	{
+		GameObject crow = Enemy(s, "crow", "Crow", "crow", typeof(CrowFake), typeof(Crow), "Idle", "Fly", "Run");
+		GameObject spawner = Spawner(s, "crowSpawner", typeof(CrowSpawner), 5, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
+		spawner.GetComponent<CrowSpawner>().m_SpawnCrowPrefab = crow;
+		s.Thing("seedRes1", "seedResStandTwo", typeof(Obstacle), 3, -1).tag = "Stealable";
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ACrowStealsASeedPileUnlessAWorkerChasesItOff(bool chase)
+	{
+		Play("f06", CrowScene);
+		Obstacle seeds = Get<Obstacle>("seedRes1");
+		Crow crow = UnityEngine.Object.FindObjectOfType<Crow>();
+		Assert.True(Host.RunUntil(() => crow.IsInvoking("StealAction"), 10f));   // landed on the pile
+		Assert.True(seeds.IsBeingStolen);
+		if (chase) Host.ClickObject(crow.gameObject);
+		Assert.True(Host.RunUntil(() => !crow.IsAlive, 20f));   // flown off
+		Assert.Equal(chase, seeds.isDead());   // still there to collect, or taken
+		Assert.Equal(chase ? 1 : 0, Profile.TrophyCrowCount);
+	}
+}

@@ -69,4 +69,52 @@ public class EnemyTests : GameTest
 		Assert.Equal(chase, seeds.isDead());   // still there to collect, or taken
 		Assert.Equal(chase ? 1 : 0, Profile.TrophyCrowCount);
 	}
+
+	// A player creature prefab of kind T (as LevelScene's worker).
+	static GameObject Hunter(string name, string creatureId, Type kind)
+	{
+		GameObject go = LevelScene.Obj(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), kind);
+		Creature data = go.GetComponent<Creature>();
+		data.BalanceID = creatureId;
+		data.Animations = new List<CreatureAnimation>();
+		foreach (string anim in new[] { "Run", "Carry", "General", "Work", "Catch" })
+			data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = name + "_" + anim }));
+		Worker w = go.GetComponent<Worker>();
+		w.IsPlayerCreature = true;
+		w.m_CarryIcon = LevelScene.Obj("carryIcon", go.transform, typeof(SpriteRenderer), typeof(FrameAssist));
+		return Host.Prefab(go);
+	}
+
+	// Ghosts come once a ghost hunter is about (GhostStand built) and the path is clear (BushG, whose
+	// callghostspawner names the spawner, cleared). A ghost scares the workers (scared mode) until a hunter
+	// sent to it lays it.
+	static void GhostScene(LevelScene s)
+	{
+		GameObject spawner = Spawner(s, "ghostSpawner", typeof(GhostSpawner), 5, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
+		spawner.AddComponent<HomeObject>();
+		spawner.GetComponent<GhostSpawner>().m_SpawnPrefab = Enemy(s, "ghost", "Ghost", "ghost", typeof(ObstacleCreatureFake), typeof(Ghost), "General", "Run");
+		GameObject stand = s.Thing("GhostStand1", "GhostStand", typeof(Ghoststand), 1, 1);
+		stand.AddComponent<HomeObject>();
+		stand.GetComponent<Ghoststand>().m_BuildIcon = LevelScene.Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
+		stand.GetComponent<Ghoststand>().m_spawnPrefab = Hunter("ghosthunter", "ghosthunter", typeof(Ghosthunter));
+		Fields(s.Thing("BushG", "Bush", typeof(Obstacle), 2, 0), "callghostspawner", "ghostSpawner");
+	}
+
+	[Fact]
+	public void AGhostScaresTheWorkersUntilAHunterLaysIt()
+	{
+		Play("f06", GhostScene);
+		Host.ClickObject(GameObject.Find("GhostStand1"));
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<Ghosthunter>() != null, 15f));
+		Host.Run(1f);
+		Assert.True(Host.RunUntil(() => !Get<Worker>("worker1").Busy, 15f));
+		Host.ClickObject(GameObject.Find("BushG"));
+		Assert.True(Host.RunUntil(() => GameWorld.Instance.IsScaredMode, 15f));
+		Ghost ghost = UnityEngine.Object.FindObjectOfType<Ghost>();
+		Assert.True(ghost.IsAlive);
+		Host.ClickObject(ghost.gameObject);
+		Assert.True(Host.RunUntil(() => !GameWorld.Instance.IsScaredMode, 20f));
+		Assert.False(ghost.IsAlive);
+		Assert.Equal(1, Profile.TrophyGhostCount);
+	}
 }

@@ -52,4 +52,48 @@ public class SpecialObjectTests : GameTest
 		Host.Run(2.1f);
 		Assert.True(altar.isDead());   // ready to pray again
 	}
+
+	static int[] Stock() { return new[] { Res.GetResource(ResourceType.Tool), Res.GetResource(ResourceType.Seed), Res.GetResource(ResourceType.Wood) }; }
+
+	// The exchange outpost is built (wood 3), then trades by its tradeio field: 1 tool for 2 wood, again and again.
+	[Fact]
+	public void TheTraderIsBuiltThenTradesByItsTradeio()
+	{
+		Play("f06", s =>
+		{
+			GameObject trader = s.Thing("ExchangeOutpost1", "ExchangeOutpost", typeof(Trader), 1, 1);
+			Fields(trader, "tradeio", "tool -1 wood 2");
+			trader.GetComponent<Trader>().m_BuildIcon = LevelScene.Obj("buildIcon", trader.transform, typeof(SpriteRenderer));
+		});
+		Trader outpost = Get<Trader>("ExchangeOutpost1");
+		Assert.Equal(new[] { 3, 2, 4 }, Stock());   // f06: tool, seed, wood
+		Host.ClickObject(outpost.gameObject);
+		Assert.True(Host.RunUntil(() => Jill().IsAtHome && !Jill().Busy && Stock()[2] == 1, 15f));   // built
+		Assert.True(outpost.isDead());
+		for (int trade = 1; trade <= 2; trade++)
+		{
+			Host.ClickObject(outpost.gameObject);
+			Assert.True(Host.RunUntil(() => Jill().IsAtHome && !Jill().Busy && Stock()[2] == 1 + 2 * trade, 15f));
+			Assert.Equal(new[] { 3 - trade, 2, 1 + 2 * trade }, Stock());
+		}
+		Assert.Equal(2, Singleton<SaveManager>.Instance.ProfileData.TrophyTrader);
+	}
+
+	// A worker bringing a load goes to a built storage nearer than home and hands it in there.
+	[Fact]
+	public void AWorkerBringsItsLoadToTheNearerStorage()
+	{
+		Play("f06", s =>
+		{
+			GameObject storage = s.Thing("StorageStand1", "StorageStand", typeof(Storage), 5, 0);
+			storage.GetComponent<Storage>().m_BuildIcon = LevelScene.Obj("buildIcon", storage.transform, typeof(SpriteRenderer));
+			storage.GetComponent<FrameAssist>().Frame = 1;
+			s.Thing("BushS", "Bush", typeof(Obstacle), 5, -1);
+		});
+		int wood = Res.GetResource(ResourceType.Wood);
+		Host.ClickObject(GameObject.Find("BushS"));
+		Assert.True(Host.RunUntil(() => Res.GetResource(ResourceType.Wood) == wood + 2, 20f));
+		Assert.InRange(Vector3.Distance(Jill().transform.position, GameObject.Find("StorageStand1").transform.position), 0f, 60f);
+		Assert.False(Jill().IsAtHome);
+	}
 }

@@ -16,7 +16,7 @@ public class EnemyTests : GameTest
 		LevelScene.BeginLevel();
 	}
 
-	static void Fields(GameObject go, params string[] pairs)
+	internal static void Fields(GameObject go, params string[] pairs)
 	{
 		DynamicFields f = go.AddComponent<DynamicFields>();
 		for (int i = 0; i < pairs.Length; i += 2) f.AddField(new DynamicFields.Field(pairs[i], pairs[i + 1]));
@@ -70,18 +70,20 @@ public class EnemyTests : GameTest
 		Assert.Equal(chase ? 1 : 0, Profile.TrophyCrowCount);
 	}
 
-	// A player creature prefab of kind T (as LevelScene's worker).
-	static GameObject Hunter(string name, string creatureId, Type kind)
+	// A player creature prefab of the kind given (as LevelScene's worker).
+	internal static GameObject Hunter(string name, string creatureId, Type kind)
 	{
 		GameObject go = LevelScene.Obj(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), kind);
 		Creature data = go.GetComponent<Creature>();
 		data.BalanceID = creatureId;
 		data.Animations = new List<CreatureAnimation>();
-		foreach (string anim in new[] { "Run", "Carry", "General", "Work", "Catch" })
+		foreach (string anim in new[] { "Run", "Carry", "General", "Work", "Catch", "Water" })
 			data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = name + "_" + anim }));
-		Worker w = go.GetComponent<Worker>();
+		CreatureBase w = go.GetComponent<CreatureBase>();
 		w.IsPlayerCreature = true;
 		w.m_CarryIcon = LevelScene.Obj("carryIcon", go.transform, typeof(SpriteRenderer), typeof(FrameAssist));
+		w.m_CarryIcon.GetComponent<FrameAssist>().Frames = new Sprite[8];
+		for (int i = 0; i < 8; i++) w.m_CarryIcon.GetComponent<FrameAssist>().Frames[i] = new Sprite { name = "carry" + i };
 		return Host.Prefab(go);
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -15,12 +16,7 @@ public class SpecialObjectTests : GameTest
 		LevelScene.BeginLevel();
 	}
 
-	// A level object's dynamic fields (the level editor's key/value rows).
-	static void Fields(GameObject go, params string[] pairs)
-	{
-		DynamicFields f = go.AddComponent<DynamicFields>();
-		for (int i = 0; i < pairs.Length; i += 2) f.AddField(new DynamicFields.Field(pairs[i], pairs[i + 1]));
-	}
+	static void Fields(GameObject go, params string[] pairs) { EnemyTests.Fields(go, pairs); }
 
 	// Issue 5: a built chapel (frame 1) asks praycosts "wood 2 2 time 3 3" (sum 5): the prayer takes 2 wood from
 	// the Wood slot and 3 s from the clock (the Time slot), then the chapel rests praytimeout (2 s); a prayer
@@ -95,5 +91,43 @@ public class SpecialObjectTests : GameTest
 		Assert.True(Host.RunUntil(() => Res.GetResource(ResourceType.Wood) == wood + 2, 20f));
 		Assert.InRange(Vector3.Distance(Jill().transform.position, GameObject.Find("StorageStand1").transform.position), 0f, 60f);
 		Assert.False(Jill().IsAtHome);
+	}
+
+	// f05 (water): the water stand, once built, houses a waterguy who fills up at it (WaterSpawner, 2-4 s);
+	// a potted plant (PotPlant, tagged water) planted by the worker turns PotPlantWater and asks 1 water,
+	// which the waterguy brings; then it grows (frame 1 + 4).
+	static GameObject WaterStand(LevelScene s, int col, int row)
+	{
+		GameObject stand = s.Thing("WaterStand1", "WaterStand", typeof(Waterstand), col, row, 5);
+		GameObject head = Host.Prefab(LevelScene.Obj("head", null, typeof(SpriteRenderer)));
+		stand.AddComponent<HomeObject>().m_HeadPrefabs = new List<HomeHead> { new HomeHead("waterguy", head) };
+		stand.AddComponent<WaterSpawner>().Dummies = new List<GameObject> { LevelScene.Obj("dummy", stand.transform) };
+		Waterstand w = stand.GetComponent<Waterstand>();
+		w.m_BuildIcon = LevelScene.Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
+		w.m_UpgradeIcon = LevelScene.Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
+		w.m_spawnPrefab = EnemyTests.Hunter("waterguy", "waterguy", typeof(Waterguy));
+		return stand;
+	}
+
+	[Fact]
+	public void AWaterguyFromTheBuiltWaterStandWatersAPottedPlant()
+	{
+		Play("f05", s =>
+		{
+			WaterStand(s, 1, 1);
+			s.Thing("PotPlant1", "PotPlant", typeof(Plant), 0, -1, 6);
+		});
+		Plant pot = Get<Plant>("PotPlant1");
+		Host.ClickObject(GameObject.Find("WaterStand1"));
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<Waterguy>() != null, 15f));
+		Waterguy waterguy = UnityEngine.Object.FindObjectOfType<Waterguy>();
+		Assert.True(Host.RunUntil(() => waterguy.GetWater() == 1, 10f));
+		Host.ClickObject(pot.gameObject);
+		Assert.True(Host.RunUntil(() => pot.ObjectLevelObject.BalanceID == "PotPlantWater", 15f));
+		Assert.Equal(1, pot.GetComponent<FrameAssist>().Frame);
+		Assert.Equal(1, pot.getRemainingWaterCost());
+		Host.ClickObject(pot.gameObject);
+		Assert.True(Host.RunUntil(() => pot.GetComponent<FrameAssist>().Frame == 5, 15f));
+		Assert.Equal(0, pot.getRemainingWaterCost());
 	}
 }

@@ -130,4 +130,25 @@ public class SpecialObjectTests : GameTest
 		Assert.True(Host.RunUntil(() => pot.GetComponent<FrameAssist>().Frame == 5, 15f));
 		Assert.Equal(0, pot.getRemainingWaterCost());
 	}
+
+	// A waterguy left without water after a job refills at the nearest built pump, if it is nearer than home.
+	[Fact]
+	public void AnEmptyWaterguyRefillsAtTheNearerPump()
+	{
+		Play("f05", s =>
+		{
+			WaterStand(s, 1, 1).GetComponent<FrameAssist>().Frame = 1;
+			s.Thing("PotPlantWater1", "PotPlantWater", typeof(Plant), 4, -1);
+			GameObject pump = s.Thing("Pump1", "Pump", typeof(Pump), 5, -1);
+			pump.AddComponent<WaterSpawner>().Dummies = new List<GameObject> { LevelScene.Obj("dummy", pump.transform) };
+			pump.GetComponent<Pump>().m_BuildIcon = LevelScene.Obj("buildIcon", pump.transform, typeof(SpriteRenderer));
+			pump.GetComponent<FrameAssist>().Frame = 1;
+		});
+		Waterguy waterguy = UnityEngine.Object.FindObjectOfType<Waterguy>();
+		Assert.True(Host.RunUntil(() => waterguy.GetWater() == 1, 10f));   // filled at the stand
+		Host.ClickObject(GameObject.Find("PotPlantWater1"));
+		Assert.True(Host.RunUntil(() => waterguy.GetWater() == 0, 15f));
+		Assert.True(Host.RunUntil(() => waterguy.GetWater() == 1, 15f));
+		Assert.InRange(Vector3.Distance(waterguy.transform.position, GameObject.Find("Pump1").transform.position), 0f, 60f);
+	}
 }

@@ -151,4 +151,62 @@ public class SpecialObjectTests : GameTest
 		Assert.True(Host.RunUntil(() => waterguy.GetWater() == 1, 15f));
 		Assert.InRange(Vector3.Distance(waterguy.transform.position, GameObject.Find("Pump1").transform.position), 0f, 60f);
 	}
+
+	// f04 is in explore mode: the van stays hidden, the worker has no home and banks what it gains on the
+	// spot; a puzzle statue (StatueMine) toggles the gates of its exploraswitchgates field each time it is
+	// worked, and is ready again while the puzzle is unsolved.
+	[Fact]
+	public void ExploreModeBanksOnTheSpotAndAStatueTogglesItsGate()
+	{
+		GameObject van = null;
+		Play("f04", s =>
+		{
+			van = GameObject.Find("Van");
+			Fields(s.Thing("StatueMine1", "StatueMine", typeof(Obstacle), 1, -1), "exploraswitchgates", "GateX", "exploramakereachable", "GateX");
+			Fields(s.Thing("GateX", "Gate", typeof(Obstacle), 3, -1), "explorablocklist", "BushX");
+			s.Thing("BushX", "Bush", typeof(Obstacle), 4, -1);
+		});
+		Assert.False(van.activeSelf);
+		int wood = Res.GetResource(ResourceType.Wood);
+		Host.ClickObject(GameObject.Find("Bush1"));
+		Assert.True(Host.RunUntil(() => Res.GetResource(ResourceType.Wood) == wood + 2, 15f));
+		Assert.InRange(Vector3.Distance(Jill().transform.position, GameObject.Find("Bush1").transform.position), 0f, 100f);
+
+		Obstacle statue = Get<Obstacle>("StatueMine1"), gate = Get<Obstacle>("GateX");
+		foreach (bool open in new[] { true, false })
+		{
+			Assert.True(Host.RunUntil(() => !Jill().Busy, 10f));
+			Host.ClickObject(statue.gameObject);
+			Assert.True(Host.RunUntil(() => gate.isDead() != open, 15f));
+			Assert.True(statue.isDead());
+		}
+		Assert.Equal(2, GameWorld.Instance.ExploraModeTrophyPuzzleCounter);
+	}
+
+	// h06 is in thief mode: once the worker has disarmed all five AntiAlarms, the HQ gate ("Gate") opens and
+	// counts for the goal "open GateHQ 1", which with "disarm AntiAlarm 5" wins the level; never caught by a
+	// guard, the thief earns the gold trophyRealInfiltrateH06.
+	[Fact]
+	public void ThiefModeOpensTheGateOnceAllAlarmsAreOff()
+	{
+		GameObject van = null;
+		Play("h06", s =>
+		{
+			van = GameObject.Find("Van");
+			for (int i = 1; i <= 5; i++) LevelScene.Obj("light", s.Thing("AntiAlarm" + i, "AntiAlarm", typeof(Obstacle), i - 1, -1).transform, typeof(SpriteRenderer));
+			s.Thing("Gate", "Gate", typeof(Obstacle), 5, -1);
+		});
+		Assert.False(van.activeSelf);
+		Obstacle gate = Get<Obstacle>("Gate");
+		for (int i = 1; i <= 5; i++)
+		{
+			Assert.True(gate.isDead());   // closed
+			Obstacle alarm = Get<Obstacle>("AntiAlarm" + i);
+			Host.ClickObject(alarm.gameObject);
+			Assert.True(Host.RunUntil(() => !alarm.isDead(), 15f));
+		}
+		Assert.False(gate.isDead());
+		Assert.True(Host.RunUntil(() => GameWorld.Instance.IsLevelFinished, 5f));
+		Assert.Equal(3, Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealInfiltrateH06"));
+	}
 }

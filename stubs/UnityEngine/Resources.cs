@@ -20,11 +20,8 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
 
-		// Setting: UNITY_RESOURCES_PATH; by default the Resources folder beside the built game.
-		internal static string Root
-		{
-			get { return Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
-		}
+		// The Resources folder beside the built game.
+		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		static string FindFile(string path)
 		{

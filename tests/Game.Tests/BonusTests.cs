@@ -126,7 +126,7 @@ public class BonusTests : GameTest
 		}
 	}
 
-	static void Plant(int n, int level)
+	internal static void Plant(int n, int level)
 	{
 		Plant plant = GameObject.Find("BedPlant" + n).GetComponent<Plant>();
 		Host.ClickObject(plant.gameObject);

@@ -243,4 +243,28 @@ public class SpecialObjectTests : GameTest
 		Host.ClickObject(bush.gameObject);
 		Assert.True(Host.RunUntil(() => (paddled |= Jill().InBoat != null) && !bush.isDead(), 20f));
 	}
+
+	// f02 offers beds of 2 kinds ("Bed 2"): a bed is planted by a choice from the ChoiceMenu (1 seed); once
+	// grown it can be changed to the other kind for nothing, its own kind's button being disabled.
+	[Fact]
+	public void APlantIsChosenInTheChoiceMenuThenChangedForFree()
+	{
+		Play("f02", s => s.Thing("BedPlant1", "BedPlant", typeof(Plant), 0, -1, 3));
+		Plant bed = Get<Plant>("BedPlant1");
+		int seeds = Res.GetResource(ResourceType.Seed);
+		BonusTests.Plant(1, 1);
+		Assert.Equal("BedPlant1", bed.PlantType);
+		Assert.Equal(seeds - 1, Res.GetResource(ResourceType.Seed));
+		Assert.True(bed.CanChangeType && bed.isDead());
+
+		Host.ClickObject(bed.gameObject);
+		Host.Run(0.2f);
+		ChoiceMenuBtn[] buttons = Array.FindAll(UnityEngine.Object.FindObjectsOfType<ChoiceMenuBtn>(), b => b.collider2D.enabled);
+		Array.Sort(buttons, (a, b) => a.ChoiceLevel - b.ChoiceLevel);
+		Assert.Equal(new[] { false, true }, Array.ConvertAll(buttons, b => b.Clickable));
+		Host.ClickObject(buttons[1].gameObject);
+		Assert.True(Host.RunUntil(() => bed.PlantType == "BedPlant2", 15f));
+		Assert.Equal(seeds - 1, Res.GetResource(ResourceType.Seed));
+		Assert.Equal(2, bed.GetComponent<FrameAssist>().Frame);
+	}
 }

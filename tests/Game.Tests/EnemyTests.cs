@@ -24,7 +24,7 @@ public class EnemyTests : GameTest
 
 	// An enemy prefab: its fake obstacle (level object balanceId, turned "<id>Evil" when it attacks) before the
 	// creature, whose Awake reads the fake's field; the animations it plays.
-	static GameObject Enemy(LevelScene s, string name, string balanceId, string creatureId, Type fake, Type creature, params string[] anims)
+	static GameObject Enemy(string name, string balanceId, string creatureId, Type fake, Type creature, params string[] anims)
 	{
 		GameObject go = LevelScene.Obj(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(FrameAssist), typeof(LevelObject), typeof(Creature), fake, creature, typeof(BoxCollider2D));
 		go.GetComponent<FrameAssist>().Frames = new[] { new Sprite { name = name + "0" }, new Sprite { name = name + "1" } };
@@ -48,7 +48,7 @@ public class EnemyTests : GameTest
 	// Stealable and sits on it 10-15 s, then takes it away; a worker sent to the crow first chases it off.
 	static void CrowScene(LevelScene s)
 	{
-		GameObject crow = Enemy(s, "crow", "Crow", "crow", typeof(CrowFake), typeof(Crow), "Idle", "Fly", "Run");
+		GameObject crow = Enemy("crow", "Crow", "crow", typeof(CrowFake), typeof(Crow), "Idle", "Fly", "Run");
 		GameObject spawner = Spawner(s, "crowSpawner", typeof(CrowSpawner), 5, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
 		spawner.GetComponent<CrowSpawner>().m_SpawnCrowPrefab = crow;
 		s.Thing("seedRes1", "seedResStandTwo", typeof(Obstacle), 3, -1).tag = "Stealable";
@@ -94,7 +94,7 @@ public class EnemyTests : GameTest
 	{
 		GameObject spawner = Spawner(s, "ghostSpawner", typeof(GhostSpawner), 5, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
 		spawner.AddComponent<HomeObject>();
-		spawner.GetComponent<GhostSpawner>().m_SpawnPrefab = Enemy(s, "ghost", "Ghost", "ghost", typeof(ObstacleCreatureFake), typeof(Ghost), "General", "Run");
+		spawner.GetComponent<GhostSpawner>().m_SpawnPrefab = Enemy("ghost", "Ghost", "ghost", typeof(ObstacleCreatureFake), typeof(Ghost), "General", "Run");
 		GameObject stand = s.Thing("GhostStand1", "GhostStand", typeof(Ghoststand), 1, 1);
 		stand.AddComponent<HomeObject>();
 		stand.GetComponent<Ghoststand>().m_BuildIcon = LevelScene.Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
@@ -127,7 +127,7 @@ public class EnemyTests : GameTest
 	{
 		GameObject spawner = Spawner(s, "burglarSpawner", typeof(BurglarSpawner), 5, 1, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
 		spawner.AddComponent<HomeObject>();
-		spawner.GetComponent<BurglarSpawner>().m_SpawnPrefab = Enemy(s, "burglar", "Burglar", "burglar", typeof(ObstacleCreatureFake), typeof(Burglar), "General", "Run", "Carry", "Escape");
+		spawner.GetComponent<BurglarSpawner>().m_SpawnPrefab = Enemy("burglar", "Burglar", "burglar", typeof(ObstacleCreatureFake), typeof(Burglar), "General", "Run", "Carry", "Escape");
 		GameObject stand = s.Thing("SecurityStand1", "SecurityStand", typeof(Securitystand), 1, 1);
 		stand.AddComponent<HomeObject>();
 		stand.GetComponent<FrameAssist>().Frame = 1;

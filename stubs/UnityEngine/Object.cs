@@ -46,7 +46,7 @@ namespace UnityEngine
 			var found = new List<Object>();
 			foreach (GameObject go in World.Scene())
 			{
-				if (!go || go.m_Asset || !go.activeInHierarchy) continue;   // prefabs and assets are not in the scene
+				if (!go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) found.Add(go);
 				foreach (Component c in go.m_Components)
 					if (c && type.IsInstanceOfType(c)) found.Add(c);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -66,7 +67,10 @@ public class BootTests : GameTest
 	[Fact]
 	public void CreatingAProfileSavesItAndGreetsThePlayer()
 	{
+		// The analytics session and the promotion request start once a run of the program, at the first greeting.
+		typeof(MainMenu).GetField("s_SignShown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		BootToMainMenu();
+		Assert.False(Singleton<Flurry>.Instance.SessionStarted);
 		Click("playerCreateBox");
 		Type("Ann!");   // '!' is not an allowed character
 		Assert.Equal("Ann", Text("playerCreateBox"));
@@ -79,6 +83,8 @@ public class BootTests : GameTest
 		Assert.True(Singleton<SaveManager>.Instance.ProfileData.GetLevelData("f01").LevelUnlocked);
 		Assert.Contains("Ann", Text("mmWelcome"));
 		Assert.True(Find("mmStartButton").GetComponent<Collider2D>().enabled);
+		Assert.True(Singleton<Flurry>.Instance.SessionStarted);
+		Assert.Equal(1, Singleton<GameHouse>.Instance.RequestCount);
 	}
 
 	[Fact]

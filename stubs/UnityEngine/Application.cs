@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float fixedDeltaTime { get { return deltaTime; } }
 		public static float time { get; internal set; }
 		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static float realtimeSinceStartup { get; internal set; }
@@ -22,7 +21,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
 	}
 
 	public static class Application
@@ -33,9 +31,7 @@ namespace UnityEngine
 
 		public static string loadedLevelName { get; internal set; }
 		public static int loadedLevel { get; internal set; }
-		public static bool isLoadingLevel { get { return s_PendingLevel != null; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 
 		// Setting: UNITY_PERSISTENT_DATA_PATH; by default a folder under the user's home.
 		public static string persistentDataPath

@@ -50,15 +50,11 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal class Invocation { public string Method; public float At; public float Repeat = -1f; }
+		internal class Invocation { public string Method; public float At; }
 		internal readonly List<Invocation> m_Invokes = new List<Invocation>();
 		internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 
 		public void Invoke(string methodName, float time) { m_Invokes.Add(new Invocation { Method = methodName, At = Time.time + time }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			m_Invokes.Add(new Invocation { Method = methodName, At = Time.time + time, Repeat = repeatRate });
-		}
 		public void CancelInvoke() { m_Invokes.Clear(); }
 		public void CancelInvoke(string methodName) { m_Invokes.RemoveAll(i => i.Method == methodName); }
 		public bool IsInvoking(string methodName) { return m_Invokes.Any(i => i.Method == methodName); }
@@ -83,8 +79,6 @@ namespace UnityEngine
 		}
 		public void StopAllCoroutines() { foreach (Coroutine co in m_Coroutines.ToArray()) co.Stop(); }
 
-		public static void print(object message) { Debug.Log(message); }
-
 		// Runs the due invocations and resumes the coroutines whose wait is over.
 		internal void Tick()
 		{
@@ -92,7 +86,7 @@ namespace UnityEngine
 			{
 				if (!this) return;
 				if (!m_Invokes.Contains(inv)) continue;
-				if (inv.Repeat >= 0f) inv.At += Math.Max(inv.Repeat, 0.0001f); else m_Invokes.Remove(inv);
+				m_Invokes.Remove(inv);
 				World.Invoke(this, inv.Method, null, false);
 			}
 			foreach (Coroutine co in m_Coroutines.ToArray())

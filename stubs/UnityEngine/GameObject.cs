@@ -126,7 +126,6 @@ namespace UnityEngine
 			return World.Scene().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return World.Scene().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();

@@ -46,7 +46,6 @@ namespace UnityEngine
 				else if (wasActive && !gameObject.activeInHierarchy) World.OnBecameInactive(gameObject);
 			}
 		}
-		public void SetParent(Transform p) { parent = p; }
 		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
@@ -62,7 +61,6 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) { return Find(name); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
 
 		public void Translate(Vector3 translation) { position = position + translation; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }

@@ -90,8 +90,7 @@ public class BootTests : GameTest
 	[Fact]
 	public void ANameAlreadyTakenCantBeCreated()
 	{
-		Singleton<SaveManager>.Instance.AddPlayer("Ann");
-		Singleton<SaveManager>.Instance.CurrentPlayer = "Ann";
+		MenuScenes.Profile("Ann");
 		BootToMainMenu();
 		Assert.Contains("Ann", Text("mmWelcome"));
 		Click("mmChangePlayerButton");

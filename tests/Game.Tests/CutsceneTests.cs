@@ -14,7 +14,7 @@ public class CutsceneTests : GameTest
 	static float Play(string name)
 	{
 		ServiceScenes.CutsceneMenu();
-		ServiceScenes.Profile("Ann");
+		MenuScenes.Profile("Ann");
 		CutsceneMenu.PlayCutscene(name);
 		Host.Frame();
 		Assert.Equal("loadingMenu", Application.loadedLevelName);

@@ -15,7 +15,7 @@ public class DebugMenuTests : GameTest
 	[Fact]
 	public void GoldProfileDebugButtonsAddResourcesSetTimeSaveLoadAndChangeLevel()
 	{
-		ServiceScenes.LoadingMenu();
+		Host.Scenes["loadingMenu"] = BootScenes.Loading;
 		LevelScene.Start("f01", null, "Gold");
 		LevelScene.BeginLevel();
 		Assert.NotNull(Object.FindObjectOfType<DebugMenu>());

@@ -65,8 +65,8 @@ public class LevelScene
 	// placeholders; a TextMesh gets its MeshRenderer.
 	public static GameObject Obj(string name, Transform parent, params Type[] comps)
 	{
-		var go = new GameObject(name);
-		if (parent != null) { go.transform.parent = parent; go.transform.localPosition = Vector3.zero; go.layer = parent.gameObject.layer; }
+		GameObject go = BootScenes.Obj(name, parent, 0f, 0f);
+		if (parent != null) go.layer = parent.gameObject.layer;
 		foreach (Type t in comps)
 		{
 			Component c = go.GetComponent(t) ?? go.AddComponent(t);

@@ -12,9 +12,7 @@ public class MainMenuTests : GameTest
 	// The main menu of the player, with a profile "Ann" (level states and scenes after it load empty).
 	SaveManager MainMenuWithAnn()
 	{
-		SaveManager save = Singleton<SaveManager>.Instance;
-		save.AddPlayer("Ann");
-		save.CurrentPlayer = "Ann";
+		MenuScenes.Profile("Ann");
 		BootScenes.Register();
 		Host.LoadScene("mainMenu");
 		Host.Run(1f);

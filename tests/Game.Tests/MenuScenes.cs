@@ -1,55 +1,15 @@
 using System;
 using UnityEngine;
+using static BootScenes;
 
-// The objects of the map, loading, villa and trophy scenes, named as their scripts look them up.
+// The objects of the map, villa and trophy scenes (loadingMenu is BootScenes'), named as their scripts look them up.
 // Screen 1024x768 with a GUI camera of orthographicSize 384: one world unit is one pixel, (0,0) mid-screen.
 public static class MenuScenes
 {
-	public static GameObject Obj(string name, Transform parent, params Type[] comps)
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent;
-		foreach (Type t in comps) go.AddComponent(t);
-		return go;
-	}
+	static GameObject Sprite(string name, Transform parent) { return Obj(name, parent, 0f, 0f, typeof(SpriteRenderer)); }
 
-	public static GameObject At(this GameObject go, float x, float y)
-	{
-		go.transform.localPosition = new Vector3(x, y, 0f);
-		return go;
-	}
-
-	public static GameObject Sprite(string name, Transform parent)
-	{
-		GameObject go = Obj(name, parent, typeof(SpriteRenderer));
-		go.GetComponent<SpriteRenderer>().sprite = new Sprite();
-		return go;
-	}
-
-	public static TextMesh Text(string name, Transform parent)
-	{
-		return Obj(name, parent, typeof(MeshRenderer), typeof(TextMesh)).GetComponent<TextMesh>();
-	}
-
-	// A menu button: sprite, an 80x40 polygon collider, GuiBehavior and a child label.
-	public static GameObject Button(string name, Transform parent, float x, float y, params Type[] more)
-	{
-		GameObject go = Sprite(name, parent).At(x, y);
-		go.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-40f, -20f), new Vector2(40f, -20f), new Vector2(40f, 20f), new Vector2(-40f, 20f) };
-		foreach (Type t in more) go.AddComponent(t);
-		go.AddComponent<GuiBehavior>();
-		Text("label", go.transform);
-		return go;
-	}
-
-	public static void GuiCamera()
-	{
-		GameObject cam = Obj("guiCamera", null, typeof(Camera));
-		cam.tag = "MainCamera";
-		cam.transform.position = new Vector3(0f, 0f, -10f);
-		cam.GetComponent<Camera>().orthographicSize = 384f;
-		cam.AddComponent<SortedRaycast>().LayerIdToSortOrder = new int[32];
-	}
+	// A menu button: an 80x40 polygon collider.
+	static GameObject Btn(string name, Transform parent, float x, float y) { return Button(name, parent, x, y, true, 80f, 40f, typeof(GuiBehavior)); }
 
 	public static SaveData Profile(string name)
 	{
@@ -68,25 +28,25 @@ public static class MenuScenes
 	public static void Register(params string[] levels)
 	{
 		Host.Scenes["levelMenu"] = LevelMenuScene;
-		Host.Scenes["loadingMenu"] = LoadingScene;
+		Host.Scenes["loadingMenu"] = Loading;
 		Host.Scenes["villaMenu"] = VillaScene;
 		Host.Scenes["trophyMenu"] = TrophyScene;
-		Host.Scenes["mainMenu"] = () => Obj("mainMenuMarker", null);
-		foreach (string id in levels) { string l = id; Host.Scenes[l] = () => Obj(l + "Marker", null); }
+		Host.Scenes["mainMenu"] = () => new GameObject("mainMenuMarker");
+		foreach (string id in levels) { string l = id; Host.Scenes[l] = () => new GameObject(l + "Marker"); }
 	}
 
 	static GameObject ConfirmPrefab()
 	{
-		GameObject root = Obj("confirmMenu", null, typeof(ConfirmMenu));
-		Button("confirmYes", root.transform, -100f, -150f);
-		Button("confirmNo", root.transform, 100f, -150f);
-		Text("confirmText", root.transform);
+		GameObject root = Obj("confirmMenu", null, 0f, 0f, typeof(ConfirmMenu));
+		Btn("confirmYes", root.transform, -100f, -150f);
+		Btn("confirmNo", root.transform, 100f, -150f);
+		Text("confirmText", root.transform, 0f, 0f);
 		return Host.Prefab(root);
 	}
 
 	public static void LevelMenuScene()
 	{
-		GuiCamera();
+		GuiCamera(true);
 		GameObject reward = Sprite("levelReward", null);
 		reward.AddComponent<FrameAssist>().Frames = new[] { new Sprite(), new Sprite(), new Sprite() };
 		reward.AddComponent<LevelReward>();
@@ -94,36 +54,27 @@ public static class MenuScenes
 		Host.Prefab(reward);
 
 		// LevelInfo finds its texts in Start and LevelMenu.Start fills them, so levelInfo comes first in the scene.
-		GameObject info = Obj("levelInfo", null);
+		GameObject info = Obj("levelInfo", null, 0f, 250f);
 		info.AddComponent<LevelInfo>().m_ScoreMobileFont = new Font { material = new Material() };
-		foreach (string n in new[] { "title", "subtitle", "score" }) Text(n, info.transform);
-		GameObject root = Obj("levelMenu", null);
+		foreach (string n in new[] { "title", "subtitle", "score" }) Text(n, info.transform, 0f, 0f);
+		GameObject root = Obj("levelMenu", null, 0f, 0f);
 		info.transform.parent = root.transform;
-		info.At(0f, 250f);
 		var menu = root.AddComponent<LevelMenu>();
 		menu.m_ConfirmMenuPrefab = ConfirmPrefab();
 		menu.m_LevelRewardPrefab = reward;
-		menu.m_levelMenuButtons = Obj("levelMenuButtons", root.transform).transform;
+		menu.m_levelMenuButtons = Obj("levelMenuButtons", root.transform, 0f, 0f).transform;
 		string[] buttons = { "levelMainMenuButton", "levelPlayButton", "levelVillaButton", "levelTrophiesButton" };
-		for (int i = 0; i < buttons.Length; i++) Button(buttons[i], menu.m_levelMenuButtons, -300f + 200f * i, -300f);
-		menu.m_levelsButtons = Obj("levelButtons", root.transform).transform;
-		for (int i = 1; i <= 6; i++) Button("levelBtnf0" + i, menu.m_levelsButtons, -420f + 120f * i, 0f);
+		for (int i = 0; i < buttons.Length; i++) Btn(buttons[i], menu.m_levelMenuButtons, -300f + 200f * i, -300f);
+		menu.m_levelsButtons = Obj("levelButtons", root.transform, 0f, 0f).transform;
+		for (int i = 1; i <= 6; i++) Btn("levelBtnf0" + i, menu.m_levelsButtons, -420f + 120f * i, 0f);
 		menu.m_levelChosenFlag = Sprite("levelChosenFlag", root.transform).transform;
-	}
-
-	public static void LoadingScene()
-	{
-		GameObject root = Obj("loadingMenu", null, typeof(LoadingMenu));
-		Text("loadingText", root.transform);
-		GameObject bar = Sprite("loadingBar", root.transform);
-		bar.AddComponent<GuiProgressbar>().m_Width = 400f;
 	}
 
 	// villaUpgrades (with VillaMenu, as in mainMenu): one element per id at the origin, each with a base layer
 	// child (the id with 1 replaced by 0); the balance data says which base layers a bought upgrade hides.
 	public static GameObject VillaUpgrades(params string[] ids)
 	{
-		GameObject root = Obj("villaUpgrades", null, typeof(VillaMenu));
+		GameObject root = Obj("villaUpgrades", null, 0f, 0f, typeof(VillaMenu));
 		foreach (string id in ids)
 		{
 			GameObject el = Sprite(id, root.transform);
@@ -137,36 +88,36 @@ public static class MenuScenes
 
 	public static void VillaScene()
 	{
-		GuiCamera();
+		GuiCamera(true);
 		VillaUpgrades(VillaIds);
-		GameObject buy = Button("villaBuyButton", null, 0f, 0f, typeof(VillaUpgradeBuyButton));
+		GameObject buy = Button("villaBuyButton", null, 0f, 0f, true, 80f, 40f, typeof(VillaUpgradeBuyButton), typeof(GuiBehavior));
 		Host.Prefab(buy);
 
-		GameObject tut = Obj("tutorial", null, typeof(Tutorial));
+		GameObject tut = Obj("tutorial", null, 0f, 0f, typeof(Tutorial));
 		tut.AddComponent<BoxCollider2D>().size = new Vector2(10f, 10f);
-		Text("Text", tut.transform);
+		Text("Text", tut.transform, 0f, 0f);
 		GameObject arrow = Sprite("Arrow", tut.transform);
 		arrow.AddComponent<TutorialArrow>().m_ArrowLightTransform = Sprite("light", arrow.transform).transform;
 		Host.Prefab(tut);
 
-		GameObject root = Obj("villaGui", null);
+		GameObject root = Obj("villaGui", null, 0f, 0f);
 		var gui = root.AddComponent<VillaGui>();
 		gui.m_VillaUpgradeBuyButtonPrefab = buy;
 		gui.m_TutorialPrefab = tut;
-		GameObject summary = Obj("villaSummaryWindow", root.transform, typeof(VillaSummary)).At(-350f, 330f);
-		Text("villaPlayerMoney", summary.transform);
-		Text("villaPlayerName", summary.transform);
+		GameObject summary = Obj("villaSummaryWindow", root.transform, -350f, 330f, typeof(VillaSummary));
+		Text("villaPlayerMoney", summary.transform, 0f, 0f);
+		Text("villaPlayerName", summary.transform, 0f, 0f);
 		GameObject fix = Sprite("villaFixWindow", root.transform);
 		fix.AddComponent<VillaFixWindow>().m_FadeTime = 0.2f;
-		Button("villaIconBuy", fix.transform, 0f, -40f);
-		Button("villaIconProblem", fix.transform, 0f, 40f);
-		Text("villaUpgradeCost", fix.transform);
-		Text("villaUpgradeName", fix.transform);
-		GameObject frame = Obj("villaUpgradeFrame", fix.transform);
+		Btn("villaIconBuy", fix.transform, 0f, -40f);
+		Btn("villaIconProblem", fix.transform, 0f, 40f);
+		Text("villaUpgradeCost", fix.transform, 0f, 0f);
+		Text("villaUpgradeName", fix.transform, 0f, 0f);
+		GameObject frame = Obj("villaUpgradeFrame", fix.transform, 0f, 0f);
 		foreach (string side in new[] { "N", "E", "W", "S", "NE", "NW", "SE", "SW" }) Sprite("villaFrame" + side, frame.transform);
-		Button("villaMapButton", root.transform, -400f, -330f);
-		Button("villaStoreButton", root.transform, 400f, -330f);
-		Button("villaBackButton", root.transform, 250f, -330f);
+		Btn("villaMapButton", root.transform, -400f, -330f);
+		Btn("villaStoreButton", root.transform, 400f, -330f);
+		Btn("villaBackButton", root.transform, 250f, -330f);
 	}
 
 	// The scene's intro animation: brings the store and back buttons in again after VillaGui.ShowStoreButtons
@@ -185,20 +136,20 @@ public static class MenuScenes
 
 	public static void TrophyScene()
 	{
-		GuiCamera();
-		GameObject root = Obj("trophyMenu", null, typeof(TrophyMenu));
-		Button("trophyMapButton", root.transform, -400f, -330f);
-		Text("trophyText", root.transform);
+		GuiCamera(true);
+		GameObject root = Obj("trophyMenu", null, 0f, 0f, typeof(TrophyMenu));
+		Btn("trophyMapButton", root.transform, -400f, -330f);
+		Text("trophyText", root.transform, 0f, 0f);
 		GameObject descObj = Sprite("trophyDesc", root.transform);
 		TrophyDesc desc = descObj.AddComponent<TrophyDesc>();
 		desc.m_TitleLineLength = desc.m_WhatForLineLength = desc.m_UnlockLineLength = 200f;
 		desc.m_ProgressBg = new Sprite();
-		foreach (string n in new[] { "trophyDescTitle", "trophyDescWhatFor", "trophyDescNextUnlock" }) Text(n, descObj.transform);
-		desc.m_Bar = Obj("trophyBar", descObj.transform).transform;
+		foreach (string n in new[] { "trophyDescTitle", "trophyDescWhatFor", "trophyDescNextUnlock" }) Text(n, descObj.transform, 0f, 0f);
+		desc.m_Bar = Obj("trophyBar", descObj.transform, 0f, 0f).transform;
 		Sprite("trophyGold", desc.m_Bar);
-		Text("trophyBarText", desc.m_Bar);
-		GameObject trophies = Obj("trophies", root.transform);
+		Text("trophyBarText", desc.m_Bar, 0f, 0f);
+		GameObject trophies = Obj("trophies", root.transform, 0f, 0f);
 		for (int i = 0; i < TrophyIds.Length; i++)
-			Button(TrophyIds[i], trophies.transform, -300f + 200f * i, 200f, typeof(FrameAssist), typeof(TrophyAward));
+			Button(TrophyIds[i], trophies.transform, -300f + 200f * i, 200f, true, 80f, 40f, typeof(FrameAssist), typeof(TrophyAward), typeof(GuiBehavior));
 	}
 }

@@ -11,7 +11,7 @@ public class PaywallTests : GameTest
 	static void Open()
 	{
 		ServiceScenes.Paywall();
-		ServiceScenes.Profile("Ann");
+		MenuScenes.Profile("Ann");
 		Host.LoadScene("paywall");
 		Host.Run(0.1f);
 	}

@@ -59,7 +59,7 @@ public class SaveResumeTests : GameTest
 		// A restart of the program: an empty world, the same data folder.
 		Host.Reset();
 		LevelScene.Register("f01");
-		Host.Scenes["loadingMenu"] = MenuScenes.LoadingScene;
+		Host.Scenes["loadingMenu"] = BootScenes.Loading;
 		GameStateManager.Instance.Load();
 		Host.Frame();
 		Assert.Equal("loadingMenu", Application.loadedLevelName);

@@ -3,25 +3,20 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static BootScenes;
 using static ServiceScenes;
 
 public class ServicesTests : GameTest
 {
 	static void Near(float expected, float actual, float tolerance = 0.01f) { Assert.InRange(actual, expected - tolerance, expected + tolerance); }
 	static void Near(Vector3 expected, Vector3 actual) { Near(expected.x, actual.x); Near(expected.y, actual.y); Near(expected.z, actual.z); }
-	static GameObject Sprited(string name, Transform parent, params Type[] comps)
-	{
-		GameObject go = Obj(name, parent, new[] { typeof(SpriteRenderer) }.Concat(comps).ToArray());
-		go.GetComponent<SpriteRenderer>().sprite = Sprite(name);
-		return go;
-	}
 	static int PlayingFX(string clip) { return UnityEngine.Object.FindObjectsOfType<AudioSource>().Count(s => s.isPlaying && s.clip.name == clip); }
 
 	[Fact]
 	public void LoadingMenuShowsItsTextLoadsTheTargetAndFallsBackToTheMainMenu()
 	{
-		LoadingMenu();
-		global::LoadingMenu.LoadLevel("levelMenu");
+		Host.Scenes["loadingMenu"] = Loading;
+		LoadingMenu.LoadLevel("levelMenu");
 		Host.Frame();
 		Assert.Equal("loadingMenu", Application.loadedLevelName);
 		Assert.Equal("Loading...", GameObject.Find("loadingText").GetComponent<TextMesh>().text);
@@ -38,7 +33,7 @@ public class ServicesTests : GameTest
 		Host.Frame();
 		Assert.Equal("levelMenu", Application.loadedLevelName);
 
-		global::LoadingMenu.LoadLevel("");
+		LoadingMenu.LoadLevel("");
 		Host.Frame();
 		Host.Frame();
 		Assert.Equal("mainMenu", Application.loadedLevelName);
@@ -69,8 +64,8 @@ public class ServicesTests : GameTest
 		TextMesh a = null, b = null;
 		Host.Build(() =>
 		{
-			a = Text("a", null);
-			b = Text("b", null);
+			a = Text("a", null, 0f, 0f).GetComponent<TextMesh>();
+			b = Text("b", null, 0f, 0f).GetComponent<TextMesh>();
 			foreach (TextMesh t in new[] { a, b }) { t.fontSize = 25; t.transform.position = new Vector3(100f, 50f, 0f); }
 			a.gameObject.AddComponent<ScaleTextMesh>().m_Properties = new[] {
 				new ScaleTextMesh.Property { Language = other, FontScale = 3f },
@@ -89,8 +84,8 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void GuiResponsiveAnchorsInsideTheCameraView()
 	{
-		Host.Build(() => Camera());
-		GuiResponsive r = Sprited("badge", null).AddComponent<GuiResponsive>();
+		Host.Build(() => GuiCamera(true));
+		GuiResponsive r = Obj("badge", null, 0f, 0f, typeof(SpriteRenderer)).AddComponent<GuiResponsive>();
 		Assert.Equal(Vector3.zero, r.transform.position);
 		r.Anchor = GuiResponsive.GuiAnchor.UpperRight;   // view 1024 x 768, sprite 100 x 100 kept inside
 		Assert.Equal(new Vector3(462f, 334f, 0f), r.transform.position);
@@ -107,9 +102,9 @@ public class ServicesTests : GameTest
 		GameObject root = null;
 		Host.Build(() =>
 		{
-			root = Obj("window", null, typeof(GuiResizable));
+			root = Obj("window", null, 0f, 0f, typeof(GuiResizable));
 			root.transform.position = new Vector3(10.4f, 20.6f, 0f);
-			foreach (string n in new[] { "", "N", "E", "S", "W", "NE", "SE", "SW", "NW" }) Sprited("background" + n, root.transform);
+			foreach (string n in new[] { "", "N", "E", "S", "W", "NE", "SE", "SW", "NW" }) Obj("background" + n, root.transform, 0f, 0f, typeof(SpriteRenderer));
 		});
 		Host.Frame();
 		GuiResizable w = root.GetComponent<GuiResizable>();
@@ -130,7 +125,7 @@ public class ServicesTests : GameTest
 	public void CameraPinchZoomsAndPansWithinTheStartView()
 	{
 		Camera cam = null;
-		Host.Build(() => { cam = Camera(); cam.gameObject.AddComponent<CameraPinch>(); });
+		Host.Build(() => { cam = GuiCamera(true); cam.gameObject.AddComponent<CameraPinch>(); });
 		// Spreading two fingers zooms in down to the smallest size.
 		Host.Pinch(new Vector3(412f, 384f, 0f), new Vector3(612f, 384f, 0f), new Vector3(262f, 384f, 0f), new Vector3(762f, 384f, 0f), 10);
 		Assert.Equal(260f, cam.orthographicSize);
@@ -197,8 +192,8 @@ public class ServicesTests : GameTest
 		Creature c = null;
 		Host.Build(() =>
 		{
-			Camera();
-			c = Sprited("worker", null, typeof(Animator), typeof(Creature)).GetComponent<Creature>();
+			GuiCamera(true);
+			c = Obj("worker", null, 0f, 0f, typeof(SpriteRenderer), typeof(Animator), typeof(Creature)).GetComponent<Creature>();
 			c.BalanceID = "worker";
 			c.AnimEventsEnabled = true;
 			c.Animations = new List<CreatureAnimation> {
@@ -231,7 +226,7 @@ public class ServicesTests : GameTest
 		GameObject go = null;
 		Host.Build(() =>
 		{
-			go = Sprited("button", null, typeof(PolygonCollider2D), typeof(FrameAssist), typeof(GuiBehavior));
+			go = Obj("button", null, 0f, 0f, typeof(SpriteRenderer), typeof(PolygonCollider2D), typeof(FrameAssist), typeof(GuiBehavior));
 			FrameAssist fa = go.GetComponent<FrameAssist>();
 			fa.Frames = frames;
 			fa.Points = Enumerable.Range(0, 4).Select(i => new FrameAssist.ColliderPolygons(new[] { new Vector2(i, 0f) })).ToArray();
@@ -258,9 +253,9 @@ public class ServicesTests : GameTest
 		GameObject mover = null, rotator = null;
 		Host.Build(() =>
 		{
-			mover = Obj("mover", null, typeof(MoveSample));
-			rotator = Obj("rotator", null, typeof(RotateSample));
-			Obj("info", null, typeof(SampleInfo));
+			mover = Obj("mover", null, 0f, 0f, typeof(MoveSample));
+			rotator = Obj("rotator", null, 0f, 0f, typeof(RotateSample));
+			Obj("info", null, 0f, 0f, typeof(SampleInfo));
 		});
 		Host.RunUntil(() => Time.time >= 0.6f, 1f);
 		Near(1f, mover.transform.position.x, 0.1f);   // half way, after the 0.1 s delay

@@ -44,7 +44,7 @@ public class SocialTests : GameTest
 	[Fact]
 	public void The77thTrophyUnlocksTheAllTrophiesAchievement()
 	{
-		ServiceScenes.Profile("Ann");
+		MenuScenes.Profile("Ann");
 		SaveData data = SaveManager.Instance.ProfileData;
 		data.TrophyEarnedCount = 75;
 		data.UnlockTrophy("trophyRealF01", SaveData.TrophyValue.Gold);

@@ -1,0 +1,28 @@
+using UnityEngine;
+using Xunit;
+
+// Job 15 in a level: an object with a triggerstory field tells its mystery once it is done.
+public class StoryTests : GameTest
+{
+	[Fact]
+	public void ClearingAStoryObjectShowsItsMysteryAndGivesTheMysteryTrophy()
+	{
+		LevelScene.Start("f06", s => EnemyTests.Fields(GameObject.Find("Bush1"), "triggerstory", "Jill storyMysteryF06"));
+		LevelScene.BeginLevel();
+		GameObject story = GameObject.Find("storyMenu(Clone)");
+		Assert.False(story.transform.FindChild("storyMysteryText").renderer.enabled);
+
+		Host.ClickObject(GameObject.Find("Bush1"));
+		Assert.True(Host.RunUntil(() => IngameMenu.Instance.MenuVisible, 30f));
+		Assert.Equal("A key is hidden in the van.", story.transform.FindChild("storyMysteryText").GetComponent<TextMesh>().text);
+		Assert.Equal("Mystery found!", story.transform.FindChild("storyDiscoveryText").GetComponent<TextMesh>().text);
+		Assert.True(story.transform.FindChild("storyMysteryText").renderer.enabled);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(3, Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealMysteryF06"));
+
+		Host.ClickObject(story.transform.FindChild("storyButton").gameObject);
+		Assert.False(IngameMenu.Instance.MenuVisible);
+		Assert.False(story.transform.FindChild("storyMysteryText").renderer.enabled);
+		Assert.Equal(1f, Time.timeScale);
+	}
+}

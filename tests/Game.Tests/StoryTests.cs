@@ -1,11 +1,12 @@
 using UnityEngine;
 using Xunit;
 
-// Job 15 in a level: an object with a triggerstory field tells its mystery once it is done.
+// Job 15 in a level: an object with a triggerstory field tells its mystery once it is done; the mystery
+// trophy it gives pops up (job 13) for its visible time.
 public class StoryTests : GameTest
 {
 	[Fact]
-	public void ClearingAStoryObjectShowsItsMysteryAndGivesTheMysteryTrophy()
+	public void ClearingAStoryObjectShowsItsMysteryAndPopsUpTheMysteryTrophy()
 	{
 		LevelScene.Start("f06", s => EnemyTests.Fields(GameObject.Find("Bush1"), "triggerstory", "Jill storyMysteryF06"));
 		LevelScene.BeginLevel();
@@ -19,10 +20,15 @@ public class StoryTests : GameTest
 		Assert.True(story.transform.FindChild("storyMysteryText").renderer.enabled);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(3, Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealMysteryF06"));
+		IngameTrophy popUp = IngameTrophy.Instance;
+		Assert.True(popUp.Shown);
+		Assert.Equal("Mystery F06 (gold)", popUp.transform.FindChild("trophyDescTitle").GetComponent<TextMesh>().text);
 
 		Host.ClickObject(story.transform.FindChild("storyButton").gameObject);
 		Assert.False(IngameMenu.Instance.MenuVisible);
 		Assert.False(story.transform.FindChild("storyMysteryText").renderer.enabled);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Host.RunUntil(() => !popUp.Shown, 3f));   // 2 s visible, 0.2 s fade
+		Assert.Equal(0f, popUp.transform.FindChild("trophyDescTitle").renderer.material.color.a);
 	}
 }

@@ -210,6 +210,42 @@ public class SpecialObjectTests : GameTest
 		Assert.Equal(3, Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealInfiltrateH06"));
 	}
 
+	// h06: a guard (SecurityguardThiefMode) wanders only over fields not marked thiefmodeignorepath, so it is
+	// penned on G1-G2, the one way (row -2) from the farm to AntiAlarm1. Coming within 70 of the guard, the
+	// thief is caught: it runs back to the van's field (Escape, taps ignored), and the counter it adds to
+	// denies the no-catch trophy at the finish.
+	[Fact]
+	public void ThiefModeGuardCatchesTheThiefAndSendsItBack()
+	{
+		Field van = null;
+		Play("h06", s =>
+		{
+			van = s.Field(0, 1);
+			foreach (Field f in new[] { s.Field(0, -1), s.Field(3, -2) }) Fields(f.gameObject, "thiefmodeignorepath", "true");
+			s.Field(2, -2);
+			LevelScene.Obj("light", s.Thing("AntiAlarm1", "AntiAlarm", typeof(Obstacle), 4, -2).transform, typeof(SpriteRenderer));
+			GameObject guard = LevelScene.Obj("guard", null, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), typeof(SecurityguardThiefMode));
+			guard.tag = "ThiefModeSecurityGuards";
+			guard.transform.position = s.Field(1, -2).transform.position;
+			Creature data = guard.GetComponent<Creature>();
+			data.BalanceID = "securityguardThiefMode";
+			data.Animations = new List<CreatureAnimation>();
+			foreach (string anim in new[] { "Run", "Catch", "General" }) data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = "guard_" + anim }));
+		});
+		GameObject alarm = GameObject.Find("AntiAlarm1");
+		Host.ClickObject(alarm);
+		Assert.True(Host.RunUntil(() => Jill().ThiefModeEscaping, 20f));
+		Assert.Equal(1, GameWorld.Instance.ThiefModeTrophyCaughtCounter);
+		Assert.InRange(Vector3.Distance(Jill().transform.position, GameObject.Find("guard").transform.position), 0f, 70f);
+		Assert.Equal("Escape", Jill().getRunAnimationName());
+		Host.ClickObject(alarm);   // ignored while escaping
+		Assert.True(Host.RunUntil(() => !Jill().ThiefModeEscaping, 20f));
+		Assert.Equal(van, Jill().ParentField);
+		Assert.True(Get<Obstacle>("AntiAlarm1").isDead());
+		GameWorld.Instance.OnLevelFinished();
+		Assert.Equal(0, Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealInfiltrateH06"));
+	}
+
 	// g01 (PierLev 1): a row of water fields above the farm, an island field beyond it with BushW. The boat
 	// waits unlaunched (inactive, blocking its field) until the pier is built; a worker (CanTravelOnWater)
 	// then paddles across in it to clear the bush.

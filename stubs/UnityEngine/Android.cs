@@ -80,18 +80,6 @@ namespace UnityEngine
 
 		static string LanguageName(string code)
 		{
-			switch (code)
-			{
-				case "en": return "English";
-				case "de": return "German";
-				case "fr": return "French";
-				case "it": return "Italian";
-				case "es": return "Spanish";
-				case "nl": return "Dutch";
-				case "pt": return "Portuguese";
-				case "ru": return "Russian";
-				case "sv": return "Swedish";
-			}
 			try { return CultureInfo.GetCultureInfo(code).EnglishName; }
 			catch (CultureNotFoundException) { return code; }
 		}

@@ -1,5 +1,6 @@
-// The start: the boot scenes' objects, built in code since scenes are not written. Objects are named as
-// the scripts look them up; the screen is 1024x768 and the cameras show one world unit per pixel.
+// The start: the boot scenes' objects and the dialogs, built in code since scenes are not written; Register names
+// every scene the game loads. Objects are named as the scripts look them up; the screen is 1024x768 and the
+// cameras show one world unit per pixel.
 using System;
 using UnityEngine;
 
@@ -10,6 +11,8 @@ public static class BootScenes
 		Host.Scenes["splash"] = Splash;
 		Host.Scenes["loadingMenu"] = Loading;
 		Host.Scenes["mainMenu"] = MainMenuScene;
+		MenuScenes.Register();
+		foreach (string id in LevelScene.Ids()) LevelScene.Register(id);
 	}
 
 	// An object with components under a parent, at a local position; sprite renderers get a (blank) sprite.
@@ -93,7 +96,7 @@ public static class BootScenes
 	public static void MainMenuScene()
 	{
 		GuiCamera(true);
-		Obj("villaUpgrades", null, 0f, 0f, typeof(VillaMenu));
+		MenuScenes.VillaUpgrades(MenuScenes.VillaIds);
 		GameObject root = Obj("MainMenu", null, 0f, 0f, typeof(MainMenu));
 		Text("mmWelcome", root.transform, 0f, 300f);
 		string[] buttons = { "mmStartButton", "mmChangePlayerButton", "mmOptionsButton", "mmCreditsButton", "mmQuitButton" };

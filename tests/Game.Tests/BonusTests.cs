@@ -12,8 +12,8 @@ public class BonusTests : GameTest
 
 	static void Play(string level = "f06", Action<LevelScene> extra = null)
 	{
-		LevelScene.Start(level, extra);
-		LevelScene.BeginLevel();
+		StartLevel(level, extra);
+		BeginLevel();
 	}
 
 	// Seconds from the click to the moment the invoke named starts and ends on the object.
@@ -72,6 +72,7 @@ public class BonusTests : GameTest
 		Play();
 		float slow = Timed(Obstacle("Bush1"), "OnActionFinish", GameObject.Find("Bush1"))[0];
 		Host.Reset();
+		BootScenes.Register();
 		Play();
 		Use("fastRun");
 		float fast = Timed(Obstacle("Bush1"), "OnActionFinish", GameObject.Find("Bush1"))[0];

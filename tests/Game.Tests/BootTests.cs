@@ -13,7 +13,6 @@ public class BootTests : GameTest
 
 	void Start()
 	{
-		BootScenes.Register();
 		foreach (string name in Host.Scenes.Keys.ToList())
 		{
 			Action build = Host.Scenes[name];
@@ -90,7 +89,7 @@ public class BootTests : GameTest
 	[Fact]
 	public void ANameAlreadyTakenCantBeCreated()
 	{
-		MenuScenes.Profile("Ann");
+		Profile("Ann");
 		BootToMainMenu();
 		Assert.Contains("Ann", Text("mmWelcome"));
 		Click("mmChangePlayerButton");

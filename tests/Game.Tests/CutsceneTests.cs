@@ -13,8 +13,7 @@ public class CutsceneTests : GameTest
 
 	static float Play(string name)
 	{
-		ServiceScenes.CutsceneMenu();
-		MenuScenes.Profile("Ann");
+		Profile("Ann");
 		CutsceneMenu.PlayCutscene(name);
 		Host.Frame();
 		Assert.Equal("loadingMenu", Application.loadedLevelName);

@@ -15,9 +15,8 @@ public class DebugMenuTests : GameTest
 	[Fact]
 	public void GoldProfileDebugButtonsAddResourcesSetTimeSaveLoadAndChangeLevel()
 	{
-		Host.Scenes["loadingMenu"] = BootScenes.Loading;
-		LevelScene.Start("f01", null, "Gold");
-		LevelScene.BeginLevel();
+		StartLevel("f01", null, "Gold");
+		BeginLevel();
 		Assert.NotNull(Object.FindObjectOfType<DebugMenu>());
 		int[] start = Stock();
 		Press(AddTools);
@@ -47,7 +46,7 @@ public class DebugMenuTests : GameTest
 	[Fact]
 	public void OnlyGoldProfilesGetTheDebugMenu()
 	{
-		LevelScene.Start("f01", null, "Ann");
+		StartLevel("f01", null, "Ann");
 		Assert.Null(Object.FindObjectOfType<DebugMenu>());
 		Press(Reload);
 		Assert.Equal("f01", Application.loadedLevelName);

@@ -12,14 +12,8 @@ public class EnemyTests : GameTest
 
 	static void Play(string level, Action<LevelScene> extra)
 	{
-		LevelScene.Start(level, extra);
-		LevelScene.BeginLevel();
-	}
-
-	internal static void Fields(GameObject go, params string[] pairs)
-	{
-		DynamicFields f = go.AddComponent<DynamicFields>();
-		for (int i = 0; i < pairs.Length; i += 2) f.AddField(new DynamicFields.Field(pairs[i], pairs[i + 1]));
+		StartLevel(level, extra);
+		BeginLevel();
 	}
 
 	// An enemy prefab: its fake obstacle (level object balanceId, turned "<id>Evil" when it attacks) before the
@@ -40,7 +34,7 @@ public class EnemyTests : GameTest
 	{
 		GameObject go = LevelScene.Obj(name, null, typeof(SpriteRenderer), kind);
 		go.transform.position = s.Field(col, row).transform.position;
-		Fields(go, fields);
+		LevelScene.Fields(go, fields);
 		return go;
 	}
 
@@ -70,23 +64,6 @@ public class EnemyTests : GameTest
 		Assert.Equal(chase ? 1 : 0, Profile.TrophyCrowCount);
 	}
 
-	// A player creature prefab of the kind given (as LevelScene's worker).
-	internal static GameObject Hunter(string name, string creatureId, Type kind)
-	{
-		GameObject go = LevelScene.Obj(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), kind);
-		Creature data = go.GetComponent<Creature>();
-		data.BalanceID = creatureId;
-		data.Animations = new List<CreatureAnimation>();
-		foreach (string anim in new[] { "Run", "Carry", "General", "Work", "Catch", "Water" })
-			data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = name + "_" + anim }));
-		CreatureBase w = go.GetComponent<CreatureBase>();
-		w.IsPlayerCreature = true;
-		w.m_CarryIcon = LevelScene.Obj("carryIcon", go.transform, typeof(SpriteRenderer), typeof(FrameAssist));
-		w.m_CarryIcon.GetComponent<FrameAssist>().Frames = new Sprite[8];
-		for (int i = 0; i < 8; i++) w.m_CarryIcon.GetComponent<FrameAssist>().Frames[i] = new Sprite { name = "carry" + i };
-		return Host.Prefab(go);
-	}
-
 	// Ghosts come once a ghost hunter is about (GhostStand built) and the path is clear (BushG, whose
 	// callghostspawner names the spawner, cleared). A ghost scares the workers (scared mode) until a hunter
 	// sent to it lays it.
@@ -98,8 +75,8 @@ public class EnemyTests : GameTest
 		GameObject stand = s.Thing("GhostStand1", "GhostStand", typeof(Ghoststand), 1, 1);
 		stand.AddComponent<HomeObject>();
 		stand.GetComponent<Ghoststand>().m_BuildIcon = LevelScene.Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
-		stand.GetComponent<Ghoststand>().m_spawnPrefab = Hunter("ghosthunter", "ghosthunter", typeof(Ghosthunter));
-		Fields(s.Thing("BushG", "Bush", typeof(Obstacle), 2, 0), "callghostspawner", "ghostSpawner");
+		stand.GetComponent<Ghoststand>().m_spawnPrefab = LevelScene.Walker("ghosthunter", "ghosthunter", typeof(Ghosthunter));
+		LevelScene.Fields(s.Thing("BushG", "Bush", typeof(Obstacle), 2, 0), "callghostspawner", "ghostSpawner");
 	}
 
 	[Fact]
@@ -132,7 +109,7 @@ public class EnemyTests : GameTest
 		stand.AddComponent<HomeObject>();
 		stand.GetComponent<FrameAssist>().Frame = 1;
 		stand.GetComponent<Securitystand>().m_BuildIcon = LevelScene.Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
-		stand.GetComponent<Securitystand>().m_spawnPrefab = Hunter("securityguard", "securityguard", typeof(Securityguard));
+		stand.GetComponent<Securitystand>().m_spawnPrefab = LevelScene.Walker("securityguard", "securityguard", typeof(Securityguard));
 		s.Thing("seedRes1", "seedResStandTwo", typeof(Obstacle), 3, -1).tag = "Stealable";
 	}
 

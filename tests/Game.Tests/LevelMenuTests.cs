@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using static MenuScenes;
 
 public class LevelMenuTests : GameTest
 {
@@ -9,7 +8,6 @@ public class LevelMenuTests : GameTest
 	static void OpenMap()
 	{
 		Save();
-		Register("f01", "f02");
 		Host.LoadScene("levelMenu");
 		Host.Frame();
 	}
@@ -32,7 +30,7 @@ public class LevelMenuTests : GameTest
 		Assert.Equal("Loading...", GameObject.Find("loadingText").GetComponent<TextMesh>().text);
 		Host.Frame();
 		Assert.Equal("f02", Application.loadedLevelName);
-		Assert.NotNull(GameObject.Find("f02Marker"));
+		Assert.Equal("f02", Singleton<LevelManager>.Instance.LevelID);
 	}
 
 	[Fact]

@@ -26,7 +26,7 @@ public class LevelPlayTests : GameTest
 	[Fact]
 	public void BriefingShowsTheGoalsAndClickToStartRunsTheClock()
 	{
-		LevelScene.Start("f01");
+		StartLevel("f01");
 
 		Assert.Equal("gather Wood 10", Singleton<LevelManager>.Instance.CurrentLevel.Goal[0]);
 		Assert.Equal(new[] { "Gather wood (0/10)", "Clear bushes (0/2)" }, Object.FindObjectsOfType<BriefGoal>().Select(Text).ToArray());
@@ -51,8 +51,8 @@ public class LevelPlayTests : GameTest
 	[Fact]
 	public void AClickedBushIsPaidClearedByTheWorkerAndCountsForTheGoals()
 	{
-		LevelScene.Start("f01");
-		LevelScene.BeginLevel();
+		StartLevel("f01");
+		BeginLevel();
 		Vector3 home = Jill().transform.position;
 
 		Host.ClickObject(Find("Bush1"));
@@ -75,8 +75,8 @@ public class LevelPlayTests : GameTest
 	[Fact]
 	public void AClickThatCannotBeDoneShowsItsProblemAndSendsNobody()
 	{
-		LevelScene.Start("f01");
-		LevelScene.BeginLevel();
+		StartLevel("f01");
+		BeginLevel();
 
 		foreach (var c in new[] { new[] { "Tree1", "No free workers" }, new[] { "Gate1", "It can't be opened" },
 			new[] { "Bush3", "No way there" }, new[] { "WoodStand1", "Not enough wood" } })
@@ -94,8 +94,8 @@ public class LevelPlayTests : GameTest
 	[Fact]
 	public void AllGoalsDoneFinishTheLevelWithItsSummaryAndSavedResults()
 	{
-		LevelScene.Start("f01");
-		LevelScene.BeginLevel();
+		StartLevel("f01");
+		BeginLevel();
 		Host.FrameSeconds = 0.1f;
 		Work("Bush1");
 		Work("Bush2");
@@ -135,8 +135,8 @@ public class LevelPlayTests : GameTest
 	[Fact]
 	public void ABusyWorkerTakesTheChainedJobNextAndASlowFinishEarnsSilverThenReplayRestarts()
 	{
-		LevelScene.Start("f01");
-		LevelScene.BeginLevel();
+		StartLevel("f01");
+		BeginLevel();
 		Host.ClickObject(Find("Bush1"));
 		Host.Run(0.2f);
 		Host.ClickObject(Find("Bush2"));   // no free worker: ChainManager queues it, paid now

@@ -12,8 +12,7 @@ public class MainMenuTests : GameTest
 	// The main menu of the player, with a profile "Ann" (level states and scenes after it load empty).
 	SaveManager MainMenuWithAnn()
 	{
-		MenuScenes.Profile("Ann");
-		BootScenes.Register();
+		Profile("Ann");
 		Host.LoadScene("mainMenu");
 		Host.Run(1f);
 		return Singleton<SaveManager>.Instance;   // MainMenu's, read from the disk

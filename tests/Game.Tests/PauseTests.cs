@@ -5,25 +5,13 @@ using Xunit;
 // Job 10: the pause menu of a level (MenuButton, Escape, a system pause) and its buttons.
 public class PauseTests : GameTest
 {
-	// The pause menu's settings dialog (PauseMenu reads it in Update): an OK button is all it needs here.
-	internal static void WithSettings(LevelScene s)
-	{
-		GameObject set = LevelScene.Obj("settingsMenu", null, typeof(SettingsMenu));
-		set.layer = LevelScene.GuiLayer;
-		GameObject ok = LevelScene.Obj("profileMenuButtonOK", set.transform, typeof(SpriteRenderer), typeof(GuiBehavior), typeof(PolygonCollider2D));
-		ok.transform.localPosition = new Vector3(0f, -250f, 0f);
-		LevelScene.Obj("label", ok.transform, typeof(TextMesh));
-		s.Prefabs["pauseMenu"].GetComponent<PauseMenu>().m_SettingsMenuPrefab = Host.Prefab(set);
-	}
-
 	static PauseMenu Pause { get { return UnityEngine.Object.FindObjectOfType<PauseMenu>(); } }
 	static void Click(string name) { Assert.True(Host.ClickObject(GameObject.Find(name))); Host.Frame(); }
 
 	static void Play()
 	{
-		MenuScenes.Register();
-		LevelScene.Start("f01", WithSettings);
-		LevelScene.BeginLevel();
+		StartLevel("f01");
+		BeginLevel();
 	}
 
 	[Fact]
@@ -36,7 +24,7 @@ public class PauseTests : GameTest
 		float left = GameWorld.Instance.TimeLeft;
 		Host.Run(2f);
 		Assert.Equal(left, GameWorld.Instance.TimeLeft);
-		Assert.Equal("Resume", MenuScenes.Label("pauseButtonResume"));
+		Assert.Equal("Resume", Label("pauseButtonResume"));
 
 		Click("pauseButtonResume");
 		Assert.False(Pause.Visible);
@@ -50,11 +38,10 @@ public class PauseTests : GameTest
 	[Fact]
 	public void ASystemPauseOpensThePauseMenuAndEscapeClosesIt()
 	{
-		MenuScenes.Register();
-		LevelScene.Start("f01", WithSettings);
+		StartLevel("f01");
 		Host.Pause(true);
 		Assert.False(Pause.Visible);   // not before the level starts
-		LevelScene.BeginLevel();
+		BeginLevel();
 		Host.Pause(true);
 		Assert.True(Pause.Visible);
 		Assert.Equal(0f, Time.timeScale);
@@ -77,7 +64,7 @@ public class PauseTests : GameTest
 		Click("confirmNo");   // no: back in the pause menu, still in the level
 		Assert.True(Pause.Visible);
 		Click(button);
-		Assert.NotEqual("", MenuScenes.Label("confirmText"));
+		Assert.NotEqual("", Label("confirmText"));
 		Click("confirmYes");
 		Host.RunUntil(() => Application.loadedLevelName == scene, 1f);
 		Assert.Equal(scene, Application.loadedLevelName);

@@ -10,8 +10,7 @@ public class PaywallTests : GameTest
 
 	static void Open()
 	{
-		ServiceScenes.Paywall();
-		MenuScenes.Profile("Ann");
+		Profile("Ann");
 		Host.LoadScene("paywall");
 		Host.Run(0.1f);
 	}

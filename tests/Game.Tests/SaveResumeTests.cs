@@ -36,10 +36,10 @@ public class SaveResumeTests : GameTest
 	[Fact]
 	public void PlayedLevelResumesAfterRestart()
 	{
-		LevelScene.Start("f01");
+		StartLevel("f01");
 		Host.Run(1.5f);
 		Assert.False(File.Exists(StatePath("Ann")));   // nothing is saved before the level starts
-		LevelScene.BeginLevel();
+		BeginLevel();
 		Clear("Bush1", () => !Find("Bush1").GetComponent<ObjectBase>().isDead());
 		Clear("Bush2", () => !Find("Bush2").GetComponent<ObjectBase>().isDead());
 		Clear("WoodStand1", () => Find("WoodStand1").GetComponent<LevelObject>().BalanceID == "WoodStand2");
@@ -58,8 +58,7 @@ public class SaveResumeTests : GameTest
 
 		// A restart of the program: an empty world, the same data folder.
 		Host.Reset();
-		LevelScene.Register("f01");
-		Host.Scenes["loadingMenu"] = BootScenes.Loading;
+		BootScenes.Register();
 		GameStateManager.Instance.Load();
 		Host.Frame();
 		Assert.Equal("loadingMenu", Application.loadedLevelName);
@@ -71,7 +70,7 @@ public class SaveResumeTests : GameTest
 
 		// The clock goes on from the saved time once the level is started again, and saving resumes.
 		float left = GameWorld.Instance.TimeLeft;
-		LevelScene.BeginLevel();
+		BeginLevel();
 		Host.Run(1.5f);
 		Assert.InRange(GameWorld.Instance.TimeLeft, left - 3f, left - 1f);
 		Assert.True(GameStateManager.Instance.PlayerStateExist("Ann"));
@@ -81,8 +80,8 @@ public class SaveResumeTests : GameTest
 	[Fact]
 	public void PauseStopsSavingAndLeavingDeletesState()
 	{
-		LevelScene.Start("f01");
-		LevelScene.BeginLevel();
+		StartLevel("f01");
+		BeginLevel();
 		Func<bool> saved = () => File.Exists(StatePath("Ann"));
 		Assert.True(Host.RunUntil(saved, 1.5f));
 		Host.Pause(true);   // just after a save: none is pending (see the report on a save pending at a pause)
@@ -93,7 +92,6 @@ public class SaveResumeTests : GameTest
 		Host.ClickObject(Find("pauseButtonResume"));
 		Assert.True(Host.RunUntil(saved, 1.5f));
 
-		Host.Scenes["levelMenu"] = () => new GameObject("levelMenuMarker");
 		Host.Pause(true);
 		Host.ClickObject(Find("pauseButtonMap"));
 		Host.ClickObject(Find("confirmYes"));
@@ -107,16 +105,12 @@ public class SaveResumeTests : GameTest
 	[Fact]
 	public void RemovedPlayerLosesState()
 	{
-		Host.Scenes["f01"] = () => new GameObject("f01Marker");
-		Host.LoadScene("f01");   // the state names the level loaded
+		StartLevel("f01", null, "Bob");   // the state names the level loaded
 		SaveManager save = Singleton<SaveManager>.Instance;
 		GameStateManager states = GameStateManager.Instance;
-		foreach (string player in new[] { "Bob", "Ann" })
-		{
-			save.AddPlayer(player);
-			save.CurrentPlayer = player;
-			states.OnMemoryWarning("");
-		}
+		states.OnMemoryWarning("");
+		Profile("Ann");
+		states.OnMemoryWarning("");
 		Assert.True(states.PlayerStateExist("Ann"));
 		Assert.True(states.PlayerStateExist("Bob"));
 		save.RemovePlayer("Ann");

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static BootScenes;
-using static ServiceScenes;
 
 public class ServicesTests : GameTest
 {
@@ -15,7 +14,6 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void LoadingMenuShowsItsTextLoadsTheTargetAndFallsBackToTheMainMenu()
 	{
-		Host.Scenes["loadingMenu"] = Loading;
 		LoadingMenu.LoadLevel("levelMenu");
 		Host.Frame();
 		Assert.Equal("loadingMenu", Application.loadedLevelName);
@@ -222,7 +220,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void FrameAssistShowsTheButtonStateFramesWithTheirColliders()
 	{
-		Sprite[] frames = Enumerable.Range(0, 4).Select(i => Sprite("f" + i)).ToArray();
+		Sprite[] frames = Enumerable.Range(0, 4).Select(i => new Sprite { name = "f" + i }).ToArray();
 		GameObject go = null;
 		Host.Build(() =>
 		{
@@ -239,10 +237,10 @@ public class ServicesTests : GameTest
 		Assert.Equal(3f, shape());
 		frame.Frame = 7;
 		Assert.Equal(3, frame.Frame);
-		frame.ReplaceFrames(new[] { Sprite("g0"), frames[3] });   // the shown frame keeps its place by name
+		frame.ReplaceFrames(new[] { new Sprite { name = "g0" }, frames[3] });   // the shown frame keeps its place by name
 		Assert.Equal(1, frame.Frame);
 		Assert.Equal(1f, shape());
-		frame.ReplaceFrames(new[] { Sprite("h0"), Sprite("h1") });
+		frame.ReplaceFrames(new[] { new Sprite { name = "h0" }, new Sprite { name = "h1" } });
 		Assert.Equal("h0", go.GetComponent<SpriteRenderer>().sprite.name);
 		Assert.Equal(0f, shape());
 	}

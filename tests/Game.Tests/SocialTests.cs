@@ -34,8 +34,7 @@ public class SocialTests : GameTest
 		Assert.Equal(expected, PlayGameServices.AchievementSteps);
 
 		// The trophy menu shows the achievements to a signed-in player.
-		MenuScenes.Profile("Ann");
-		MenuScenes.Register();
+		Profile("Ann");
 		Host.LoadScene("trophyMenu");
 		Host.Frame();
 		Assert.Equal(1, PlayGameServices.AchievementsShownCount);
@@ -44,7 +43,7 @@ public class SocialTests : GameTest
 	[Fact]
 	public void The77thTrophyUnlocksTheAllTrophiesAchievement()
 	{
-		MenuScenes.Profile("Ann");
+		Profile("Ann");
 		SaveData data = SaveManager.Instance.ProfileData;
 		data.TrophyEarnedCount = 75;
 		data.UnlockTrophy("trophyRealF01", SaveData.TrophyValue.Gold);

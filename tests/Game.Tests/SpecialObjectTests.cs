@@ -12,11 +12,11 @@ public class SpecialObjectTests : GameTest
 
 	static void Play(string level, Action<LevelScene> extra)
 	{
-		LevelScene.Start(level, extra);
-		LevelScene.BeginLevel();
+		StartLevel(level, extra);
+		BeginLevel();
 	}
 
-	static void Fields(GameObject go, params string[] pairs) { EnemyTests.Fields(go, pairs); }
+	static void Fields(GameObject go, params string[] pairs) { LevelScene.Fields(go, pairs); }
 
 	// Issue 5: a built chapel (frame 1) asks praycosts "wood 2 2 time 3 3" (sum 5): the prayer takes 2 wood from
 	// the Wood slot and 3 s from the clock (the Time slot), then the chapel rests praytimeout (2 s); a prayer
@@ -105,7 +105,7 @@ public class SpecialObjectTests : GameTest
 		Waterstand w = stand.GetComponent<Waterstand>();
 		w.m_BuildIcon = LevelScene.Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
 		w.m_UpgradeIcon = LevelScene.Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
-		w.m_spawnPrefab = EnemyTests.Hunter("waterguy", "waterguy", typeof(Waterguy));
+		w.m_spawnPrefab = LevelScene.Walker("waterguy", "waterguy", typeof(Waterguy));
 		return stand;
 	}
 

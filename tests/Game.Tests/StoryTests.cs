@@ -8,8 +8,8 @@ public class StoryTests : GameTest
 	[Fact]
 	public void ClearingAStoryObjectShowsItsMysteryAndPopsUpTheMysteryTrophy()
 	{
-		LevelScene.Start("f06", s => EnemyTests.Fields(GameObject.Find("Bush1"), "triggerstory", "Jill storyMysteryF06"));
-		LevelScene.BeginLevel();
+		StartLevel("f06", s => LevelScene.Fields(GameObject.Find("Bush1"), "triggerstory", "Jill storyMysteryF06"));
+		BeginLevel();
 		GameObject story = GameObject.Find("storyMenu(Clone)");
 		Assert.False(story.transform.FindChild("storyMysteryText").renderer.enabled);
 

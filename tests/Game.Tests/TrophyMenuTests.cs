@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using static MenuScenes;
 
 public class TrophyMenuTests : GameTest
 {
@@ -18,7 +17,6 @@ public class TrophyMenuTests : GameTest
 		p.UnlockTrophy("trophyRealPlants", SaveData.TrophyValue.Bronze);
 		p.UnlockTrophy("trophyRealVilla", SaveData.TrophyValue.Gold);
 		Save();
-		Register();
 		Host.LoadScene("trophyMenu");
 		Host.Frame();
 	}

@@ -7,8 +7,8 @@ public class TutorialTests : GameTest
 	[Fact]
 	public void ABlockingInfoHoldsOtherClicksUntilItsTargetIsClicked()
 	{
-		LevelScene.Start("f01");
-		LevelScene.BeginLevel();
+		StartLevel("f01");
+		BeginLevel();
 		Tutorial tutorial = Tutorial.Instance;
 		ObjectBase bush1 = GameObject.Find("Bush1").GetComponent<ObjectBase>();
 		ObjectBase bush2 = GameObject.Find("Bush2").GetComponent<ObjectBase>();

@@ -24,10 +24,8 @@ public class VillaTests : GameTest
 		p.VillaMoneyAmount = money;
 		p.VillaTutorialSeen = tutorialSeen;
 		Save();
-		Register();
 		Host.LoadScene("villaMenu");
-		Host.Frame();
-		VillaButtonsIn();
+		Host.Run(0.5f);   // the scene's animation brings the buttons in
 	}
 
 	static void Buy(string id)

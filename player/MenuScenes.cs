@@ -1,9 +1,11 @@
+// The start: the scenes of the level map, the villa, the trophies, the cutscenes and the paywall, built in code
+// since scenes are not written (loadingMenu and the dialogs are BootScenes'). Objects are named as their scripts
+// look them up. Screen 1024x768 with a GUI camera of orthographicSize 384: one world unit is one pixel, (0,0)
+// mid-screen.
 using System;
 using UnityEngine;
 using static BootScenes;
 
-// The objects of the map, villa and trophy scenes (loadingMenu is BootScenes'), named as their scripts look them up.
-// Screen 1024x768 with a GUI camera of orthographicSize 384: one world unit is one pixel, (0,0) mid-screen.
 public static class MenuScenes
 {
 	static GameObject Sprite(string name, Transform parent) { return Obj(name, parent, 0f, 0f, typeof(SpriteRenderer)); }
@@ -11,37 +13,13 @@ public static class MenuScenes
 	// A menu button: an 80x40 polygon collider.
 	static GameObject Btn(string name, Transform parent, float x, float y) { return Button(name, parent, x, y, true, 80f, 40f, typeof(GuiBehavior)); }
 
-	public static SaveData Profile(string name)
-	{
-		SaveManager save = Singleton<SaveManager>.Instance;
-		save.AddPlayer(name);
-		save.CurrentPlayer = name;
-		return save.ProfileData;
-	}
-
-	// SaveManager is made anew in each scene and reads the .sav, so a test saves what it set up.
-	public static void Save() { Singleton<SaveManager>.Instance.SaveProfile(); }
-
-	public static string Label(string name) { return GameObject.Find(name).GetComponentInChildren<TextMesh>().text; }
-
-	// Every scene of the menus; a level scene holds only a marker object.
-	public static void Register(params string[] levels)
+	public static void Register()
 	{
 		Host.Scenes["levelMenu"] = LevelMenuScene;
-		Host.Scenes["loadingMenu"] = Loading;
 		Host.Scenes["villaMenu"] = VillaScene;
 		Host.Scenes["trophyMenu"] = TrophyScene;
-		Host.Scenes["mainMenu"] = () => new GameObject("mainMenuMarker");
-		foreach (string id in levels) { string l = id; Host.Scenes[l] = () => new GameObject(l + "Marker"); }
-	}
-
-	static GameObject ConfirmPrefab()
-	{
-		GameObject root = Obj("confirmMenu", null, 0f, 0f, typeof(ConfirmMenu));
-		Btn("confirmYes", root.transform, -100f, -150f);
-		Btn("confirmNo", root.transform, 100f, -150f);
-		Text("confirmText", root.transform, 0f, 0f);
-		return Host.Prefab(root);
+		Host.Scenes["cutsceneMenu"] = CutsceneScene;
+		Host.Scenes["paywall"] = PaywallScene;
 	}
 
 	public static void LevelMenuScene()
@@ -60,18 +38,20 @@ public static class MenuScenes
 		GameObject root = Obj("levelMenu", null, 0f, 0f);
 		info.transform.parent = root.transform;
 		var menu = root.AddComponent<LevelMenu>();
-		menu.m_ConfirmMenuPrefab = ConfirmPrefab();
+		menu.m_ConfirmMenuPrefab = ConfirmMenuPrefab();
 		menu.m_LevelRewardPrefab = reward;
 		menu.m_levelMenuButtons = Obj("levelMenuButtons", root.transform, 0f, 0f).transform;
 		string[] buttons = { "levelMainMenuButton", "levelPlayButton", "levelVillaButton", "levelTrophiesButton" };
 		for (int i = 0; i < buttons.Length; i++) Btn(buttons[i], menu.m_levelMenuButtons, -300f + 200f * i, -300f);
+		// One button for each level row, in rows of six.
 		menu.m_levelsButtons = Obj("levelButtons", root.transform, 0f, 0f).transform;
-		for (int i = 1; i <= 6; i++) Btn("levelBtnf0" + i, menu.m_levelsButtons, -420f + 120f * i, 0f);
+		string[] levels = LevelScene.Ids();
+		for (int i = 0; i < levels.Length; i++) Btn("levelBtn" + levels[i], menu.m_levelsButtons, -300f + 120f * (i % 6), 60f - 120f * (i / 6));
 		menu.m_levelChosenFlag = Sprite("levelChosenFlag", root.transform).transform;
 	}
 
-	// villaUpgrades (with VillaMenu, as in mainMenu): one element per id at the origin, each with a base layer
-	// child (the id with 1 replaced by 0); the balance data says which base layers a bought upgrade hides.
+	// villaUpgrades (with VillaMenu, in mainMenu and villaMenu): one element per id at the origin, each with a base
+	// layer child (the id with 1 replaced by 0); the balance data says which base layers a bought upgrade hides.
 	public static GameObject VillaUpgrades(params string[] ids)
 	{
 		GameObject root = Obj("villaUpgrades", null, 0f, 0f, typeof(VillaMenu));
@@ -86,6 +66,18 @@ public static class MenuScenes
 
 	public static string[] VillaIds = { "villaUpChimney1", "villaUpPorch1", "villaUpFirstFloor1", "villaUpRoof1", "villaUpWindow1" };
 
+	// The tutorial with its text and arrow, on the layer of the scene's GUI.
+	public static GameObject TutorialPrefab(int layer)
+	{
+		GameObject tut = Obj("tutorial", null, 0f, 0f, typeof(Tutorial));
+		tut.AddComponent<BoxCollider2D>().size = new Vector2(80f, 60f);
+		Text("Text", tut.transform, 0f, 0f);
+		GameObject arrow = Sprite("Arrow", tut.transform);
+		arrow.AddComponent<TutorialArrow>().m_ArrowLightTransform = Sprite("light", arrow.transform).transform;
+		foreach (Transform t in tut.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = layer;
+		return Host.Prefab(tut);
+	}
+
 	public static void VillaScene()
 	{
 		GuiCamera(true);
@@ -93,17 +85,10 @@ public static class MenuScenes
 		GameObject buy = Button("villaBuyButton", null, 0f, 0f, true, 80f, 40f, typeof(VillaUpgradeBuyButton), typeof(GuiBehavior));
 		Host.Prefab(buy);
 
-		GameObject tut = Obj("tutorial", null, 0f, 0f, typeof(Tutorial));
-		tut.AddComponent<BoxCollider2D>().size = new Vector2(10f, 10f);
-		Text("Text", tut.transform, 0f, 0f);
-		GameObject arrow = Sprite("Arrow", tut.transform);
-		arrow.AddComponent<TutorialArrow>().m_ArrowLightTransform = Sprite("light", arrow.transform).transform;
-		Host.Prefab(tut);
-
 		GameObject root = Obj("villaGui", null, 0f, 0f);
 		var gui = root.AddComponent<VillaGui>();
 		gui.m_VillaUpgradeBuyButtonPrefab = buy;
-		gui.m_TutorialPrefab = tut;
+		gui.m_TutorialPrefab = TutorialPrefab(0);
 		GameObject summary = Obj("villaSummaryWindow", root.transform, -350f, 330f, typeof(VillaSummary));
 		Text("villaPlayerMoney", summary.transform, 0f, 0f);
 		Text("villaPlayerName", summary.transform, 0f, 0f);
@@ -118,17 +103,28 @@ public static class MenuScenes
 		Btn("villaMapButton", root.transform, -400f, -330f);
 		Btn("villaStoreButton", root.transform, 400f, -330f);
 		Btn("villaBackButton", root.transform, 250f, -330f);
+		root.AddComponent<VillaButtonsIn>();
 	}
 
-	// The scene's intro animation: brings the store and back buttons in again after VillaGui.ShowStoreButtons
-	// hid them, each clickable as far as it is drawn (store mode draws the back button, else the store button).
-	public static void VillaButtonsIn()
+	// The villa scene's animation: once VillaGui.ShowStoreButtons has hidden the store and back buttons, it brings
+	// them in again after its time, each clickable as far as it is drawn (store mode draws the back button, else the
+	// store button).
+	public class VillaButtonsIn : MonoBehaviour
 	{
-		foreach (string n in new[] { "villaStoreButton", "villaBackButton" })
+		public float m_Time = 0.3f;
+		float m_Hidden = -1f;
+
+		void Update()
 		{
-			Transform t = GameObject.Find("villaGui").transform.FindChild(n);
-			t.gameObject.SetActive(true);
-			t.GetComponent<Collider2D>().enabled = t.renderer.enabled;
+			Transform store = transform.FindChild("villaStoreButton"), back = transform.FindChild("villaBackButton");
+			if (store.gameObject.activeSelf || back.gameObject.activeSelf) { m_Hidden = -1f; return; }
+			if (m_Hidden < 0f) m_Hidden = Time.time;
+			if (Time.time - m_Hidden < m_Time) return;
+			foreach (Transform t in new[] { store, back })
+			{
+				t.gameObject.SetActive(true);
+				t.GetComponent<Collider2D>().enabled = t.renderer.enabled;
+			}
 		}
 	}
 
@@ -151,5 +147,40 @@ public static class MenuScenes
 		GameObject trophies = Obj("trophies", root.transform, 0f, 0f);
 		for (int i = 0; i < TrophyIds.Length; i++)
 			Button(TrophyIds[i], trophies.transform, -300f + 200f * i, 200f, true, 80f, 40f, typeof(FrameAssist), typeof(TrophyAward), typeof(GuiBehavior));
+	}
+
+	static Sprite Picture(string name) { return new Sprite { name = name }; }
+
+	// cutsceneObj1 and cutsceneObj2 are the pictures the script moves; obj2 starts hidden.
+	public static void CutsceneScene()
+	{
+		GuiCamera(true);
+		GameObject root = Obj("cutsceneMenu", null, 0f, 0f, typeof(CutsceneMenu));
+		foreach (string n in new[] { "cutsceneDown", "cutsceneUp", "cutsceneCurtain" })
+			Obj(n, root.transform, 0f, 0f, typeof(SpriteRenderer));
+		Text("cutsceneBigText", root.transform, 0f, 0f);
+		Text("cutsceneCaption", root.transform, 0f, -250f);
+		Button("cutsceneSkipButton", root.transform, 400f, -300f, false, 100f, 50f, typeof(GuiBehavior));
+		for (int i = 1; i <= 2; i++)
+			Obj("cutsceneObj" + i, null, 0f, 0f, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Picture("pic" + i);
+		GameObject.Find("cutsceneObj2").renderer.material.color = new Color(1f, 1f, 1f, 0f);
+		CutsceneMenu menu = root.GetComponent<CutsceneMenu>();
+		menu.m_Fonts = new[] { new Font { fontNames = new[] { "caption" }, material = new Material() } };
+		menu.m_Resources = new[] { Picture("intro1_s") };
+	}
+
+	// unlockNow, price and exit buttons; labels and the message box come from prefabs.
+	public static void PaywallScene()
+	{
+		GuiCamera(true);
+		GameObject root = Obj("paywall", null, 0f, 0f, typeof(Paywall));
+		Button("unlockNow", root.transform, 0f, -200f, false, 100f, 50f, typeof(GuiBehavior));
+		Text("label", Obj("price", root.transform, 0f, -280f).transform, 0f, 0f);
+		Button("exit", root.transform, 400f, 300f, false, 100f, 50f, typeof(GuiBehavior));
+		Paywall paywall = root.GetComponent<Paywall>();
+		paywall.m_LabelPosition = new Vector2(0f, 200f);
+		paywall.m_LabelVerticalOffset = 10f;
+		paywall.m_LabelPrefab = Host.Prefab(Text("paywallLabel", null, 0f, 0f));
+		paywall.m_MessageMenuPrefab = MessageMenuPrefab();
 	}
 }

@@ -1,5 +1,18 @@
+// The start: a level scene, built in code as a Unity scene would hold it (scenes are not written): GameWorld, the
+// world camera (MainCamera) and the GUI camera (GuiCamera), both with SortedRaycast, the IngameMenu (tag IngameMenu)
+// with every prefab it instantiates, a grid of Fields, and the level's objects (LevelObject + ObjectBase kind).
+//   LevelScene.Register(id, extra) - Host.Scenes[id] builds it; extra(scene), a test's hook, runs last inside the
+//                                    build (add objects with scene.Thing/Field, set prefab fields via scene.Prefabs).
+//   scene.Field(col, row)          - the grid's Field at (-250 + 90 col, -120 + 90 row); 6 x 3 are made.
+//   scene.Thing(name, balanceId, typeof(Obstacle), col, row, frames) - a level object (frame 0 = dead, to do).
+// Every level has the van (worker home, VanLev workers, first is Jill "worker1"); each level's own objects are
+// built by its row id (see Levels.cs).
+// Prefabs by name: resFrame, goalMenu, goal, clock, costTooltip, choiceMenu, choiceButton, briefingMenu,
+// summaryMenu, storyMenu, ingameSubtitles, menuButton, pauseMenu, tutorial, bonusMenu (buttons
+// bonus_<name>), ingameTrophy, resourceImage, chainTick, workerJill, worker, fx*; the instances are "<name>(Clone)".
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -17,7 +30,7 @@ using Object = UnityEngine.Object;
 // Prefabs by name: resFrame, goalMenu, goal, clock, costTooltip, choiceMenu, choiceButton, briefingMenu,
 // summaryMenu, storyMenu, ingameSubtitles, menuButton, pauseMenu, confirmMenu, tutorial, bonusMenu (buttons
 // bonus_<name>), ingameTrophy, resourceImage, chainTick, workerJill, worker, fx*; the instances are "<name>(Clone)".
-public class LevelScene
+public partial class LevelScene
 {
 	public const int GuiLayer = 8;
 	public const float Step = 90f;   // fields are 100 x 100 sprites this far apart: each overlaps its 8 neighbours
@@ -28,37 +41,24 @@ public class LevelScene
 
 	LevelScene(string level) { Level = level; }
 
-	public static void Register(string level = "f01", Action<LevelScene> extra = null, bool defaults = true)
+	public static void Register(string level, Action<LevelScene> extra = null)
 	{
 		Host.Scenes[level] = () =>
 		{
 			var s = new LevelScene(level);
 			s.BuildMenu();   // first: IngameMenu.Start makes the Clock that GameWorld.Start sets
 			s.BuildWorld();
-			if (defaults) s.DefaultObjects();
+			s.Van();
+			s.LevelObjects();
 			if (extra != null) extra(s);
 		};
 	}
 
-	public static void Start(string level = "f01", Action<LevelScene> extra = null, string player = "Ann", bool defaults = true)
+	// The ids of the level rows (config/levelManager, sheet 0, after the header, up to an empty id).
+	public static string[] Ids()
 	{
-		if (player != null)
-		{
-			SaveManager save = Singleton<SaveManager>.Instance;
-			if (save.CurrentPlayer != player) { save.AddPlayer(player); save.CurrentPlayer = player; }
-		}
-		Register(level, extra, defaults);
-		Host.LoadScene(level);
-		Host.RunUntil(() => IngameMenu.Instance.MenuVisible, 2f);
-	}
-
-	// Closes the briefing with its button and gives the click that starts the level.
-	public static void BeginLevel()
-	{
-		Host.ClickObject(GameObject.Find("briefingMenu(Clone)").transform.FindChild("button").gameObject);
-		Host.Run(1f);
-		Host.Click(new Vector3(5f, 5f, 0f));
-		Host.RunUntil(() => GameWorld.Instance.IsLevelStarted, 1f);
+		return Utils.ReadSpreadsheet("config/levelManager")[0].Skip(1).Select(r => r.Count > 0 ? r[0] : "")
+			.TakeWhile(id => id != "").ToArray();
 	}
 
 	// Builds a tree: a child takes its parent's layer and draws one order above it; sprites are 100 x 100
@@ -92,6 +92,13 @@ public class LevelScene
 		return go;
 	}
 	GameObject Done(GameObject prefab) { return Host.Prefab(prefab); }
+
+	// A dialog of the menus, drawn by the GUI camera.
+	static GameObject OnGui(GameObject go)
+	{
+		foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = GuiLayer;
+		return go;
+	}
 
 	// Buttons are GuiBehavior + collider + a child TextMesh.
 	static GameObject Button(string name, Transform parent, float x, float y, Type collider, params Type[] more)
@@ -143,42 +150,49 @@ public class LevelScene
 				Field(c, r);
 	}
 
-	void DefaultObjects()
+	// A player creature prefab of the kind given (Worker, Waterguy, Ghosthunter, ...) with the animations it plays.
+	public static GameObject Walker(string name, string creatureId, Type kind)
+	{
+		GameObject go = Obj(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), kind);
+		C<Animator>(go).runtimeAnimatorController = new RuntimeAnimatorController { name = name + "_General" };
+		Creature data = C<Creature>(go);
+		data.BalanceID = creatureId;
+		data.Animations = new List<CreatureAnimation>();
+		foreach (string anim in new[] { "Run", "Carry", "General", "Work", "Catch", "Water", "Paddling", "BoatIdle", "Escape" })
+			data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = name + "_" + anim }));
+		CreatureBase c = C<CreatureBase>(go);
+		c.IsPlayerCreature = true;
+		c.m_CarryIcon = Obj("carryIcon", go.transform, typeof(SpriteRenderer), typeof(FrameAssist));
+		C<FrameAssist>(c.m_CarryIcon).Frames = Sprites(8);
+		return Host.Prefab(go);
+	}
+
+	public static GameObject Head() { return Host.Prefab(Obj("head", null, typeof(SpriteRenderer))); }
+
+	// The van: home of the workers, the first of them Jill.
+	void Van()
 	{
 		var workers = new GameObject[2];
 		foreach (string id in new[] { "workerJill", "worker" })
 		{
-			GameObject worker = Prefab(id, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), typeof(Worker));
-			worker.layer = 0;
-			C<Animator>(worker).runtimeAnimatorController = new RuntimeAnimatorController { name = id + "_General" };
-			Creature creature = C<Creature>(worker);
-			creature.BalanceID = "worker";
-			creature.Animations = new List<CreatureAnimation>();
-			foreach (string anim in new[] { "Run", "Carry", "General", "Work", "Catch", "Water", "Paddling", "BoatIdle", "Escape" })
-				creature.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = id + "_" + anim }));
+			GameObject worker = Walker(id, "worker", typeof(Worker));
 			Worker w = C<Worker>(worker);
-			w.IsPlayerCreature = w.CanBeScared = w.CanBeStolenFrom = true;
-			w.m_CarryIcon = Obj("carryIcon", worker.transform, typeof(SpriteRenderer), typeof(FrameAssist));
-			workers[id == "worker" ? 1 : 0] = Done(worker);
+			w.CanBeScared = w.CanBeStolenFrom = true;
+			workers[id == "worker" ? 1 : 0] = Prefabs[id] = worker;
 		}
-		GameObject head = Done(Prefab("head", typeof(SpriteRenderer)));
-
+		GameObject head = Head();
 		GameObject van = Thing("Van", "Van", typeof(Van), 0, 1, 4);
 		van.AddComponent<HomeObject>().m_HeadPrefabs = new List<HomeHead> { new HomeHead("workerJill", head), new HomeHead("worker", head) };
 		C<Van>(van).m_spawnPrefabJill = workers[0];
 		C<Van>(van).m_spawnPrefab = C<Van>(van).m_spawnPrefabThief = workers[1];
 		C<Van>(van).m_UpgradeIcon = Obj("upgradeIcon", van.transform, typeof(SpriteRenderer));
+	}
 
-		Thing("Bush1", "Bush", typeof(Obstacle), 2, 1);
-		Thing("Bush2", "Bush", typeof(Obstacle), 3, 0);
-		GameObject stand = Thing("WoodStand1", "WoodStand", typeof(Stand), 1, 2, 5);
-		Stand st = C<Stand>(stand);
-		st.m_GeneratedResource = Thing("woodRes1", "woodResStandOne", typeof(Obstacle), 2, 2);
-		st.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
-		st.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
-		Thing("Tree1", "Tree", typeof(Obstacle), 4, 1);
-		Thing("Gate1", "Gate", typeof(Obstacle), 5, 2);
-		Thing("Bush3", "Bush", typeof(Obstacle), Field(new Vector2(-400f, 300f)));
+	// Named values that the level's scripts read from an object (DynamicFields).
+	public static void Fields(GameObject go, params string[] pairs)
+	{
+		DynamicFields f = go.AddComponent<DynamicFields>();
+		for (int i = 0; i < pairs.Length; i += 2) f.AddField(new DynamicFields.Field(pairs[i], pairs[i + 1]));
 	}
 
 	void BuildMenu()
@@ -295,24 +309,17 @@ public class LevelScene
 		C<IngameSubtitles>(p).m_FadeInTime = 0.2f;
 		Menu.m_IngameSubtitlesPrefab = Done(p);
 
-		GameObject confirm = Prefab("confirmMenu", typeof(SpriteRenderer), typeof(ConfirmMenu));
-		Button("confirmYes", confirm.transform, -100f, -100f, typeof(PolygonCollider2D));
-		Button("confirmNo", confirm.transform, 100f, -100f, typeof(PolygonCollider2D));
-		Obj("confirmText", confirm.transform, typeof(TextMesh));
 		GameObject pause = Prefab("pauseMenu", typeof(SpriteRenderer), typeof(PauseMenu), typeof(BoxCollider2D));
 		string[] pauseButtons = { "pauseButtonResume", "pauseButtonRestart", "pauseButtonMap", "pauseButtonMainMenu", "pauseButtonSettings" };
 		for (int i = 0; i < pauseButtons.Length; i++) Button(pauseButtons[i], pause.transform, 0f, 120f - 60f * i, typeof(PolygonCollider2D));
-		C<PauseMenu>(pause).m_ConfirmMenuPrefab = Done(confirm);
+		C<PauseMenu>(pause).m_ConfirmMenuPrefab = OnGui(BootScenes.ConfirmMenuPrefab());
+		C<PauseMenu>(pause).m_SettingsMenuPrefab = OnGui(BootScenes.SettingsMenuPrefab());
 		p = At(Prefab("menuButton", typeof(SpriteRenderer), typeof(MenuButton), typeof(BoxCollider2D)), 470f, -340f);
 		Obj("label", p.transform, typeof(TextMesh));
 		C<MenuButton>(p).m_PauseMenuPrefab = Done(pause);
 		Menu.m_MenuButtonPrefab = Done(p);
 
-		p = Prefab("tutorial", typeof(Tutorial), typeof(BoxCollider2D));
-		Obj("Text", p.transform, typeof(TextMesh));
-		GameObject arrow = Obj("Arrow", p.transform, typeof(SpriteRenderer), typeof(TutorialArrow));
-		C<TutorialArrow>(arrow).m_ArrowLightTransform = Obj("light", arrow.transform, typeof(SpriteRenderer)).transform;
-		Menu.m_TutorialPrefab = Done(p);
+		Menu.m_TutorialPrefab = Prefabs["tutorial"] = MenuScenes.TutorialPrefab(GuiLayer);
 
 		p = Prefab("bonusMenu", typeof(BonusMenu));
 		GameObject tip = Obj("bonusTooltip", p.transform, typeof(BonusTooltip), typeof(GuiResizable));

@@ -1,0 +1,30 @@
+// The start: each level's own objects, by its row id in config/levelManager (the van is in every level).
+using System;
+using UnityEngine;
+
+public partial class LevelScene
+{
+	void LevelObjects()
+	{
+		switch (Level)
+		{
+			default: F01(); break;
+		}
+	}
+
+	// f01: gather Wood 10, clear Bush 2. Two bushes, a wood stand with its resource, a tree for two workers, a gate
+	// that can't be opened and a bush out of reach.
+	void F01()
+	{
+		Thing("Bush1", "Bush", typeof(Obstacle), 2, 1);
+		Thing("Bush2", "Bush", typeof(Obstacle), 3, 0);
+		GameObject stand = Thing("WoodStand1", "WoodStand", typeof(Stand), 1, 2, 5);
+		Stand st = C<Stand>(stand);
+		st.m_GeneratedResource = Thing("woodRes1", "woodResStandOne", typeof(Obstacle), 2, 2);
+		st.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
+		st.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
+		Thing("Tree1", "Tree", typeof(Obstacle), 4, 1);
+		Thing("Gate1", "Gate", typeof(Obstacle), 5, 2);
+		Thing("Bush3", "Bush", typeof(Obstacle), Field(new Vector2(-400f, 300f)));
+	}
+}

@@ -167,6 +167,29 @@ public partial class LevelScene
 		return Host.Prefab(go);
 	}
 
+	// An enemy prefab: its fake obstacle (level object balanceId, turned "<id>Evil" when it attacks) before the
+	// creature, whose Awake reads the fake's field; the animations it plays.
+	public static GameObject Enemy(string name, string balanceId, string creatureId, Type fake, Type creature, params string[] anims)
+	{
+		GameObject go = Obj(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(FrameAssist), typeof(LevelObject), typeof(Creature), fake, creature, typeof(BoxCollider2D));
+		C<FrameAssist>(go).Frames = new[] { new Sprite { name = name + "0" }, new Sprite { name = name + "1" } };
+		C<LevelObject>(go).BalanceID = balanceId;
+		Creature data = C<Creature>(go);
+		data.BalanceID = creatureId;
+		data.Animations = new List<CreatureAnimation>();
+		foreach (string anim in anims) data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = name + "_" + anim }));
+		return Host.Prefab(go);
+	}
+
+	// An enemy spawner of the kind given on a field, with its dynamic fields.
+	public GameObject Spawner(string name, Type kind, int col, int row, params string[] fields)
+	{
+		GameObject go = Obj(name, null, typeof(SpriteRenderer), kind);
+		go.transform.position = Field(col, row).transform.position;
+		Fields(go, fields);
+		return go;
+	}
+
 	public static GameObject Head() { return Host.Prefab(Obj("head", null, typeof(SpriteRenderer))); }
 
 	// The van: home of the workers, the first of them Jill.

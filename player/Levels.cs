@@ -8,6 +8,13 @@ public partial class LevelScene
 	{
 		switch (Level)
 		{
+			case "f02": F01(); F02(); break;
+			case "f03": F01(); F03(); break;
+			case "f04": F01(); F04(); break;
+			case "f05": F01(); F05(); break;
+			case "f06": F01(); F06(); break;
+			case "g01": F01(); G01(); break;
+			case "h06": F01(); H06(); break;
 			default: F01(); break;
 		}
 	}
@@ -26,5 +33,40 @@ public partial class LevelScene
 		Thing("Tree1", "Tree", typeof(Obstacle), 4, 1);
 		Thing("Gate1", "Gate", typeof(Obstacle), 5, 2);
 		Thing("Bush3", "Bush", typeof(Obstacle), Field(new Vector2(-400f, 300f)));
+	}
+
+	// f02
+	void F02()
+	{
+	}
+
+	// f03
+	void F03()
+	{
+	}
+
+	// f04
+	void F04()
+	{
+	}
+
+	// f05
+	void F05()
+	{
+	}
+
+	// f06
+	void F06()
+	{
+	}
+
+	// g01
+	void G01()
+	{
+	}
+
+	// h06
+	void H06()
+	{
 	}
 }

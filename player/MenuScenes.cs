@@ -43,10 +43,11 @@ public static class MenuScenes
 		menu.m_levelMenuButtons = Obj("levelMenuButtons", root.transform, 0f, 0f).transform;
 		string[] buttons = { "levelMainMenuButton", "levelPlayButton", "levelVillaButton", "levelTrophiesButton" };
 		for (int i = 0; i < buttons.Length; i++) Btn(buttons[i], menu.m_levelMenuButtons, -300f + 200f * i, -300f);
-		// One button for each level row, in rows of six.
+		// One button for each level row, in rows of six, its id drawn on it.
 		menu.m_levelsButtons = Obj("levelButtons", root.transform, 0f, 0f).transform;
 		string[] levels = LevelScene.Ids();
-		for (int i = 0; i < levels.Length; i++) Btn("levelBtn" + levels[i], menu.m_levelsButtons, -300f + 120f * (i % 6), 60f - 120f * (i / 6));
+		for (int i = 0; i < levels.Length; i++)
+			Btn("levelBtn" + levels[i], menu.m_levelsButtons, -300f + 120f * (i % 6), 60f - 120f * (i / 6)).GetComponentInChildren<TextMesh>().text = levels[i];
 		menu.m_levelChosenFlag = Sprite("levelChosenFlag", root.transform).transform;
 	}
 

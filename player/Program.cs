@@ -1,7 +1,7 @@
-// The start: the host's part of the engine's player. It builds the boot scenes, loads the first one and runs
+// The start: the host's part of the engine's player. It builds every scene, loads the first one and runs
 // frames; standard input stands in for the touch screen and keyboard (click <object name>, drag <object name>
 // <pixels>, type <text>, wait <seconds>, quit). After each command, and whenever a scene loads, it prints the
-// scene's name and the texts now visible, the stand-in for the screen.
+// scene's name, the texts now visible and, in a level, its objects and workers: the stand-in for the screen.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -97,6 +97,12 @@ public static class Program
 			GameObject go = t.name == "label" ? t.transform.parent.gameObject : t.gameObject;
 			sb.Append("  " + go.name + ": " + t.text.Replace("\n", " / ") + "\n");
 		}
+		// In a level: the level objects drawn and the workers, each with its balance id.
+		foreach (LevelObject o in Object.FindObjectsOfType<LevelObject>().Where(o => o.renderer != null && o.renderer.enabled)
+			.OrderByDescending(o => o.transform.position.y).ThenBy(o => o.transform.position.x))
+			sb.Append("  " + o.name + " (" + o.BalanceID + ")\n");
+		foreach (CreatureBase c in Object.FindObjectsOfType<CreatureBase>().Where(c => c.IsPlayerCreature))
+			sb.Append("  " + c.name + " (" + c.GetComponent<Creature>().BalanceID + ")\n");
 		return sb.ToString();
 	}
 

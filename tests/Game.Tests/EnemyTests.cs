@@ -16,34 +16,12 @@ public class EnemyTests : GameTest
 		BeginLevel();
 	}
 
-	// An enemy prefab: its fake obstacle (level object balanceId, turned "<id>Evil" when it attacks) before the
-	// creature, whose Awake reads the fake's field; the animations it plays.
-	static GameObject Enemy(string name, string balanceId, string creatureId, Type fake, Type creature, params string[] anims)
-	{
-		GameObject go = LevelScene.Obj(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(FrameAssist), typeof(LevelObject), typeof(Creature), fake, creature, typeof(BoxCollider2D));
-		go.GetComponent<FrameAssist>().Frames = new[] { new Sprite { name = name + "0" }, new Sprite { name = name + "1" } };
-		go.GetComponent<LevelObject>().BalanceID = balanceId;
-		Creature data = go.GetComponent<Creature>();
-		data.BalanceID = creatureId;
-		data.Animations = new List<CreatureAnimation>();
-		foreach (string anim in anims) data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = name + "_" + anim }));
-		return Host.Prefab(go);
-	}
-
-	static GameObject Spawner(LevelScene s, string name, Type kind, int col, int row, params string[] fields)
-	{
-		GameObject go = LevelScene.Obj(name, null, typeof(SpriteRenderer), kind);
-		go.transform.position = s.Field(col, row).transform.position;
-		LevelScene.Fields(go, fields);
-		return go;
-	}
-
 	// A crow (spawnchance 100, one at a time, after 1 s) flies to the nearest collectable seed pile tagged
 	// Stealable and sits on it 10-15 s, then takes it away; a worker sent to the crow first chases it off.
 	static void CrowScene(LevelScene s)
 	{
-		GameObject crow = Enemy("crow", "Crow", "crow", typeof(CrowFake), typeof(Crow), "Idle", "Fly", "Run");
-		GameObject spawner = Spawner(s, "crowSpawner", typeof(CrowSpawner), 5, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
+		GameObject crow = LevelScene.Enemy("crow", "Crow", "crow", typeof(CrowFake), typeof(Crow), "Idle", "Fly", "Run");
+		GameObject spawner = s.Spawner("crowSpawner", typeof(CrowSpawner), 5, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
 		spawner.GetComponent<CrowSpawner>().m_SpawnCrowPrefab = crow;
 		s.Thing("seedRes1", "seedResStandTwo", typeof(Obstacle), 3, -1).tag = "Stealable";
 	}
@@ -69,9 +47,9 @@ public class EnemyTests : GameTest
 	// sent to it lays it.
 	static void GhostScene(LevelScene s)
 	{
-		GameObject spawner = Spawner(s, "ghostSpawner", typeof(GhostSpawner), 5, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
+		GameObject spawner = s.Spawner("ghostSpawner", typeof(GhostSpawner), 5, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
 		spawner.AddComponent<HomeObject>();
-		spawner.GetComponent<GhostSpawner>().m_SpawnPrefab = Enemy("ghost", "Ghost", "ghost", typeof(ObstacleCreatureFake), typeof(Ghost), "General", "Run");
+		spawner.GetComponent<GhostSpawner>().m_SpawnPrefab = LevelScene.Enemy("ghost", "Ghost", "ghost", typeof(ObstacleCreatureFake), typeof(Ghost), "General", "Run");
 		GameObject stand = s.Thing("GhostStand1", "GhostStand", typeof(Ghoststand), 1, 1);
 		stand.AddComponent<HomeObject>();
 		stand.GetComponent<Ghoststand>().m_BuildIcon = LevelScene.Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
@@ -102,9 +80,9 @@ public class EnemyTests : GameTest
 	// it first catches it and sends it home empty-handed.
 	static void BurglarScene(LevelScene s)
 	{
-		GameObject spawner = Spawner(s, "burglarSpawner", typeof(BurglarSpawner), 5, 1, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
+		GameObject spawner = s.Spawner("burglarSpawner", typeof(BurglarSpawner), 5, 1, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
 		spawner.AddComponent<HomeObject>();
-		spawner.GetComponent<BurglarSpawner>().m_SpawnPrefab = Enemy("burglar", "Burglar", "burglar", typeof(ObstacleCreatureFake), typeof(Burglar), "General", "Run", "Carry", "Escape");
+		spawner.GetComponent<BurglarSpawner>().m_SpawnPrefab = LevelScene.Enemy("burglar", "Burglar", "burglar", typeof(ObstacleCreatureFake), typeof(Burglar), "General", "Run", "Carry", "Escape");
 		GameObject stand = s.Thing("SecurityStand1", "SecurityStand", typeof(Securitystand), 1, 1);
 		stand.AddComponent<HomeObject>();
 		stand.GetComponent<FrameAssist>().Frame = 1;

@@ -1,7 +1,8 @@
 // The start: the host's part of the engine's player. It builds every scene, loads the first one and runs
-// frames; standard input stands in for the touch screen and keyboard (click <object name>, drag <object name>
-// <pixels>, type <text>, wait <seconds>, quit). After each command, and whenever a scene loads, it prints the
-// scene's name, the texts now visible and, in a level, its objects and workers: the stand-in for the screen.
+// frames; standard input stands in for the touch screen and keyboard (click <object name or GUI button text>,
+// drag <object name> <pixels>, slide <GUI slider value>, type <text>, wait <seconds>, quit). After each command, and
+// whenever a scene loads, it prints the scene's name, the texts now visible (TextMeshes and the last OnGUI pass's
+// controls) and, in a level, its objects and workers: the stand-in for the screen.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -33,7 +34,7 @@ public static class Program
 			else if (cmd == "click")
 			{
 				GameObject go = Named(arg);
-				if (go == null || !Host.ClickObject(go)) Console.WriteLine("no object named \"" + arg + "\" on the screen");
+				if ((go == null || !Host.ClickObject(go)) && !Host.ClickGui(arg)) Console.WriteLine("no object or GUI button named \"" + arg + "\" on the screen");
 			}
 			else if (cmd == "drag")
 			{
@@ -45,10 +46,16 @@ public static class Program
 					Host.Drag(from.Value, from.Value + new Vector3(dx, 0f, 0f), 10);
 				else Console.WriteLine("drag <object name> <pixels to the right, negative to the left>: no such object on the screen");
 			}
+			else if (cmd == "slide")
+			{
+				float value;
+				if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out value) || !Host.SetGuiSlider(value))
+					Console.WriteLine("slide <value>: no GUI slider on the screen");
+			}
 			else if (cmd == "type") { if (!Host.Type(arg, true)) Console.WriteLine("no keyboard open"); }
 			else if (cmd != "wait" || !float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
 			{
-				Console.WriteLine("commands: click <object name>, drag <object name> <pixels>, type <text>, wait <seconds>, quit");
+				Console.WriteLine("commands: click <object name or GUI button text>, drag <object name> <pixels>, slide <value>, type <text>, wait <seconds>, quit");
 				continue;
 			}
 			Frames(seconds, null);
@@ -97,6 +104,8 @@ public static class Program
 			GameObject go = t.name == "label" ? t.transform.parent.gameObject : t.gameObject;
 			sb.Append("  " + go.name + ": " + t.text.Replace("\n", " / ") + "\n");
 		}
+		foreach (Host.GuiControl c in Host.GuiControls.Where(c => c.Text != null))
+			sb.Append("  GUI " + c.Kind + ": " + c.Text.Replace("\n", " / ") + "\n");
 		// In a level: the level objects drawn and the workers, each with its balance id.
 		foreach (LevelObject o in Object.FindObjectsOfType<LevelObject>().Where(o => o.renderer != null && o.renderer.enabled)
 			.OrderByDescending(o => o.transform.position.y).ThenBy(o => o.transform.position.x))

@@ -1,5 +1,7 @@
-// Stand-in for the Unity engine: immediate-mode GUI; nothing is drawn, a button answers the host's click.
+// Stand-in for the Unity engine: immediate-mode GUI; nothing is drawn, a button answers the host's click, and the
+// controls of the last OnGUI pass are kept for the host's screen.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -21,14 +23,23 @@ namespace UnityEngine
 			return position.Contains(new Vector2(m.x, Screen.height - m.y));
 		}
 
-		public static void Box(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(position); }
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Clicked(position) ? !value : value; }
+		// The controls of the OnGUI pass under way, and of the last one.
+		internal static List<Host.GuiControl> s_Pass = new List<Host.GuiControl>(), s_Drawn = new List<Host.GuiControl>();
+
+		static void Draw(string kind, Rect position, string text, float min = 0f, float max = 0f)
+		{
+			s_Pass.Add(new Host.GuiControl { Kind = kind, Text = text, Rect = position, Min = min, Max = max });
+		}
+
+		public static void Box(Rect position, string text) { Draw("box", position, text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Draw("label", position, text); }
+		public static bool Button(Rect position, string text, GUIStyle style) { Draw("button", position, text); return Clicked(position); }
+		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { Draw("toggle", position, text); return Clicked(position) ? !value : value; }
 
 		// A click on the slider sets the value at the click's x.
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
 		{
+			Draw("slider", position, null, leftValue, rightValue);
 			if (!Clicked(position) || position.width <= 0f) return value;
 			float t = Mathf.Clamp01((Input.mousePosition.x - position.x) / position.width);
 			return leftValue + (rightValue - leftValue) * t;

@@ -113,7 +113,9 @@ namespace UnityEngine
 			foreach (Component c in Components(false))
 				if (c is MonoBehaviour && c) ((MonoBehaviour)c).Tick();
 			Each(Components(true), "LateUpdate");
+			GUI.s_Pass = new List<GuiControl>();
 			Each(Components(true), "OnGUI");
+			GUI.s_Drawn = GUI.s_Pass;
 			World.ProcessDestroy();
 			EndInputFrame();
 			if (Application.s_PendingLevel != null) DoLoad();
@@ -151,6 +153,7 @@ namespace UnityEngine
 			Application.s_Quit = false;
 			PlayerPrefs.Forget();
 			Resources.Forget();
+			GUI.s_Drawn = new List<GuiControl>();
 			ResetInput();
 		}
 
@@ -187,6 +190,35 @@ namespace UnityEngine
 				if (screen.x >= 0 && screen.y >= 0 && screen.x <= Screen.width && screen.y <= Screen.height) return screen;
 			}
 			return null;
+		}
+
+		// A control that the last OnGUI pass drew (GUI space: y from the top); a slider keeps its range.
+		public class GuiControl
+		{
+			public string Kind, Text;
+			public Rect Rect;
+			public float Min, Max;
+		}
+
+		public static IList<GuiControl> GuiControls { get { return GUI.s_Drawn.AsReadOnly(); } }
+
+		static Vector3 ScreenPoint(Rect r, float x) { return new Vector3(x, Screen.height - (r.y + r.height / 2f), 0f); }
+
+		// Clicks the GUI button or toggle that shows this text (newlines as " / ").
+		public static bool ClickGui(string text)
+		{
+			GuiControl c = GUI.s_Drawn.FirstOrDefault(g => (g.Kind == "button" || g.Kind == "toggle") && g.Text != null && g.Text.Replace("\n", " / ") == text);
+			if (c != null) Click(ScreenPoint(c.Rect, c.Rect.x + c.Rect.width / 2f));
+			return c != null;
+		}
+
+		// Sets the GUI slider drawn last to a value of its range, with a click at that point.
+		public static bool SetGuiSlider(float value)
+		{
+			GuiControl c = GUI.s_Drawn.LastOrDefault(g => g.Kind == "slider");
+			if (c == null || c.Max == c.Min) return false;
+			Click(ScreenPoint(c.Rect, Math.Min(c.Rect.x + c.Rect.width * Mathf.Clamp01((value - c.Min) / (c.Max - c.Min)), c.Rect.xMax - 0.001f)));
+			return true;
 		}
 
 		public static void KeyUp(KeyCode key) { Input.s_KeysUp.Add(key); Frame(); }

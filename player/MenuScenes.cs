@@ -84,6 +84,7 @@ public static class MenuScenes
 		GuiCamera(true);
 		VillaUpgrades(VillaIds);
 		GameObject buy = Button("villaBuyButton", null, 0f, 0f, true, 80f, 40f, typeof(VillaUpgradeBuyButton), typeof(GuiBehavior));
+		buy.GetComponentInChildren<TextMesh>().text = "Buy";   // the button's art
 		Host.Prefab(buy);
 
 		GameObject root = Obj("villaGui", null, 0f, 0f);
@@ -147,7 +148,8 @@ public static class MenuScenes
 		Text("trophyBarText", desc.m_Bar, 0f, 0f);
 		GameObject trophies = Obj("trophies", root.transform, 0f, 0f);
 		for (int i = 0; i < TrophyIds.Length; i++)
-			Button(TrophyIds[i], trophies.transform, -300f + 200f * i, 200f, true, 80f, 40f, typeof(FrameAssist), typeof(TrophyAward), typeof(GuiBehavior));
+			Button(TrophyIds[i], trophies.transform, -300f + 200f * i, 200f, true, 80f, 40f, typeof(FrameAssist), typeof(TrophyAward), typeof(GuiBehavior))
+				.GetComponentInChildren<TextMesh>().text = TrophyIds[i];   // the trophy's art
 	}
 
 	static Sprite Picture(string name) { return new Sprite { name = name }; }

@@ -298,9 +298,10 @@ public partial class LevelScene
 		Menu.m_BriefingMenuPrefab = Done(p);
 
 		p = Prefab("summaryMenu", typeof(SpriteRenderer), typeof(SummaryMenu));
-		foreach (string r in new[] { "summaryTime", "summaryReward1", "summaryReward2", "summaryReward3", "summaryRewardTotal", "summaryRewardFunds" })
+		string[] lines = { "summaryTime", "summaryReward1", "summaryReward2", "summaryReward3", "summaryRewardTotal", "summaryRewardFunds" };
+		for (int i = 0; i < lines.Length; i++)
 		{
-			GameObject line = Obj(r, p.transform, typeof(SpriteRenderer), typeof(SummaryReward));
+			GameObject line = At(Obj(lines[i], p.transform, typeof(SpriteRenderer), typeof(SummaryReward)), 0f, 150f - 40f * i);
 			Obj("summaryRewardText", line.transform, typeof(TextMesh));
 			Obj("summaryRewardAmountText", line.transform, typeof(TextMesh));
 		}

@@ -11,7 +11,7 @@ public partial class LevelScene
 			case "f02": F01(); F02(); break;
 			case "f03": F01(); F03(); break;
 			case "f04": F01(); F04(); break;
-			case "f05": F01(); F05(); break;
+			case "f05": F05(); break;
 			case "f06": F01(); F06(); break;
 			case "g01": F01(); G01(); break;
 			case "h06": F01(); H06(); break;
@@ -50,9 +50,28 @@ public partial class LevelScene
 	{
 	}
 
-	// f05
+	// f05: build WaterStand 1, water PotPlantWater 2. The water stand (home of the waterguy, who fills up at it), two
+	// potted plants that a worker plants and the waterguy waters, a pump nearer to them than the stand, the level's
+	// water (HasWater), and a bed plant out of reach: the summary's bonus design check (bd_f05) reads bed plants beside
+	// the pots and stays neutral while one is unplanted.
 	void F05()
 	{
+		GameObject stand = Thing("WaterStand1", "WaterStand", typeof(Waterstand), 1, 1, 5);
+		stand.AddComponent<HomeObject>().m_HeadPrefabs = new System.Collections.Generic.List<HomeHead> { new HomeHead("waterguy", Head()) };
+		stand.AddComponent<WaterSpawner>().Dummies = new System.Collections.Generic.List<GameObject> { Obj("dummy", stand.transform) };
+		Waterstand w = C<Waterstand>(stand);
+		w.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
+		w.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
+		w.m_spawnPrefab = Walker("waterguy", "waterguy", typeof(Waterguy));
+		Thing("PotPlant1", "PotPlant", typeof(Plant), 4, 0, 6);
+		Thing("PotPlant2", "PotPlant", typeof(Plant), 4, 2, 6);
+		GameObject pump = Thing("Pump1", "Pump", typeof(Pump), 5, 1);
+		pump.AddComponent<WaterSpawner>().Dummies = new System.Collections.Generic.List<GameObject> { Obj("dummy", pump.transform) };
+		C<Pump>(pump).m_BuildIcon = Obj("buildIcon", pump.transform, typeof(SpriteRenderer));
+		Thing("BedPlant1", "BedPlant", typeof(Plant), Field(new Vector2(-400f, 250f)), 4);
+		GameObject water = Obj("water", null, typeof(SpriteRenderer), typeof(Animator), typeof(WaterWaves));
+		C<SpriteRenderer>(water).material.mainTexture = new Texture2D(400, 400);
+		C<Animator>(water).runtimeAnimatorController = new RuntimeAnimatorController { name = "water" };
 	}
 
 	// f06

@@ -96,27 +96,10 @@ public class SpecialObjectTests : GameTest
 	// f05 (water): the water stand, once built, houses a waterguy who fills up at it (WaterSpawner, 2-4 s);
 	// a potted plant (PotPlant, tagged water) planted by the worker turns PotPlantWater and asks 1 water,
 	// which the waterguy brings; then it grows (frame 1 + 4).
-	static GameObject WaterStand(LevelScene s, int col, int row)
-	{
-		GameObject stand = s.Thing("WaterStand1", "WaterStand", typeof(Waterstand), col, row, 5);
-		GameObject head = Host.Prefab(LevelScene.Obj("head", null, typeof(SpriteRenderer)));
-		stand.AddComponent<HomeObject>().m_HeadPrefabs = new List<HomeHead> { new HomeHead("waterguy", head) };
-		stand.AddComponent<WaterSpawner>().Dummies = new List<GameObject> { LevelScene.Obj("dummy", stand.transform) };
-		Waterstand w = stand.GetComponent<Waterstand>();
-		w.m_BuildIcon = LevelScene.Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
-		w.m_UpgradeIcon = LevelScene.Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
-		w.m_spawnPrefab = LevelScene.Walker("waterguy", "waterguy", typeof(Waterguy));
-		return stand;
-	}
-
 	[Fact]
 	public void AWaterguyFromTheBuiltWaterStandWatersAPottedPlant()
 	{
-		Play("f05", s =>
-		{
-			WaterStand(s, 1, 1);
-			s.Thing("PotPlant1", "PotPlant", typeof(Plant), 0, -1, 6);
-		});
+		Play("f05", null);
 		Plant pot = Get<Plant>("PotPlant1");
 		Host.ClickObject(GameObject.Find("WaterStand1"));
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<Waterguy>() != null, 15f));
@@ -137,16 +120,12 @@ public class SpecialObjectTests : GameTest
 	{
 		Play("f05", s =>
 		{
-			WaterStand(s, 1, 1).GetComponent<FrameAssist>().Frame = 1;
-			s.Thing("PotPlantWater1", "PotPlantWater", typeof(Plant), 4, -1);
-			GameObject pump = s.Thing("Pump1", "Pump", typeof(Pump), 5, -1);
-			pump.AddComponent<WaterSpawner>().Dummies = new List<GameObject> { LevelScene.Obj("dummy", pump.transform) };
-			pump.GetComponent<Pump>().m_BuildIcon = LevelScene.Obj("buildIcon", pump.transform, typeof(SpriteRenderer));
-			pump.GetComponent<FrameAssist>().Frame = 1;
+			Get<FrameAssist>("WaterStand1").Frame = Get<FrameAssist>("Pump1").Frame = 1;
+			Get<LevelObject>("PotPlant1").BalanceID = "PotPlantWater";
 		});
 		Waterguy waterguy = UnityEngine.Object.FindObjectOfType<Waterguy>();
 		Assert.True(Host.RunUntil(() => waterguy.GetWater() == 1, 10f));   // filled at the stand
-		Host.ClickObject(GameObject.Find("PotPlantWater1"));
+		Host.ClickObject(GameObject.Find("PotPlant1"));
 		Assert.True(Host.RunUntil(() => waterguy.GetWater() == 0, 15f));
 		Assert.True(Host.RunUntil(() => waterguy.GetWater() == 1, 15f));
 		Assert.InRange(Vector3.Distance(waterguy.transform.position, GameObject.Find("Pump1").transform.position), 0f, 60f);

@@ -7,7 +7,7 @@
 //   scene.Thing(name, balanceId, typeof(Obstacle), col, row, frames) - a level object (frame 0 = dead, to do).
 // Every level has the van (worker home, VanLev workers, first is Jill "worker1"); each level's own objects are
 // built by its row id (see Levels.cs).
-// Prefabs by name: resFrame, goalMenu, goal, clock, costTooltip, choiceMenu, choiceButton, briefingMenu,
+// Prefabs by name: resFrame, goalMenu, goalBonus, goal, clock, costTooltip, choiceMenu, choiceButton, briefingMenu,
 // summaryMenu, storyMenu, ingameSubtitles, menuButton, pauseMenu, tutorial, bonusMenu (buttons
 // bonus_<name>), ingameTrophy, resourceImage, chainTick, workerJill, worker, fx*; the instances are "<name>(Clone)".
 using System;
@@ -27,7 +27,7 @@ using Object = UnityEngine.Object;
 //   scene.Thing(name, balanceId, typeof(Obstacle), col, row, frames) - a level object (frame 0 = dead, to do).
 // Default objects (defaults: true): Van (worker home, VanLev workers, first is Jill "worker1"), Bush1, Bush2,
 // WoodStand1 with its resource woodRes1, Tree1 (needs 2 workers), Gate1 (cantOpen), Bush3 on an island field.
-// Prefabs by name: resFrame, goalMenu, goal, clock, costTooltip, choiceMenu, choiceButton, briefingMenu,
+// Prefabs by name: resFrame, goalMenu, goalBonus, goal, clock, costTooltip, choiceMenu, choiceButton, briefingMenu,
 // summaryMenu, storyMenu, ingameSubtitles, menuButton, pauseMenu, confirmMenu, tutorial, bonusMenu (buttons
 // bonus_<name>), ingameTrophy, resourceImage, chainTick, workerJill, worker, fx*; the instances are "<name>(Clone)".
 public partial class LevelScene
@@ -242,6 +242,12 @@ public partial class LevelScene
 		Obj("ornamentL", p.transform, typeof(SpriteRenderer));
 		Obj("ornamentR", p.transform, typeof(SpriteRenderer));
 		C<GoalMenu>(p).m_GoalMobileFont = new Font { material = new Material() };
+		GameObject gb = Prefab("goalBonus", typeof(SpriteRenderer), typeof(GuiBehavior), typeof(GuiResizable), typeof(GuiResponsive), typeof(BoxCollider2D), typeof(GoalBonus));
+		Obj("label", gb.transform, typeof(TextMesh));
+		Obj("background", gb.transform, typeof(SpriteRenderer));
+		Obj("dot", gb.transform, typeof(SpriteRenderer), typeof(FrameAssist), typeof(GuiBehavior)).GetComponent<FrameAssist>().Frames = new[] { new Sprite { name = "yellow" }, new Sprite { name = "green" }, new Sprite { name = "red" } };
+		C<GoalBonus>(gb).m_BonusMobileFont = new Font { material = new Material() };
+		C<GoalMenu>(p).m_GoalBonusPrefab = Done(gb);
 		Menu.m_GoalMenuPrefab = Done(p);
 
 		p = Prefab("goal", typeof(Goal));

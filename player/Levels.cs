@@ -8,7 +8,7 @@ public partial class LevelScene
 	{
 		switch (Level)
 		{
-			case "f02": F01(); F02(); break;
+			case "f02": F02(); break;
 			case "f03": F01(); F03(); break;
 			case "f04": F01(); F04(); break;
 			case "f05": F01(); F05(); break;
@@ -35,9 +35,23 @@ public partial class LevelScene
 		Thing("Bush3", "Bush", typeof(Obstacle), Field(new Vector2(-400f, 300f)));
 	}
 
-	// f02
+	// f02: build BedPlant 3, gather Seed 6 (bd_f02: beds planted 1-2-1). Three beds of 2 kinds ("Bed 2", chosen in the
+	// ChoiceMenu, 1 seed each), three seed piles (+2 each) that a crow goes for, and a seed stand to build (wood 2)
+	// that keeps giving seed.
 	void F02()
 	{
+		for (int i = 1; i <= 3; i++)
+		{
+			Thing("BedPlant" + i, "BedPlant", typeof(Plant), i + 2, 0, 3);
+			Thing("seedRes" + i, "seedResStandTwo", typeof(Obstacle), i + 2, 2).tag = "Stealable";
+		}
+		GameObject stand = Thing("SeedStand1", "SeedStand", typeof(Stand), 1, 2, 5);
+		Stand st = C<Stand>(stand);
+		st.m_GeneratedResource = Thing("seedStandRes1", "seedResStandOne", typeof(Obstacle), 2, 2);
+		st.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
+		st.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
+		GameObject crow = Enemy("crow", "Crow", "crow", typeof(CrowFake), typeof(Crow), "Idle", "Fly", "Run");
+		C<CrowSpawner>(Spawner("crowSpawner", typeof(CrowSpawner), 2, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "3 6")).m_SpawnCrowPrefab = crow;
 	}
 
 	// f03

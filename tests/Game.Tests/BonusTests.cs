@@ -109,24 +109,8 @@ public class BonusTests : GameTest
 	}
 
 	// Job 12. f02's design goal (bd_f02): BedPlant1..3 planted 1-2-1. The GoalBonus (dot frame 0 yellow, 1 green,
-	// 2 red) checks it after each plant; the summary shows its ribbon when it is complete. Three seed piles
-	// (+2 seed each) complete the other goal, "gather Seed 6".
-	static void DesignScene(LevelScene s)
-	{
-		GameObject bonus = LevelScene.Obj("goalBonus", null, typeof(SpriteRenderer), typeof(GuiBehavior), typeof(GuiResizable), typeof(GuiResponsive), typeof(BoxCollider2D), typeof(GoalBonus));
-		bonus.layer = LevelScene.GuiLayer;
-		LevelScene.Obj("label", bonus.transform, typeof(TextMesh));
-		LevelScene.Obj("background", bonus.transform, typeof(SpriteRenderer));
-		LevelScene.Obj("dot", bonus.transform, typeof(SpriteRenderer), typeof(FrameAssist), typeof(GuiBehavior)).GetComponent<FrameAssist>().Frames = new[] { new Sprite { name = "yellow" }, new Sprite { name = "green" }, new Sprite { name = "red" } };
-		bonus.GetComponent<GoalBonus>().m_BonusMobileFont = new Font { material = new Material() };
-		s.Prefabs["goalMenu"].GetComponent<GoalMenu>().m_GoalBonusPrefab = Host.Prefab(bonus);
-		for (int i = 1; i <= 3; i++)
-		{
-			s.Thing("BedPlant" + i, "BedPlant", typeof(Plant), i - 1, -1, 3);   // a row below the grid, by its free first row
-			s.Thing("seeds" + i, "seedResStandTwo", typeof(Obstacle), i + 2, -1);
-		}
-	}
-
+	// 2 red) checks it after each plant; the summary shows its ribbon when it is complete. f02's three seed piles
+	// (+2 seed each) complete the other goal, "gather Seed 6"; its crow is kept away.
 	internal static void Plant(int n, int level)
 	{
 		Plant plant = GameObject.Find("BedPlant" + n).GetComponent<Plant>();
@@ -142,7 +126,7 @@ public class BonusTests : GameTest
 	[InlineData(2, 2, false)]
 	public void TheDesignGoalMarksTheGoalDotAndTheSummaryRibbon(int third, int dot, bool ribbon)
 	{
-		Play("f02", DesignScene);
+		Play("f02", s => GameObject.Find("crowSpawner").SetActive(false));
 		FrameAssist mark = UnityEngine.Object.FindObjectOfType<GoalBonus>().transform.FindChild("dot").GetComponent<FrameAssist>();
 		Plant(1, 1);
 		Plant(2, 2);
@@ -153,7 +137,7 @@ public class BonusTests : GameTest
 
 		for (int i = 1; i <= 3; i++)
 		{
-			Host.ClickObject(GameObject.Find("seeds" + i));
+			Host.ClickObject(GameObject.Find("seedRes" + i));
 			Host.Run(0.2f);
 		}
 		Assert.True(Host.RunUntil(() => GameWorld.Instance.IsLevelFinished, 30f));

@@ -16,22 +16,14 @@ public class EnemyTests : GameTest
 		BeginLevel();
 	}
 
-	// A crow (spawnchance 100, one at a time, after 1 s) flies to the nearest collectable seed pile tagged
-	// Stealable and sits on it 10-15 s, then takes it away; a worker sent to the crow first chases it off.
-	static void CrowScene(LevelScene s)
-	{
-		GameObject crow = LevelScene.Enemy("crow", "Crow", "crow", typeof(CrowFake), typeof(Crow), "Idle", "Fly", "Run");
-		GameObject spawner = s.Spawner("crowSpawner", typeof(CrowSpawner), 5, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
-		spawner.GetComponent<CrowSpawner>().m_SpawnCrowPrefab = crow;
-		s.Thing("seedRes1", "seedResStandTwo", typeof(Obstacle), 3, -1).tag = "Stealable";
-	}
-
+	// f02's crow (spawnchance 100, one at a time, every 3-6 s) flies to the nearest collectable seed pile tagged
+	// Stealable (seedRes1) and sits on it 10-15 s, then takes it away; a worker sent to the crow first chases it off.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
 	public void ACrowStealsASeedPileUnlessAWorkerChasesItOff(bool chase)
 	{
-		Play("f06", CrowScene);
+		Play("f02", null);
 		Obstacle seeds = Get<Obstacle>("seedRes1");
 		Crow crow = UnityEngine.Object.FindObjectOfType<Crow>();
 		Assert.True(Host.RunUntil(() => crow.IsInvoking("StealAction"), 10f));   // landed on the pile

@@ -285,7 +285,7 @@ public class SpecialObjectTests : GameTest
 	[Fact]
 	public void APlantIsChosenInTheChoiceMenuThenChangedForFree()
 	{
-		Play("f02", s => s.Thing("BedPlant1", "BedPlant", typeof(Plant), 0, -1, 3));
+		Play("f02", null);
 		Plant bed = Get<Plant>("BedPlant1");
 		int seeds = Res.GetResource(ResourceType.Seed);
 		BonusTests.Plant(1, 1);

@@ -16,20 +16,6 @@ using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-// A small level scene, built as a Unity scene would hold it (scenes are not written): GameWorld, the world
-// camera (MainCamera) and the GUI camera (GuiCamera), both with SortedRaycast, the IngameMenu (tag IngameMenu)
-// with every prefab it instantiates, a grid of Fields, and the level's objects (LevelObject + ObjectBase kind).
-//   LevelScene.Register("f01", extra)  - Host.Scenes["f01"] builds it; extra(scene) runs inside the build
-//                                        (add objects with scene.Thing/Field, set prefab fields via scene.Prefabs).
-//   LevelScene.Start("f01", extra)     - profile "Ann" (or given), register, load; the briefing is up.
-//   LevelScene.BeginLevel()            - click the briefing button, then click to start: the clock runs.
-//   scene.Field(col, row)              - the grid's Field at (-250 + 90 col, -120 + 90 row); 6 x 3 are made.
-//   scene.Thing(name, balanceId, typeof(Obstacle), col, row, frames) - a level object (frame 0 = dead, to do).
-// Default objects (defaults: true): Van (worker home, VanLev workers, first is Jill "worker1"), Bush1, Bush2,
-// WoodStand1 with its resource woodRes1, Tree1 (needs 2 workers), Gate1 (cantOpen), Bush3 on an island field.
-// Prefabs by name: resFrame, goalMenu, goalBonus, goal, clock, costTooltip, choiceMenu, choiceButton, briefingMenu,
-// summaryMenu, storyMenu, ingameSubtitles, menuButton, pauseMenu, confirmMenu, tutorial, bonusMenu (buttons
-// bonus_<name>), ingameTrophy, resourceImage, chainTick, workerJill, worker, fx*; the instances are "<name>(Clone)".
 public partial class LevelScene
 {
 	public const int GuiLayer = 8;
@@ -280,6 +266,7 @@ public partial class LevelScene
 		choice.layer = GuiLayer;
 		Obj("icon", choice.transform, typeof(SpriteRenderer));
 		Prefabs["choiceButton"] = choice;
+		choice.GetComponentInChildren<TextMesh>().text = "Plant";   // the button's art
 		C<ChoiceMenu>(p).m_Button = Done(choice);
 		C<ChoiceMenu>(p).m_Radius = 80f;
 		C<ChoiceMenu>(p).m_ChoiceSets = new[] { new ChoiceMenu.ChoiceSet { Name = "Bed", Icons = Sprites(3) }, new ChoiceMenu.ChoiceSet { Name = "Pot", Icons = Sprites(3) } };

@@ -64,9 +64,13 @@ public static class Program
 		Application.Quit();
 	}
 
-	// The object of that name, one taking clicks first.
+	// The object of that name, one taking clicks first; "<name> #n" is the n-th made of that name (a ChoiceMenu's
+	// buttons are made in the order of their choices).
 	static GameObject Named(string name)
 	{
+		int hash = name.LastIndexOf(" #"), n;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 2), out n))
+			return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name.Substring(0, hash)).Skip(n - 1).FirstOrDefault();
 		return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name)
 			.OrderByDescending(g => g.GetComponent<Collider2D>() != null && g.GetComponent<Collider2D>().enabled).FirstOrDefault();
 	}

@@ -9,12 +9,12 @@ public partial class LevelScene
 		switch (Level)
 		{
 			case "f02": F01(); F02(); break;
-			case "f03": F01(); F03(); break;
-			case "f04": F01(); F04(); break;
+			case "f03": F03(); break;
+			case "f04": F04(); break;
 			case "f05": F01(); F05(); break;
 			case "f06": F01(); F06(); break;
 			case "g01": F01(); G01(); break;
-			case "h06": F01(); H06(); break;
+			case "h06": H06(); break;
 			default: F01(); break;
 		}
 	}
@@ -40,14 +40,23 @@ public partial class LevelScene
 	{
 	}
 
-	// f03
+	// f03 (thief mode): the layout of h06, and an unplanted PotPlant1 out of reach behind the HQ gate: f03's bonus
+	// design check (bd_f03, on PotPlant1..4 and BedPlant1..4) throws when it finds none, and the summary never shows.
 	void F03()
 	{
+		H06();
+		Thing("PotPlant1", "PotPlant", typeof(Plant), 5, -2, 6);
 	}
 
-	// f04
+	// f04 (explore mode): clear Bush 3, gather Wood 6 with Tool 3. The van is hidden; the worker banks on the spot.
+	// Bush3 lies behind Gate1 (closed, cantOpen); the puzzle statue StatueMine1 opens it (and shuts it again).
 	void F04()
 	{
+		Thing("Bush1", "Bush", typeof(Obstacle), 2, 1);
+		Thing("Bush2", "Bush", typeof(Obstacle), 3, 0);
+		Fields(Thing("StatueMine1", "StatueMine", typeof(Obstacle), 4, 2), "exploraswitchgates", "Gate1", "exploramakereachable", "Gate1");
+		Fields(Thing("Gate1", "Gate", typeof(Obstacle), 5, -1), "explorablocklist", "Bush3");
+		Thing("Bush3", "Bush", typeof(Obstacle), 5, -2);
 	}
 
 	// f05
@@ -65,8 +74,25 @@ public partial class LevelScene
 	{
 	}
 
-	// h06
+	// h06 (thief mode): disarm AntiAlarm 5, open GateHQ 1. The van is hidden; the thief starts beside it. Three
+	// alarms on the farm; below it the HQ: AntiAlarm4 in its door (3,-1), AntiAlarm5 in the yard behind (3,-2), the
+	// HQ gate ("Gate", opened by the fifth alarm off) at (4,-2). A guard walks the yard's west part (1,-2)-(2,-2),
+	// penned by thiefmodeignorepath fields; the long west way (-1,-1), (0,-2) into the yard leads past it, so
+	// AntiAlarm5 is taken safely only once the door is disarmed.
 	void H06()
 	{
+		int[] cols = { 2, 5, 5, 3, 3 }, rows = { 2, 2, 0, -1, -2 };
+		for (int i = 0; i < 5; i++) Obj("light", Thing("AntiAlarm" + (i + 1), "AntiAlarm", typeof(Obstacle), cols[i], rows[i]).transform, typeof(SpriteRenderer));
+		Thing("Gate", "Gate", typeof(Obstacle), 4, -2);
+		Field(-1, -1);
+		Field(2, -2);
+		foreach (Field f in new[] { Field(0, -2), Field(3, -1), Field(3, -2) }) Fields(f.gameObject, "thiefmodeignorepath", "true");
+		GameObject guard = Obj("Guard1", null, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), typeof(SecurityguardThiefMode));
+		guard.tag = "ThiefModeSecurityGuards";
+		guard.transform.position = Field(1, -2).transform.position;
+		Creature data = C<Creature>(guard);
+		data.BalanceID = "securityguardThiefMode";
+		data.Animations = new System.Collections.Generic.List<CreatureAnimation>();
+		foreach (string anim in new[] { "Run", "Catch", "General" }) data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = "guard_" + anim }));
 	}
 }

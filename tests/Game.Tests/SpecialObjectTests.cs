@@ -153,26 +153,20 @@ public class SpecialObjectTests : GameTest
 	}
 
 	// f04 is in explore mode: the van stays hidden, the worker has no home and banks what it gains on the
-	// spot; a puzzle statue (StatueMine) toggles the gates of its exploraswitchgates field each time it is
-	// worked, and is ready again while the puzzle is unsolved.
+	// spot; the puzzle statue (StatueMine1) toggles the gates of its exploraswitchgates field (Gate1) each time
+	// it is worked, and is ready again while the puzzle is unsolved.
 	[Fact]
 	public void ExploreModeBanksOnTheSpotAndAStatueTogglesItsGate()
 	{
 		GameObject van = null;
-		Play("f04", s =>
-		{
-			van = GameObject.Find("Van");
-			Fields(s.Thing("StatueMine1", "StatueMine", typeof(Obstacle), 1, -1), "exploraswitchgates", "GateX", "exploramakereachable", "GateX");
-			Fields(s.Thing("GateX", "Gate", typeof(Obstacle), 3, -1), "explorablocklist", "BushX");
-			s.Thing("BushX", "Bush", typeof(Obstacle), 4, -1);
-		});
+		Play("f04", s => van = GameObject.Find("Van"));
 		Assert.False(van.activeSelf);
 		int wood = Res.GetResource(ResourceType.Wood);
 		Host.ClickObject(GameObject.Find("Bush1"));
 		Assert.True(Host.RunUntil(() => Res.GetResource(ResourceType.Wood) == wood + 2, 15f));
 		Assert.InRange(Vector3.Distance(Jill().transform.position, GameObject.Find("Bush1").transform.position), 0f, 100f);
 
-		Obstacle statue = Get<Obstacle>("StatueMine1"), gate = Get<Obstacle>("GateX");
+		Obstacle statue = Get<Obstacle>("StatueMine1"), gate = Get<Obstacle>("Gate1");
 		foreach (bool open in new[] { true, false })
 		{
 			Assert.True(Host.RunUntil(() => !Jill().Busy, 10f));
@@ -183,19 +177,15 @@ public class SpecialObjectTests : GameTest
 		Assert.Equal(2, GameWorld.Instance.ExploraModeTrophyPuzzleCounter);
 	}
 
-	// h06 is in thief mode: once the worker has disarmed all five AntiAlarms, the HQ gate ("Gate") opens and
-	// counts for the goal "open GateHQ 1", which with "disarm AntiAlarm 5" wins the level; never caught by a
-	// guard, the thief earns the gold trophyRealInfiltrateH06.
+	// h06 is in thief mode: once the worker has disarmed all five AntiAlarms (in order, the door AntiAlarm4
+	// before AntiAlarm5 in the yard), the HQ gate ("Gate") opens and counts for the goal "open GateHQ 1", which
+	// with "disarm AntiAlarm 5" wins the level; never caught by a guard, the thief earns the gold
+	// trophyRealInfiltrateH06.
 	[Fact]
 	public void ThiefModeOpensTheGateOnceAllAlarmsAreOff()
 	{
 		GameObject van = null;
-		Play("h06", s =>
-		{
-			van = GameObject.Find("Van");
-			for (int i = 1; i <= 5; i++) LevelScene.Obj("light", s.Thing("AntiAlarm" + i, "AntiAlarm", typeof(Obstacle), i - 1, -1).transform, typeof(SpriteRenderer));
-			s.Thing("Gate", "Gate", typeof(Obstacle), 5, -1);
-		});
+		Play("h06", s => van = GameObject.Find("Van"));
 		Assert.False(van.activeSelf);
 		Obstacle gate = Get<Obstacle>("Gate");
 		for (int i = 1; i <= 5; i++)
@@ -210,38 +200,25 @@ public class SpecialObjectTests : GameTest
 		Assert.Equal(3, Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealInfiltrateH06"));
 	}
 
-	// h06: a guard (SecurityguardThiefMode) wanders only over fields not marked thiefmodeignorepath, so it is
-	// penned on G1-G2, the one way (row -2) from the farm to AntiAlarm1. Coming within 70 of the guard, the
-	// thief is caught: it runs back to the van's field (Escape, taps ignored), and the counter it adds to
-	// denies the no-catch trophy at the finish.
+	// h06: the guard (Guard1) wanders only over fields not marked thiefmodeignorepath, so it is penned on
+	// (1,-2)-(2,-2), on the west way into the yard, the one way to AntiAlarm5 while the door (AntiAlarm4) is
+	// armed. Coming within 70 of the guard, the thief is caught: it runs back to the van's field (Escape, taps
+	// ignored), and the counter it adds to denies the no-catch trophy at the finish.
 	[Fact]
 	public void ThiefModeGuardCatchesTheThiefAndSendsItBack()
 	{
 		Field van = null;
-		Play("h06", s =>
-		{
-			van = s.Field(0, 1);
-			foreach (Field f in new[] { s.Field(0, -1), s.Field(3, -2) }) Fields(f.gameObject, "thiefmodeignorepath", "true");
-			s.Field(2, -2);
-			LevelScene.Obj("light", s.Thing("AntiAlarm1", "AntiAlarm", typeof(Obstacle), 4, -2).transform, typeof(SpriteRenderer));
-			GameObject guard = LevelScene.Obj("guard", null, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), typeof(SecurityguardThiefMode));
-			guard.tag = "ThiefModeSecurityGuards";
-			guard.transform.position = s.Field(1, -2).transform.position;
-			Creature data = guard.GetComponent<Creature>();
-			data.BalanceID = "securityguardThiefMode";
-			data.Animations = new List<CreatureAnimation>();
-			foreach (string anim in new[] { "Run", "Catch", "General" }) data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = "guard_" + anim }));
-		});
-		GameObject alarm = GameObject.Find("AntiAlarm1");
+		Play("h06", s => van = s.Field(0, 1));
+		GameObject alarm = GameObject.Find("AntiAlarm5");
 		Host.ClickObject(alarm);
 		Assert.True(Host.RunUntil(() => Jill().ThiefModeEscaping, 20f));
 		Assert.Equal(1, GameWorld.Instance.ThiefModeTrophyCaughtCounter);
-		Assert.InRange(Vector3.Distance(Jill().transform.position, GameObject.Find("guard").transform.position), 0f, 70f);
+		Assert.InRange(Vector3.Distance(Jill().transform.position, GameObject.Find("Guard1").transform.position), 0f, 70f);
 		Assert.Equal("Escape", Jill().getRunAnimationName());
 		Host.ClickObject(alarm);   // ignored while escaping
 		Assert.True(Host.RunUntil(() => !Jill().ThiefModeEscaping, 20f));
 		Assert.Equal(van, Jill().ParentField);
-		Assert.True(Get<Obstacle>("AntiAlarm1").isDead());
+		Assert.True(Get<Obstacle>("AntiAlarm5").isDead());
 		GameWorld.Instance.OnLevelFinished();
 		Assert.Equal(0, Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealInfiltrateH06"));
 	}

@@ -92,11 +92,11 @@ public class BonusTests : GameTest
 		Assert.InRange(Time.time - t0, 1.45f, 3.05f);
 	}
 
-	// Cash spawns only in g and h levels: CashHouse pays 5 cash every 10 s ("5/10") once built (frame 1).
+	// Cash spawns only in g and h levels: g01's CashHouse pays 5 cash every 10 s ("5/10") once built (frame 1).
 	[Fact]
 	public void FastCashHalvesTheCashSpawnTime()
 	{
-		Play("g01", s => s.Thing("CashHouse1", "CashHouse", typeof(Obstacle), 3, 2).GetComponent<FrameAssist>().Frame = 1);
+		Play("g01", s => GameObject.Find("CashHouse1").GetComponent<FrameAssist>().Frame = 1);
 		ResourceManager res = Singleton<ResourceManager>.Instance;
 		int cash = res.GetResource(ResourceType.Cash);
 		Assert.True(Host.RunUntil(() => res.GetResource(ResourceType.Cash) > cash, 11f));

@@ -75,34 +75,21 @@ public class EnemyTests : GameTest
 		Assert.Equal(1, Profile.TrophyGhostCount);
 	}
 
-	// A burglar (spawnchance 100, one, after 1 s) walks about and, by its "steal" behaviour, goes to a
-	// Stealable pile, waits there and carries it home; a security guard (from the built SecurityStand) sent to
-	// it first catches it and sends it home empty-handed.
-	static void BurglarScene(LevelScene s)
-	{
-		GameObject spawner = s.Spawner("burglarSpawner", typeof(BurglarSpawner), 5, 1, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
-		spawner.AddComponent<HomeObject>();
-		spawner.GetComponent<BurglarSpawner>().m_SpawnPrefab = LevelScene.Enemy("burglar", "Burglar", "burglar", typeof(ObstacleCreatureFake), typeof(Burglar), "General", "Run", "Carry", "Escape");
-		GameObject stand = s.Thing("SecurityStand1", "SecurityStand", typeof(Securitystand), 1, 1);
-		stand.AddComponent<HomeObject>();
-		stand.GetComponent<FrameAssist>().Frame = 1;
-		stand.GetComponent<Securitystand>().m_BuildIcon = LevelScene.Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
-		stand.GetComponent<Securitystand>().m_spawnPrefab = LevelScene.Walker("securityguard", "securityguard", typeof(Securityguard));
-		s.Thing("seedRes1", "seedResStandTwo", typeof(Obstacle), 3, -1).tag = "Stealable";
-	}
-
+	// g01's burglar (one, after 20-40 s) walks about and, by its "steal" behaviour, goes to the Stealable wood pile,
+	// waits there and carries it home; a security guard (from the SecurityStand, built here) sent to it first
+	// catches it and sends it home empty-handed.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
 	public void ABurglarCarriesOffAPileUnlessAGuardCatchesIt(bool caught)
 	{
-		Play("f06", BurglarScene);
-		Obstacle seeds = Get<Obstacle>("seedRes1");
+		Play("g01", s => GameObject.Find("SecurityStand1").GetComponent<FrameAssist>().Frame = 1);
+		Obstacle pile = Get<Obstacle>("woodPile1");
 		Burglar burglar = UnityEngine.Object.FindObjectOfType<Burglar>();
-		Assert.True(Host.RunUntil(() => burglar.IsAlive, 5f));
+		Assert.True(Host.RunUntil(() => burglar.IsAlive, 40f));
 		if (caught) Host.ClickObject(burglar.gameObject);
 		Assert.True(Host.RunUntil(() => !burglar.IsAlive, 120f));   // home again
-		Assert.Equal(caught, seeds.isDead());
+		Assert.Equal(caught, pile.isDead());
 		Assert.Equal(caught ? 1 : 0, Profile.TrophyBurglarCount);
 	}
 }

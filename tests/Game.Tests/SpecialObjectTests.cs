@@ -246,26 +246,13 @@ public class SpecialObjectTests : GameTest
 		Assert.Equal(0, Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealInfiltrateH06"));
 	}
 
-	// g01 (PierLev 1): a row of water fields above the farm, an island field beyond it with BushW. The boat
-	// waits unlaunched (inactive, blocking its field) until the pier is built; a worker (CanTravelOnWater)
-	// then paddles across in it to clear the bush.
+	// g01 (PierLev 1): a row of water fields above the farm, the island beyond it with BushW. The boat waits
+	// unlaunched (inactive, blocking its field) until the pier is built; a worker (CanTravelOnWater) then paddles
+	// across in it to clear the bush.
 	[Fact]
 	public void ThePierLaunchesItsBoatToReachAnIsland()
 	{
-		Play("g01", s =>
-		{
-			foreach (string w in new[] { "workerJill", "worker" }) s.Prefabs[w].GetComponent<Worker>().CanTravelOnWater = true;
-			for (int c = 2; c <= 4; c++) s.Field(c, 3).IsWater = true;
-			s.Thing("BushW", "Bush", typeof(Obstacle), 4, 4);
-			GameObject pier = s.Thing("Pier1", "Pier", typeof(Pier), 3, 2);
-			Pier p = pier.GetComponent<Pier>();
-			p.m_BuildIcon = LevelScene.Obj("buildIcon", pier.transform, typeof(SpriteRenderer));
-			p.m_UpgradeIcon = LevelScene.Obj("upgradeIcon", pier.transform, typeof(SpriteRenderer));
-			GameObject boat = s.Thing("Boat1", "Boat", typeof(Boat), 3, 3, 16);
-			LevelScene.Obj("wake", boat.transform, typeof(ParticleSystem));
-			boat.GetComponent<Boat>().m_BoatNormalSprites = boat.GetComponent<Boat>().m_BoatCarrySprites = boat.GetComponent<FrameAssist>().Frames;
-			p.m_BoatBase = new[] { boat.GetComponent<Boat>() };
-		});
+		Play("g01", null);
 		Obstacle bush = Get<Obstacle>("BushW");
 		Boat boat = Get<Pier>("Pier1").m_BoatBase[0];
 		Assert.False(boat.gameObject.activeSelf);

@@ -42,31 +42,19 @@ public class EnemyTests : GameTest
 		Assert.Equal(chase ? 1 : 0, Profile.TrophyCrowCount);
 	}
 
-	// Ghosts come once a ghost hunter is about (GhostStand built) and the path is clear (BushG, whose
+	// f06's ghosts come once a ghost hunter is about (GhostStand1 built) and the path is clear (Bush3, whose
 	// callghostspawner names the spawner, cleared). A ghost scares the workers (scared mode) until a hunter
 	// sent to it lays it.
-	static void GhostScene(LevelScene s)
-	{
-		GameObject spawner = s.Spawner("ghostSpawner", typeof(GhostSpawner), 5, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "1 1");
-		spawner.AddComponent<HomeObject>();
-		spawner.GetComponent<GhostSpawner>().m_SpawnPrefab = LevelScene.Enemy("ghost", "Ghost", "ghost", typeof(ObstacleCreatureFake), typeof(Ghost), "General", "Run");
-		GameObject stand = s.Thing("GhostStand1", "GhostStand", typeof(Ghoststand), 1, 1);
-		stand.AddComponent<HomeObject>();
-		stand.GetComponent<Ghoststand>().m_BuildIcon = LevelScene.Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
-		stand.GetComponent<Ghoststand>().m_spawnPrefab = LevelScene.Walker("ghosthunter", "ghosthunter", typeof(Ghosthunter));
-		LevelScene.Fields(s.Thing("BushG", "Bush", typeof(Obstacle), 2, 0), "callghostspawner", "ghostSpawner");
-	}
-
 	[Fact]
 	public void AGhostScaresTheWorkersUntilAHunterLaysIt()
 	{
-		Play("f06", GhostScene);
+		Play("f06", null);
 		Host.ClickObject(GameObject.Find("GhostStand1"));
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<Ghosthunter>() != null, 15f));
 		Host.Run(1f);
 		Assert.True(Host.RunUntil(() => !Get<Worker>("worker1").Busy, 15f));
-		Host.ClickObject(GameObject.Find("BushG"));
-		Assert.True(Host.RunUntil(() => GameWorld.Instance.IsScaredMode, 15f));
+		Host.ClickObject(GameObject.Find("Bush3"));
+		Assert.True(Host.RunUntil(() => GameWorld.Instance.IsScaredMode, 30f));
 		Ghost ghost = UnityEngine.Object.FindObjectOfType<Ghost>();
 		Assert.True(ghost.IsAlive);
 		Host.ClickObject(ghost.gameObject);

@@ -18,21 +18,13 @@ public class SpecialObjectTests : GameTest
 
 	static void Fields(GameObject go, params string[] pairs) { LevelScene.Fields(go, pairs); }
 
-	// Issue 5: a built chapel (frame 1) asks praycosts "wood 2 2 time 3 3" (sum 5): the prayer takes 2 wood from
+	// Issue 5: f06's chapel, built (frame 1), asks praycosts "wood 2 2 time 3 3" (sum 5): the prayer takes 2 wood from
 	// the Wood slot and 3 s from the clock (the Time slot), then the chapel rests praytimeout (2 s); a prayer
 	// also respawns the bonuses that cool down.
 	[Fact]
 	public void ChapelPrayerCostsWoodAndTimeThenRests()
 	{
-		Play("f06", s =>
-		{
-			GameObject chapel = s.Thing("Chapel1", "Chapel", typeof(Chapel), 1, 1);
-			Fields(chapel, "praycosts", "wood 2 2 time 3 3", "praysum", "5 5", "praytimeout", "2000");
-			Chapel c = chapel.GetComponent<Chapel>();
-			c.m_FireObject = LevelScene.Obj("fire", chapel.transform, typeof(SpriteRenderer));
-			c.m_BuildIcon = LevelScene.Obj("buildIcon", chapel.transform, typeof(SpriteRenderer));
-			chapel.GetComponent<FrameAssist>().Frame = 1;
-		});
+		Play("f06", s => GameObject.Find("Chapel1").GetComponent<FrameAssist>().Frame = 1);
 		Chapel altar = Get<Chapel>("Chapel1");
 		Assert.Equal(-2, altar.getObjectCosts()[(int)ResourceType.Wood]);
 		Assert.Equal(-3, altar.getObjectSpecialCosts()[(int)SpecialResourceType.Time]);
@@ -51,16 +43,11 @@ public class SpecialObjectTests : GameTest
 
 	static int[] Stock() { return new[] { Res.GetResource(ResourceType.Tool), Res.GetResource(ResourceType.Seed), Res.GetResource(ResourceType.Wood) }; }
 
-	// The exchange outpost is built (wood 3), then trades by its tradeio field: 1 tool for 2 wood, again and again.
+	// f06's exchange outpost is built (wood 3), then trades by its tradeio field: 1 tool for 2 wood, again and again.
 	[Fact]
 	public void TheTraderIsBuiltThenTradesByItsTradeio()
 	{
-		Play("f06", s =>
-		{
-			GameObject trader = s.Thing("ExchangeOutpost1", "ExchangeOutpost", typeof(Trader), 1, 1);
-			Fields(trader, "tradeio", "tool -1 wood 2");
-			trader.GetComponent<Trader>().m_BuildIcon = LevelScene.Obj("buildIcon", trader.transform, typeof(SpriteRenderer));
-		});
+		Play("f06", null);
 		Trader outpost = Get<Trader>("ExchangeOutpost1");
 		Assert.Equal(new[] { 3, 2, 4 }, Stock());   // f06: tool, seed, wood
 		Host.ClickObject(outpost.gameObject);
@@ -75,19 +62,13 @@ public class SpecialObjectTests : GameTest
 		Assert.Equal(2, Singleton<SaveManager>.Instance.ProfileData.TrophyTrader);
 	}
 
-	// A worker bringing a load goes to a built storage nearer than home and hands it in there.
+	// A worker bringing a load (from f06's Bush3) goes to a built storage nearer than home and hands it in there.
 	[Fact]
 	public void AWorkerBringsItsLoadToTheNearerStorage()
 	{
-		Play("f06", s =>
-		{
-			GameObject storage = s.Thing("StorageStand1", "StorageStand", typeof(Storage), 5, 0);
-			storage.GetComponent<Storage>().m_BuildIcon = LevelScene.Obj("buildIcon", storage.transform, typeof(SpriteRenderer));
-			storage.GetComponent<FrameAssist>().Frame = 1;
-			s.Thing("BushS", "Bush", typeof(Obstacle), 5, -1);
-		});
+		Play("f06", s => GameObject.Find("StorageStand1").GetComponent<FrameAssist>().Frame = 1);
 		int wood = Res.GetResource(ResourceType.Wood);
-		Host.ClickObject(GameObject.Find("BushS"));
+		Host.ClickObject(GameObject.Find("Bush3"));
 		Assert.True(Host.RunUntil(() => Res.GetResource(ResourceType.Wood) == wood + 2, 20f));
 		Assert.InRange(Vector3.Distance(Jill().transform.position, GameObject.Find("StorageStand1").transform.position), 0f, 60f);
 		Assert.False(Jill().IsAtHome);

@@ -8,12 +8,12 @@ public class StoryTests : GameTest
 	[Fact]
 	public void ClearingAStoryObjectShowsItsMysteryAndPopsUpTheMysteryTrophy()
 	{
-		StartLevel("f06", s => LevelScene.Fields(GameObject.Find("Bush1"), "triggerstory", "Jill storyMysteryF06"));
+		StartLevel("f06");
 		BeginLevel();
 		GameObject story = GameObject.Find("storyMenu(Clone)");
 		Assert.False(story.transform.FindChild("storyMysteryText").renderer.enabled);
 
-		Host.ClickObject(GameObject.Find("Bush1"));
+		Host.ClickObject(GameObject.Find("Bush2"));
 		Assert.True(Host.RunUntil(() => IngameMenu.Instance.MenuVisible, 30f));
 		Assert.Equal("A key is hidden in the van.", story.transform.FindChild("storyMysteryText").GetComponent<TextMesh>().text);
 		Assert.Equal("Mystery found!", story.transform.FindChild("storyDiscoveryText").GetComponent<TextMesh>().text);

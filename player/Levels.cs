@@ -1,5 +1,6 @@
 // The start: each level's own objects, by its row id in config/levelManager (the van is in every level).
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public partial class LevelScene
@@ -19,17 +20,30 @@ public partial class LevelScene
 		}
 	}
 
+	// A stand to build and its resource on the field to its right, which the stand respawns.
+	void Stand(string name, string balanceId, string resName, string resId, int col, int row)
+	{
+		GameObject stand = Thing(name, balanceId, typeof(Stand), col, row, 5);
+		Stand st = C<Stand>(stand);
+		st.m_GeneratedResource = Thing(resName, resId, typeof(Obstacle), col + 1, row);
+		st.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
+		st.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
+	}
+
+	// The summary always runs the level's design check (BonusDesignGoals.bd_<level>), which throws when it finds none
+	// of the plots it reads: one of them, out of reach and never planted, keeps it neutral.
+	void DesignPlot(string name, string balanceId)
+	{
+		Thing(name, balanceId, typeof(Plant), Field(new Vector2(-400f, 250f)), 4);
+	}
+
 	// f01: gather Wood 10, clear Bush 2. Two bushes, a wood stand with its resource, a tree for two workers, a gate
 	// that can't be opened and a bush out of reach.
 	void F01()
 	{
 		Thing("Bush1", "Bush", typeof(Obstacle), 2, 1);
 		Thing("Bush2", "Bush", typeof(Obstacle), 3, 0);
-		GameObject stand = Thing("WoodStand1", "WoodStand", typeof(Stand), 1, 2, 5);
-		Stand st = C<Stand>(stand);
-		st.m_GeneratedResource = Thing("woodRes1", "woodResStandOne", typeof(Obstacle), 2, 2);
-		st.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
-		st.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
+		Stand("WoodStand1", "WoodStand", "woodRes1", "woodResStandOne", 1, 2);
 		Thing("Tree1", "Tree", typeof(Obstacle), 4, 1);
 		Thing("Gate1", "Gate", typeof(Obstacle), 5, 2);
 		Thing("Bush3", "Bush", typeof(Obstacle), Field(new Vector2(-400f, 300f)));
@@ -45,21 +59,16 @@ public partial class LevelScene
 			Thing("BedPlant" + i, "BedPlant", typeof(Plant), i + 2, 0, 3);
 			Thing("seedRes" + i, "seedResStandTwo", typeof(Obstacle), i + 2, 2).tag = "Stealable";
 		}
-		GameObject stand = Thing("SeedStand1", "SeedStand", typeof(Stand), 1, 2, 5);
-		Stand st = C<Stand>(stand);
-		st.m_GeneratedResource = Thing("seedStandRes1", "seedResStandOne", typeof(Obstacle), 2, 2);
-		st.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
-		st.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
+		Stand("SeedStand1", "SeedStand", "seedStandRes1", "seedResStandOne", 1, 2);
 		GameObject crow = Enemy("crow", "Crow", "crow", typeof(CrowFake), typeof(Crow), "Idle", "Fly", "Run");
 		C<CrowSpawner>(Spawner("crowSpawner", typeof(CrowSpawner), 2, 0, "spawnchance", "100", "spawnlimit", "1", "spawntime", "3 6")).m_SpawnCrowPrefab = crow;
 	}
 
-	// f03 (thief mode): the layout of h06, and an unplanted PotPlant1 out of reach behind the HQ gate: f03's bonus
-	// design check (bd_f03, on PotPlant1..4 and BedPlant1..4) throws when it finds none, and the summary never shows.
+	// f03 (thief mode): the layout of h06, and a design plot (bd_f03 reads PotPlant1..4 and BedPlant1..4).
 	void F03()
 	{
 		H06();
-		Thing("PotPlant1", "PotPlant", typeof(Plant), 5, -2, 6);
+		DesignPlot("PotPlant1", "PotPlant");
 	}
 
 	// f04 (explore mode): clear Bush 3, gather Wood 6 with Tool 3. The van is hidden; the worker banks on the spot.
@@ -75,13 +84,12 @@ public partial class LevelScene
 
 	// f05: build WaterStand 1, water PotPlantWater 2. The water stand (home of the waterguy, who fills up at it), two
 	// potted plants that a worker plants and the waterguy waters, a pump nearer to them than the stand, the level's
-	// water (HasWater), and a bed plant out of reach: the summary's bonus design check (bd_f05) reads bed plants beside
-	// the pots and stays neutral while one is unplanted.
+	// water (HasWater), and a design plot (bd_f05 reads BedPlant1..3 beside the pots).
 	void F05()
 	{
 		GameObject stand = Thing("WaterStand1", "WaterStand", typeof(Waterstand), 1, 1, 5);
-		stand.AddComponent<HomeObject>().m_HeadPrefabs = new System.Collections.Generic.List<HomeHead> { new HomeHead("waterguy", Head()) };
-		stand.AddComponent<WaterSpawner>().Dummies = new System.Collections.Generic.List<GameObject> { Obj("dummy", stand.transform) };
+		stand.AddComponent<HomeObject>().m_HeadPrefabs = new List<HomeHead> { new HomeHead("waterguy", Head()) };
+		stand.AddComponent<WaterSpawner>().Dummies = new List<GameObject> { Obj("dummy", stand.transform) };
 		Waterstand w = C<Waterstand>(stand);
 		w.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
 		w.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
@@ -89,9 +97,9 @@ public partial class LevelScene
 		Thing("PotPlant1", "PotPlant", typeof(Plant), 4, 0, 6);
 		Thing("PotPlant2", "PotPlant", typeof(Plant), 4, 2, 6);
 		GameObject pump = Thing("Pump1", "Pump", typeof(Pump), 5, 1);
-		pump.AddComponent<WaterSpawner>().Dummies = new System.Collections.Generic.List<GameObject> { Obj("dummy", pump.transform) };
+		pump.AddComponent<WaterSpawner>().Dummies = new List<GameObject> { Obj("dummy", pump.transform) };
 		C<Pump>(pump).m_BuildIcon = Obj("buildIcon", pump.transform, typeof(SpriteRenderer));
-		Thing("BedPlant1", "BedPlant", typeof(Plant), Field(new Vector2(-400f, 250f)), 4);
+		DesignPlot("BedPlant1", "BedPlant");
 		GameObject water = Obj("water", null, typeof(SpriteRenderer), typeof(Animator), typeof(WaterWaves));
 		C<SpriteRenderer>(water).material.mainTexture = new Texture2D(400, 400);
 		C<Animator>(water).runtimeAnimatorController = new RuntimeAnimatorController { name = "water" };
@@ -101,15 +109,11 @@ public partial class LevelScene
 	// with its resource, Bush1, the story bush Bush2, the trader (1 tool for 2 wood once built), a chapel to build
 	// (a prayer costs 2 wood and 3 s, respawns the bonuses, then rests 2 s), a storage by Bush3 and the ghost: its
 	// spawner sends a ghost 10-20 s after the ghost stand houses a hunter and Bush3 (callghostspawner) is cleared.
-	// Six empty pots in a row above the farm: the summary's design check for f06 (bd_f06) reads PotPlant1..6.
+	// A design plot (bd_f06 reads PotPlant1..6).
 	// (0,0), (1,0), (2,0) and (1,1) stay free: the van makes the fields reachable from (0,0) on.
 	void F06()
 	{
-		GameObject stand = Thing("WoodStand1", "WoodStand", typeof(Stand), 1, 2, 5);
-		Stand st = C<Stand>(stand);
-		st.m_GeneratedResource = Thing("woodRes1", "woodResStandOne", typeof(Obstacle), 2, 2);
-		st.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
-		st.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
+		Stand("WoodStand1", "WoodStand", "woodRes1", "woodResStandOne", 1, 2);
 		Thing("Bush1", "Bush", typeof(Obstacle), 2, 1);
 		Fields(Thing("Bush2", "Bush", typeof(Obstacle), 3, 0), "triggerstory", "Jill storyMysteryF06");
 		GameObject trader = Thing("ExchangeOutpost1", "ExchangeOutpost", typeof(Trader), 1, -1);
@@ -129,22 +133,18 @@ public partial class LevelScene
 		C<Ghoststand>(hunters).m_BuildIcon = Obj("buildIcon", hunters.transform, typeof(SpriteRenderer));
 		C<Ghoststand>(hunters).m_spawnPrefab = Walker("ghosthunter", "ghosthunter", typeof(Ghosthunter));
 		Fields(Thing("Bush3", "Bush", typeof(Obstacle), 5, -1), "callghostspawner", "ghostSpawner");
-		for (int i = 1; i <= 6; i++) Thing("PotPlant" + i, "PotPlant", typeof(Plant), i - 1, 3, 6);
+		DesignPlot("PotPlant1", "PotPlant");
 	}
 
 	// g01: gather Cash 100. The cash house (5 cash every 10 s once built) stands on an island beyond a row of water;
 	// the pier, once built, launches its boat, in which a worker (CanTravelOnWater) paddles across and lands on the
 	// shore field; BushW on the island pays the wood for the house. A wood stand (WoodStandLev 2). A burglar (one,
 	// after 20-40 s) picks the workers' pockets and carries off the wood pile unless a guard from the security stand
-	// catches it. Eight pots for the summary's design goal check (bd_g01 reads Pot4Plant1..8).
+	// catches it. A design plot (bd_g01 reads Pot4Plant1..8).
 	void G01()
 	{
 		foreach (string w in new[] { "workerJill", "worker" }) C<Worker>(Prefabs[w]).CanTravelOnWater = true;
-		GameObject stand = Thing("WoodStand1", "WoodStand", typeof(Stand), 1, 2, 5);
-		Stand st = C<Stand>(stand);
-		st.m_GeneratedResource = Thing("woodRes1", "woodResStandOne", typeof(Obstacle), 2, 2);
-		st.m_BuildIcon = Obj("buildIcon", stand.transform, typeof(SpriteRenderer));
-		st.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
+		Stand("WoodStand1", "WoodStand", "woodRes1", "woodResStandOne", 1, 2);
 		for (int c = 2; c <= 4; c++) Field(c, 3).IsWater = true;
 		GameObject pier = Thing("Pier1", "Pier", typeof(Pier), 3, 2);
 		Pier p = C<Pier>(pier);
@@ -165,7 +165,7 @@ public partial class LevelScene
 		guards.AddComponent<HomeObject>();
 		C<Securitystand>(guards).m_BuildIcon = Obj("buildIcon", guards.transform, typeof(SpriteRenderer));
 		C<Securitystand>(guards).m_spawnPrefab = Walker("securityguard", "securityguard", typeof(Securityguard));
-		for (int i = 1; i <= 8; i++) Thing("Pot4Plant" + i, "BedPlant", typeof(Plant), i - 2, -1, 3);
+		DesignPlot("Pot4Plant1", "BedPlant");
 	}
 
 	// h06 (thief mode): disarm AntiAlarm 5, open GateHQ 1. The van is hidden; the thief starts beside it. Three
@@ -186,7 +186,7 @@ public partial class LevelScene
 		guard.transform.position = Field(1, -2).transform.position;
 		Creature data = C<Creature>(guard);
 		data.BalanceID = "securityguardThiefMode";
-		data.Animations = new System.Collections.Generic.List<CreatureAnimation>();
+		data.Animations = new List<CreatureAnimation>();
 		foreach (string anim in new[] { "Run", "Catch", "General" }) data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = "guard_" + anim }));
 	}
 }

@@ -179,7 +179,7 @@ public static class MenuScenes
 		GameObject root = Obj("paywall", null, 0f, 0f, typeof(Paywall));
 		Button("unlockNow", root.transform, 0f, -200f, false, 100f, 50f, typeof(GuiBehavior));
 		Text("label", Obj("price", root.transform, 0f, -280f).transform, 0f, 0f);
-		Button("exit", root.transform, 400f, 300f, false, 100f, 50f, typeof(GuiBehavior));
+		Button("exit", root.transform, 400f, 300f, false, 100f, 50f, typeof(GuiBehavior)).GetComponentInChildren<TextMesh>().text = "X";   // the button's art
 		Paywall paywall = root.GetComponent<Paywall>();
 		paywall.m_LabelPosition = new Vector2(0f, 200f);
 		paywall.m_LabelVerticalOffset = 10f;

@@ -110,11 +110,12 @@ public static class Program
 		}
 		foreach (Host.GuiControl c in Host.GuiControls.Where(c => c.Text != null))
 			sb.Append("  GUI " + c.Kind + ": " + c.Text.Replace("\n", " / ") + "\n");
-		// In a level: the level objects drawn and the workers, each with its balance id.
+		// In a level: the level objects drawn and the creatures that are not level objects (workers, guards), each with its
+		// balance id.
 		foreach (LevelObject o in Object.FindObjectsOfType<LevelObject>().Where(o => o.renderer != null && o.renderer.enabled)
 			.OrderByDescending(o => o.transform.position.y).ThenBy(o => o.transform.position.x))
 			sb.Append("  " + o.name + " (" + o.BalanceID + ")\n");
-		foreach (CreatureBase c in Object.FindObjectsOfType<CreatureBase>().Where(c => c.IsPlayerCreature))
+		foreach (CreatureBase c in Object.FindObjectsOfType<CreatureBase>().Where(c => c.GetComponent<LevelObject>() == null))
 			sb.Append("  " + c.name + " (" + c.GetComponent<Creature>().BalanceID + ")\n");
 		return sb.ToString();
 	}

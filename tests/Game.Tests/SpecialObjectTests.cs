@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -15,8 +14,6 @@ public class SpecialObjectTests : GameTest
 		StartLevel(level, extra);
 		BeginLevel();
 	}
-
-	static void Fields(GameObject go, params string[] pairs) { LevelScene.Fields(go, pairs); }
 
 	// Issue 5: f06's chapel, built (frame 1), asks praycosts "wood 2 2 time 3 3" (sum 5): the prayer takes 2 wood from
 	// the Wood slot and 3 s from the clock (the Time slot), then the chapel rests praytimeout (2 s); a prayer

@@ -141,11 +141,7 @@ public partial class LevelScene
 	{
 		GameObject go = Obj(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), kind);
 		C<Animator>(go).runtimeAnimatorController = new RuntimeAnimatorController { name = name + "_General" };
-		Creature data = C<Creature>(go);
-		data.BalanceID = creatureId;
-		data.Animations = new List<CreatureAnimation>();
-		foreach (string anim in new[] { "Run", "Carry", "General", "Work", "Catch", "Water", "Paddling", "BoatIdle", "Escape" })
-			data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = name + "_" + anim }));
+		Animations(go, name, creatureId, "Run", "Carry", "General", "Work", "Catch", "Water", "Paddling", "BoatIdle", "Escape");
 		CreatureBase c = C<CreatureBase>(go);
 		c.IsPlayerCreature = true;
 		c.m_CarryIcon = Obj("carryIcon", go.transform, typeof(SpriteRenderer), typeof(FrameAssist));
@@ -160,11 +156,17 @@ public partial class LevelScene
 		GameObject go = Obj(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(FrameAssist), typeof(LevelObject), typeof(Creature), fake, creature, typeof(BoxCollider2D));
 		C<FrameAssist>(go).Frames = new[] { new Sprite { name = name + "0" }, new Sprite { name = name + "1" } };
 		C<LevelObject>(go).BalanceID = balanceId;
+		Animations(go, name, creatureId, anims);
+		return Host.Prefab(go);
+	}
+
+	// The creature's balance id and the animations it plays, each a controller named <prefix>_<anim>.
+	static void Animations(GameObject go, string prefix, string creatureId, params string[] anims)
+	{
 		Creature data = C<Creature>(go);
 		data.BalanceID = creatureId;
 		data.Animations = new List<CreatureAnimation>();
-		foreach (string anim in anims) data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = name + "_" + anim }));
-		return Host.Prefab(go);
+		foreach (string anim in anims) data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = prefix + "_" + anim }));
 	}
 
 	// An enemy spawner of the kind given on a field, with its dynamic fields.
@@ -181,19 +183,16 @@ public partial class LevelScene
 	// The van: home of the workers, the first of them Jill.
 	void Van()
 	{
-		var workers = new GameObject[2];
 		foreach (string id in new[] { "workerJill", "worker" })
 		{
-			GameObject worker = Walker(id, "worker", typeof(Worker));
-			Worker w = C<Worker>(worker);
+			Worker w = C<Worker>(Prefabs[id] = Walker(id, "worker", typeof(Worker)));
 			w.CanBeScared = w.CanBeStolenFrom = true;
-			workers[id == "worker" ? 1 : 0] = Prefabs[id] = worker;
 		}
 		GameObject head = Head();
 		GameObject van = Thing("Van", "Van", typeof(Van), 0, 1, 4);
 		van.AddComponent<HomeObject>().m_HeadPrefabs = new List<HomeHead> { new HomeHead("workerJill", head), new HomeHead("worker", head) };
-		C<Van>(van).m_spawnPrefabJill = workers[0];
-		C<Van>(van).m_spawnPrefab = C<Van>(van).m_spawnPrefabThief = workers[1];
+		C<Van>(van).m_spawnPrefabJill = Prefabs["workerJill"];
+		C<Van>(van).m_spawnPrefab = C<Van>(van).m_spawnPrefabThief = Prefabs["worker"];
 		C<Van>(van).m_UpgradeIcon = Obj("upgradeIcon", van.transform, typeof(SpriteRenderer));
 	}
 
@@ -336,7 +335,7 @@ public partial class LevelScene
 		C<MenuButton>(p).m_PauseMenuPrefab = Done(pause);
 		Menu.m_MenuButtonPrefab = Done(p);
 
-		Menu.m_TutorialPrefab = Prefabs["tutorial"] = MenuScenes.TutorialPrefab(GuiLayer);
+		Menu.m_TutorialPrefab = Prefabs["tutorial"] = OnGui(MenuScenes.TutorialPrefab());
 
 		p = Prefab("bonusMenu", typeof(BonusMenu));
 		GameObject tip = Obj("bonusTooltip", p.transform, typeof(BonusTooltip), typeof(GuiResizable));

@@ -30,6 +30,16 @@ public partial class LevelScene
 		st.m_UpgradeIcon = Obj("upgradeIcon", stand.transform, typeof(SpriteRenderer));
 	}
 
+	// A stand to build (a Creaturestand) that houses a creature of its own, walker (a balance id too).
+	void CreatureStand(string name, string balanceId, Type kind, int col, int row, string walker, Type walkerKind)
+	{
+		GameObject go = Thing(name, balanceId, kind, col, row);
+		go.AddComponent<HomeObject>();
+		Creaturestand stand = (Creaturestand)go.GetComponent(kind);
+		stand.m_BuildIcon = Obj("buildIcon", go.transform, typeof(SpriteRenderer));
+		stand.m_spawnPrefab = Walker(walker, walker, walkerKind);
+	}
+
 	// The summary always runs the level's design check (BonusDesignGoals.bd_<level>), which throws when it finds none
 	// of the plots it reads: one of them, out of reach and never planted, keeps it neutral.
 	void DesignPlot(string name, string balanceId)
@@ -128,10 +138,7 @@ public partial class LevelScene
 		GameObject spawner = Spawner("ghostSpawner", typeof(GhostSpawner), 5, 2, "spawnchance", "100", "spawnlimit", "1", "spawntime", "10 20");
 		spawner.AddComponent<HomeObject>();
 		C<GhostSpawner>(spawner).m_SpawnPrefab = Enemy("ghost", "Ghost", "ghost", typeof(ObstacleCreatureFake), typeof(Ghost), "General", "Run");
-		GameObject hunters = Thing("GhostStand1", "GhostStand", typeof(Ghoststand), 4, 2);
-		hunters.AddComponent<HomeObject>();
-		C<Ghoststand>(hunters).m_BuildIcon = Obj("buildIcon", hunters.transform, typeof(SpriteRenderer));
-		C<Ghoststand>(hunters).m_spawnPrefab = Walker("ghosthunter", "ghosthunter", typeof(Ghosthunter));
+		CreatureStand("GhostStand1", "GhostStand", typeof(Ghoststand), 4, 2, "ghosthunter", typeof(Ghosthunter));
 		Fields(Thing("Bush3", "Bush", typeof(Obstacle), 5, -1), "callghostspawner", "ghostSpawner");
 		DesignPlot("PotPlant1", "PotPlant");
 	}
@@ -161,10 +168,7 @@ public partial class LevelScene
 		GameObject spawner = Spawner("burglarSpawner", typeof(BurglarSpawner), 5, 1, "spawnchance", "100", "spawnlimit", "1", "spawntime", "20 40");
 		spawner.AddComponent<HomeObject>();
 		C<BurglarSpawner>(spawner).m_SpawnPrefab = Enemy("burglar", "Burglar", "burglar", typeof(ObstacleCreatureFake), typeof(Burglar), "General", "Run", "Carry", "Escape");
-		GameObject guards = Thing("SecurityStand1", "SecurityStand", typeof(Securitystand), 1, 1);
-		guards.AddComponent<HomeObject>();
-		C<Securitystand>(guards).m_BuildIcon = Obj("buildIcon", guards.transform, typeof(SpriteRenderer));
-		C<Securitystand>(guards).m_spawnPrefab = Walker("securityguard", "securityguard", typeof(Securityguard));
+		CreatureStand("SecurityStand1", "SecurityStand", typeof(Securitystand), 1, 1, "securityguard", typeof(Securityguard));
 		DesignPlot("Pot4Plant1", "BedPlant");
 	}
 
@@ -184,9 +188,6 @@ public partial class LevelScene
 		GameObject guard = Obj("Guard1", null, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), typeof(SecurityguardThiefMode));
 		guard.tag = "ThiefModeSecurityGuards";
 		guard.transform.position = Field(1, -2).transform.position;
-		Creature data = C<Creature>(guard);
-		data.BalanceID = "securityguardThiefMode";
-		data.Animations = new List<CreatureAnimation>();
-		foreach (string anim in new[] { "Run", "Catch", "General" }) data.Animations.Add(new CreatureAnimation(anim, new RuntimeAnimatorController { name = "guard_" + anim }));
+		Animations(guard, "guard", "securityguardThiefMode", "Run", "Catch", "General");
 	}
 }

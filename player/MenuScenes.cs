@@ -67,15 +67,14 @@ public static class MenuScenes
 
 	public static string[] VillaIds = { "villaUpChimney1", "villaUpPorch1", "villaUpFirstFloor1", "villaUpRoof1", "villaUpWindow1" };
 
-	// The tutorial with its text and arrow, on the layer of the scene's GUI.
-	public static GameObject TutorialPrefab(int layer)
+	// The tutorial with its text and arrow.
+	public static GameObject TutorialPrefab()
 	{
 		GameObject tut = Obj("tutorial", null, 0f, 0f, typeof(Tutorial));
 		tut.AddComponent<BoxCollider2D>().size = new Vector2(80f, 60f);
 		Text("Text", tut.transform, 0f, 0f);
 		GameObject arrow = Sprite("Arrow", tut.transform);
 		arrow.AddComponent<TutorialArrow>().m_ArrowLightTransform = Sprite("light", arrow.transform).transform;
-		foreach (Transform t in tut.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = layer;
 		return Host.Prefab(tut);
 	}
 
@@ -90,7 +89,7 @@ public static class MenuScenes
 		GameObject root = Obj("villaGui", null, 0f, 0f);
 		var gui = root.AddComponent<VillaGui>();
 		gui.m_VillaUpgradeBuyButtonPrefab = buy;
-		gui.m_TutorialPrefab = TutorialPrefab(0);
+		gui.m_TutorialPrefab = TutorialPrefab();
 		GameObject summary = Obj("villaSummaryWindow", root.transform, -350f, 330f, typeof(VillaSummary));
 		Text("villaPlayerMoney", summary.transform, 0f, 0f);
 		Text("villaPlayerName", summary.transform, 0f, 0f);

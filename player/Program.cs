@@ -2,7 +2,7 @@
 // frames; standard input stands in for the touch screen and keyboard (click <object name or GUI button text>,
 // drag <object name> <pixels>, slide <GUI slider value>, type <text>, wait <seconds>, quit). After each command, and
 // whenever a scene loads, it prints the scene's name, the texts now visible (TextMeshes and the last OnGUI pass's
-// controls) and, in a level, its objects and workers: the stand-in for the screen.
+// controls) and, in a level, its objects, workers and guards: the stand-in for the screen.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -68,11 +68,12 @@ public static class Program
 	// buttons are made in the order of their choices).
 	static GameObject Named(string name)
 	{
-		int hash = name.LastIndexOf(" #"), n;
-		if (hash > 0 && int.TryParse(name.Substring(hash + 2), out n))
-			return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name.Substring(0, hash)).Skip(n - 1).FirstOrDefault();
-		return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name)
-			.OrderByDescending(g => g.GetComponent<Collider2D>() != null && g.GetComponent<Collider2D>().enabled).FirstOrDefault();
+		int hash = name.LastIndexOf(" #"), n = 0;
+		bool nth = hash > 0 && int.TryParse(name.Substring(hash + 2), out n);
+		string bare = nth ? name.Substring(0, hash) : name;
+		var named = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == bare);
+		if (nth) return named.Skip(n - 1).FirstOrDefault();
+		return named.OrderByDescending(g => g.GetComponent<Collider2D>() != null && g.GetComponent<Collider2D>().enabled).FirstOrDefault();
 	}
 
 	// Runs frames for some seconds (or until the condition holds). A scene that loads is printed after its first

@@ -1,9 +1,11 @@
 // The start: a level scene, built in code as a Unity scene would hold it (scenes are not written): GameWorld, the
-// world camera (MainCamera) and the GUI camera (GuiCamera), both with SortedRaycast, the IngameMenu (tag IngameMenu)
-// with every prefab it instantiates, a grid of Fields, and the level's objects (LevelObject + ObjectBase kind).
+// world camera (MainCamera, with CameraPinch) and the GUI camera (GuiCamera), both with SortedRaycast, the IngameMenu
+// (tag IngameMenu) with every prefab it instantiates, a grid of Fields, and the level's objects (LevelObject +
+// ObjectBase kind).
 //   LevelScene.Register(id, extra) - Host.Scenes[id] builds it; extra(scene), a test's hook, runs last inside the
 //                                    build (add objects with scene.Thing/Field, set prefab fields via scene.Prefabs).
-//   scene.Field(col, row)          - the grid's Field at (-250 + 90 col, -120 + 90 row); 6 x 3 are made.
+//   scene.Field(col, row)          - the grid's Field "field(col,row)" at (-250 + 90 col, -120 + 90 row); 6 x 3 are
+//                                    made; in thief mode each is a FieldThiefMode.
 //   scene.Thing(name, balanceId, typeof(Obstacle), col, row, frames) - a level object (frame 0 = dead, to do).
 // Every level has the van (worker home, VanLev workers, first is Jill "worker1"); each level's own objects are
 // built by its row id (see Levels.cs).
@@ -12,6 +14,7 @@
 // bonus_<name>), ingameTrophy, resourceImage, chainTick, workerJill, worker, fx*; the instances are "<name>(Clone)".
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -25,7 +28,9 @@ public partial class LevelScene
 	public IngameMenu Menu;
 	readonly Dictionary<Vector2, Field> m_Fields = new Dictionary<Vector2, Field>();
 
-	LevelScene(string level) { Level = level; }
+	readonly bool m_ThiefMode;
+
+	LevelScene(string level) { Level = level; m_ThiefMode = Singleton<LevelManager>.Instance.getLevelData(level).SpecialValue == "ThiefMode"; }
 
 	public static void Register(string level, Action<LevelScene> extra = null)
 	{
@@ -103,7 +108,14 @@ public partial class LevelScene
 	{
 		Field f;
 		if (m_Fields.TryGetValue(pos, out f)) return f;
-		GameObject go = At(Obj("field" + m_Fields.Count, null, typeof(SpriteRenderer), typeof(Field)), pos.x, pos.y);
+		string name = string.Format(CultureInfo.InvariantCulture, "field({0:0.#},{1:0.#})", (pos.x + 250f) / Step, (pos.y + 120f) / Step);
+		GameObject go = At(Obj(name, null, typeof(SpriteRenderer), m_ThiefMode ? typeof(FieldThiefMode) : typeof(Field)), pos.x, pos.y);
+		if (m_ThiefMode)
+		{
+			// In thief mode a tap on the ground walks the thief there: the field takes clicks beneath the objects.
+			go.AddComponent<BoxCollider2D>().size = new Vector2(Step, Step);
+			go.renderer.sortingOrder = -1;
+		}
 		return m_Fields[pos] = go.GetComponent<Field>();
 	}
 
@@ -130,6 +142,7 @@ public partial class LevelScene
 			C<Camera>(cam).orthographicSize = 384f;
 			C<Camera>(cam).cullingMask = gui ? 1 << GuiLayer : ~(1 << GuiLayer);
 			C<SortedRaycast>(cam).LayerIdToSortOrder = new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15 };
+			if (!gui) cam.AddComponent<CameraPinch>();   // pinch zoom and pan of the level
 		}
 		for (int c = 0; c < 6; c++)
 			for (int r = 0; r < 3; r++)
@@ -346,6 +359,7 @@ public partial class LevelScene
 			GameObject b = Obj("bonus_" + bonus, p.transform, typeof(SpriteRenderer), typeof(GuiBehavior), typeof(BonusButton), typeof(BoxCollider2D));
 			C<BonusButton>(b).m_BonusName = bonus;
 			Obj("bonusButtonActive", b.transform, typeof(SpriteRenderer), typeof(FrameAssist)).GetComponent<FrameAssist>().Frames = Sprites(5);
+			Obj("label", b.transform, typeof(TextMesh)).GetComponent<TextMesh>().text = bonus;   // the button's art
 			b.SetActive(false);   // shown by BonusMenu.initButton when unlocked
 		}
 		BonusMenu bm = C<BonusMenu>(p);

@@ -176,7 +176,8 @@ public partial class LevelScene
 	// alarms on the farm; below it the HQ: AntiAlarm4 in its door (3,-1), AntiAlarm5 in the yard behind (3,-2), the
 	// HQ gate ("Gate", opened by the fifth alarm off) at (4,-2). A guard walks the yard's west part (1,-2)-(2,-2),
 	// penned by thiefmodeignorepath fields; the long west way (-1,-1), (0,-2) into the yard leads past it, so
-	// AntiAlarm5 is taken safely only once the door is disarmed.
+	// AntiAlarm5 is taken safely only once the door is disarmed. Inside the HQ, (5,-2) lies behind the gate: no way
+	// there while it is closed.
 	void H06()
 	{
 		int[] cols = { 2, 5, 5, 3, 3 }, rows = { 2, 2, 0, -1, -2 };
@@ -184,6 +185,7 @@ public partial class LevelScene
 		Thing("Gate", "Gate", typeof(Obstacle), 4, -2);
 		Field(-1, -1);
 		Field(2, -2);
+		Field(5, -2);
 		foreach (Field f in new[] { Field(0, -2), Field(3, -1), Field(3, -2) }) Fields(f.gameObject, "thiefmodeignorepath", "true");
 		GameObject guard = Obj("Guard1", null, typeof(SpriteRenderer), typeof(Animator), typeof(Creature), typeof(SecurityguardThiefMode));
 		guard.tag = "ThiefModeSecurityGuards";

@@ -24,7 +24,7 @@ public static class MenuScenes
 
 	public static void LevelMenuScene()
 	{
-		GuiCamera(true);
+		GuiCamera(true).gameObject.AddComponent<CameraPinch>();   // pinch zoom and pan of the map
 		GameObject reward = Sprite("levelReward", null);
 		reward.AddComponent<FrameAssist>().Frames = new[] { new Sprite(), new Sprite(), new Sprite() };
 		reward.AddComponent<LevelReward>();

@@ -1,8 +1,9 @@
 // The start: the host's part of the engine's player. It builds every scene, loads the first one and runs
 // frames; standard input stands in for the touch screen and keyboard (click <object name or GUI button text>,
-// drag <object name> <pixels>, slide <GUI slider value>, type <text>, wait <seconds>, quit). After each command, and
-// whenever a scene loads, it prints the scene's name, the texts now visible (TextMeshes and the last OnGUI pass's
-// controls) and, in a level, its objects, workers and guards: the stand-in for the screen.
+// drag <object name> <pixels>, pinch <pixels>, slide <GUI slider value>, type <text>, wait <seconds>, quit). After
+// each command, and whenever a scene loads, it prints the scene's name, the texts now visible (TextMeshes and the
+// last OnGUI pass's controls), the view of a camera that pinches and, in a level, its objects, workers and guards
+// (each on its field): the stand-in for the screen.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -46,6 +47,15 @@ public static class Program
 					Host.Drag(from.Value, from.Value + new Vector3(dx, 0f, 0f), 10);
 				else Console.WriteLine("drag <object name> <pixels to the right, negative to the left>: no such object on the screen");
 			}
+			else if (cmd == "pinch")
+			{
+				// Two fingers about the screen centre spread (positive) or close (negative) by that many pixels.
+				float d, h0;
+				if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) { Console.WriteLine("pinch <pixels>"); continue; }
+				h0 = 100f + Math.Max(0f, -d / 2f);
+				Vector3 c = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f), x0 = new Vector3(h0, 0f, 0f), x1 = new Vector3(h0 + d / 2f, 0f, 0f);
+				Host.Pinch(c - x0, c + x0, c - x1, c + x1, 10);
+			}
 			else if (cmd == "slide")
 			{
 				float value;
@@ -55,7 +65,7 @@ public static class Program
 			else if (cmd == "type") { if (!Host.Type(arg, true)) Console.WriteLine("no keyboard open"); }
 			else if (cmd != "wait" || !float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
 			{
-				Console.WriteLine("commands: click <object name or GUI button text>, drag <object name> <pixels>, slide <value>, type <text>, wait <seconds>, quit");
+				Console.WriteLine("commands: click <object name or GUI button text>, drag <object name> <pixels>, pinch <pixels>, slide <value>, type <text>, wait <seconds>, quit");
 				continue;
 			}
 			Frames(seconds, null);
@@ -109,6 +119,8 @@ public static class Program
 			GameObject go = t.name == "label" ? t.transform.parent.gameObject : t.gameObject;
 			sb.Append("  " + go.name + ": " + t.text.Replace("\n", " / ") + "\n");
 		}
+		foreach (CameraPinch p in Object.FindObjectsOfType<CameraPinch>())
+			sb.Append(string.Format(CultureInfo.InvariantCulture, "  camera: size {0:0}, centre ({1}, {2})\n", p.camera.orthographicSize, (int)Math.Round(p.transform.position.x), (int)Math.Round(p.transform.position.y)));
 		foreach (Host.GuiControl c in Host.GuiControls.Where(c => c.Text != null))
 			sb.Append("  GUI " + c.Kind + ": " + c.Text.Replace("\n", " / ") + "\n");
 		// In a level: the level objects drawn and the creatures that are not level objects (workers, guards), each with its
@@ -117,7 +129,7 @@ public static class Program
 			.OrderByDescending(o => o.transform.position.y).ThenBy(o => o.transform.position.x))
 			sb.Append("  " + o.name + " (" + o.BalanceID + ")\n");
 		foreach (CreatureBase c in Object.FindObjectsOfType<CreatureBase>().Where(c => c.GetComponent<LevelObject>() == null))
-			sb.Append("  " + c.name + " (" + c.GetComponent<Creature>().BalanceID + ")\n");
+			sb.Append("  " + c.name + " (" + c.GetComponent<Creature>().BalanceID + ")" + (c.ParentField != null ? " on " + c.ParentField.name : "") + "\n");
 		return sb.ToString();
 	}
 

@@ -5,6 +5,8 @@ public class LevelMenuTests : GameTest
 {
 	static Transform LevelButton(string id) { return Object.FindObjectOfType<LevelMenu>().m_levelsButtons.FindChild("levelBtn" + id); }
 
+	static void Near(Vector3 expected, Vector3 actual) { Assert.InRange(Vector3.Distance(expected, actual), 0f, 0.01f); }
+
 	static void OpenMap()
 	{
 		Save();
@@ -111,5 +113,26 @@ public class LevelMenuTests : GameTest
 		Host.Frame();
 		Host.ClickObject(GameObject.Find("trophyMapButton"));
 		Assert.Equal("levelMenu", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void CameraPinchZoomsAndPansTheMapWithinTheStartView()
+	{
+		Profile("Ann");
+		OpenMap();
+		Camera cam = Object.FindObjectOfType<CameraPinch>().camera;
+		// Spreading two fingers zooms in down to the smallest size.
+		Host.Pinch(new Vector3(412f, 384f, 0f), new Vector3(612f, 384f, 0f), new Vector3(262f, 384f, 0f), new Vector3(762f, 384f, 0f), 10);
+		Assert.Equal(260f, cam.orthographicSize);
+		Assert.Equal(new Vector3(0f, 0f, -10f), cam.transform.position);
+		// One finger pans the other way, only as far as the start view reaches.
+		Host.Drag(new Vector3(512f, 384f, 0f), new Vector3(562f, 334f, 0f), 5);
+		Near(new Vector3(-50f * 260f / 384f, 50f * 260f / 384f, -10f), cam.transform.position);
+		Host.Drag(new Vector3(512f, 384f, 0f), new Vector3(112f, 84f, 0f), 10);
+		Near(new Vector3((384f - 260f) * 4f / 3f, 384f - 260f, -10f), cam.transform.position);
+		// Closing the fingers zooms out to the start size, which pins the camera to the centre.
+		Host.Pinch(new Vector3(212f, 384f, 0f), new Vector3(812f, 384f, 0f), new Vector3(462f, 384f, 0f), new Vector3(562f, 384f, 0f), 10);
+		Assert.Equal(384f, cam.orthographicSize);
+		Assert.Equal(new Vector3(0f, 0f, -10f), cam.transform.position);
 	}
 }

@@ -8,7 +8,6 @@ using static BootScenes;
 public class ServicesTests : GameTest
 {
 	static void Near(float expected, float actual, float tolerance = 0.01f) { Assert.InRange(actual, expected - tolerance, expected + tolerance); }
-	static void Near(Vector3 expected, Vector3 actual) { Near(expected.x, actual.x); Near(expected.y, actual.y); Near(expected.z, actual.z); }
 	static int PlayingFX(string clip) { return UnityEngine.Object.FindObjectsOfType<AudioSource>().Count(s => s.isPlaying && s.clip.name == clip); }
 
 	[Fact]
@@ -117,26 +116,6 @@ public class ServicesTests : GameTest
 		Assert.Equal(new Vector3(210f, 171f, 0f), part("NE").position);
 		Assert.Equal(new Vector3(-190f, -129f, 0f), part("SW").position);
 		Assert.Equal(new Vector2(500f, 400f), w.PixelSize);
-	}
-
-	[Fact]
-	public void CameraPinchZoomsAndPansWithinTheStartView()
-	{
-		Camera cam = null;
-		Host.Build(() => { cam = GuiCamera(true); cam.gameObject.AddComponent<CameraPinch>(); });
-		// Spreading two fingers zooms in down to the smallest size.
-		Host.Pinch(new Vector3(412f, 384f, 0f), new Vector3(612f, 384f, 0f), new Vector3(262f, 384f, 0f), new Vector3(762f, 384f, 0f), 10);
-		Assert.Equal(260f, cam.orthographicSize);
-		Assert.Equal(new Vector3(0f, 0f, -10f), cam.transform.position);
-		// One finger pans the other way, only as far as the start view reaches.
-		Host.Drag(new Vector3(512f, 384f, 0f), new Vector3(562f, 334f, 0f), 5);
-		Near(new Vector3(-50f * 260f / 384f, 50f * 260f / 384f, -10f), cam.transform.position);
-		Host.Drag(new Vector3(512f, 384f, 0f), new Vector3(112f, 84f, 0f), 10);
-		Near(new Vector3((384f - 260f) * 4f / 3f, 384f - 260f, -10f), cam.transform.position);
-		// Closing the fingers zooms out to the start size, which pins the camera to the centre.
-		Host.Pinch(new Vector3(212f, 384f, 0f), new Vector3(812f, 384f, 0f), new Vector3(462f, 384f, 0f), new Vector3(562f, 384f, 0f), 10);
-		Assert.Equal(384f, cam.orthographicSize);
-		Assert.Equal(new Vector3(0f, 0f, -10f), cam.transform.position);
 	}
 
 	[Fact]

@@ -157,6 +157,21 @@ public class SpecialObjectTests : GameTest
 		Assert.Equal(3, Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealInfiltrateH06"));
 	}
 
+	// h06: a tap on a field (a FieldThiefMode) walks the thief there; inside the HQ, behind the closed gate, there is no
+	// way.
+	[Fact]
+	public void ThiefModeTapOnAFieldWalksTheThiefThereIfItCanBeReached()
+	{
+		Field far = null, hq = null;
+		Play("h06", s => { far = s.Field(4, 1); hq = s.Field(5, -2); });
+		Host.ClickObject(far.gameObject);
+		Assert.True(Host.RunUntil(() => Jill().ParentField == far, 10f));
+		Host.ClickObject(hq.gameObject);
+		Assert.Equal("No way there", UnityEngine.Object.FindObjectOfType<IngameSubtitles>().GetComponentInChildren<TextMesh>().text);
+		Host.Run(2f);
+		Assert.Equal(far, Jill().ParentField);
+	}
+
 	// h06: the guard (Guard1) wanders only over fields not marked thiefmodeignorepath, so it is penned on
 	// (1,-2)-(2,-2), on the west way into the yard, the one way to AntiAlarm5 while the door (AntiAlarm4) is
 	// armed. Coming within 70 of the guard, the thief is caught: it runs back to the van's field (Escape, taps

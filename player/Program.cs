@@ -63,9 +63,11 @@ public static class Program
 					Console.WriteLine("slide <value>: no GUI slider on the screen");
 			}
 			else if (cmd == "type") { if (!Host.Type(arg, true)) Console.WriteLine("no keyboard open"); }
+			else if (cmd == "back") Host.KeyUp(KeyCode.Escape);
+			else if (cmd == "pause") { Host.Pause(true); Host.Pause(false); }
 			else if (cmd != "wait" || !float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
 			{
-				Console.WriteLine("commands: click <object name or GUI button text>, drag <object name> <pixels>, pinch <pixels>, slide <value>, type <text>, wait <seconds>, quit");
+				Console.WriteLine("commands: click <object name or GUI button text>, drag <object name> <pixels>, pinch <pixels>, slide <value>, type <text>, back, pause, wait <seconds>, quit");
 				continue;
 			}
 			Frames(seconds, null);

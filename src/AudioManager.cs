@@ -111,11 +111,11 @@ public class AudioManager : Singleton<AudioManager> {
 			// the group, main and per-clip values.
 			float volume = _volFX * _volMain;
 						
-			// This lookup uses the clip name, while PlayFX looks up the requested name. For a
-			// numbered variant the two differ, so the per-clip volume may be missing after a
-			// volume change.
-			if(_data.ContainsKey(fx.audio.clip.name)) {
-				volume *= _data[fx.audio.clip.name].Volume;
+			// PlayFX looks up the requested name; a numbered variant's clip is found under it in
+			// _clipsFX, any other clip under its own name.
+			string id = _clipsFX.FirstOrDefault(p => p.Value.Contains(fx.audio.clip)).Key ?? fx.audio.clip.name;
+			if(_data.ContainsKey(id)) {
+				volume *= _data[id].Volume;
 			}
 
 			fx.audio.volume = MuteFX || MuteMain ? 0.0f : volume;
@@ -138,8 +138,9 @@ public class AudioManager : Singleton<AudioManager> {
 		foreach(var fx in _sourcesFX) {
 			float volume = _volFX * _volMain;
 						
-			if(_data.ContainsKey(fx.audio.clip.name)) {
-				volume *= _data[fx.audio.clip.name].Volume;
+			string id = _clipsFX.FirstOrDefault(p => p.Value.Contains(fx.audio.clip)).Key ?? fx.audio.clip.name;
+			if(_data.ContainsKey(id)) {
+				volume *= _data[id].Volume;
 			}
 			
 			fx.audio.volume = MuteFX || MuteMain ? 0.0f : volume;
@@ -522,14 +523,14 @@ public class AudioManager : Singleton<AudioManager> {
 		}
 
 		public bool IsFading {
-			// Fade times use Time.timeSinceLevelLoad, which restarts when a level loads, while the
-			// sources survive loading through DontDestroyOnLoad.
-			get { return _fadeTimeStart <= Time.timeSinceLevelLoad && Time.timeSinceLevelLoad <= _fadeTimeEnd; }
+			// Fade times use Time.time, which goes on when a level loads, as the sources survive
+			// loading through DontDestroyOnLoad.
+			get { return _fadeTimeStart <= Time.time && Time.time <= _fadeTimeEnd; }
 		}
 		public bool ReadyToRemove {
 			// A source is dropped from its dictionary only once its GameObject is gone and removal
-			// was requested. That happens after a fade-out finishes, or right after construction
-			// when the clip failed to load.
+			// was requested. That happens after a fade-out finishes or a removal without a fade, or
+			// right after construction when the clip failed to load.
 			get { return Obj == null && _removeAfterFade; }
 		}
 		public float VolMultiplier {
@@ -555,7 +556,7 @@ public class AudioManager : Singleton<AudioManager> {
 			if(time > 0.0f) {
 				_fadeVolStart = Volume;
 				_fadeVolEnd = volume;
-				_fadeTimeStart = Time.timeSinceLevelLoad;
+				_fadeTimeStart = Time.time;
 				_fadeTimeEnd = _fadeTimeStart + time;
 				
 			} else {
@@ -577,6 +578,7 @@ public class AudioManager : Singleton<AudioManager> {
 				_removeAfterFade = true;
 
 			} else {
+				_removeAfterFade = true;
 				Unload();
 			}
 		}
@@ -589,7 +591,7 @@ public class AudioManager : Singleton<AudioManager> {
 
 			// k is the fraction of the fade that has elapsed. For example, 1 second into a
 			// 2-second fade from 0 to 1, k is 0.5 and the volume is 0.5.
-			float k = (Time.timeSinceLevelLoad - _fadeTimeStart) / (_fadeTimeEnd - _fadeTimeStart);
+			float k = (Time.time - _fadeTimeStart) / (_fadeTimeEnd - _fadeTimeStart);
 			if(k <= 0.0f) {
 				Volume = _fadeVolStart;
 				
@@ -664,7 +666,7 @@ public class AudioManager : Singleton<AudioManager> {
 	
 	public bool IsPlayingFX(string name) {
 		foreach(var fx in _sourcesFX) {
-			if(fx.audio.isPlaying && fx.audio.clip.name == name) {
+			if(fx.audio.isPlaying && (fx.audio.clip.name == name || (_clipsFX.ContainsKey(name) && _clipsFX[name].Contains(fx.audio.clip)))) {
 				return true;
 			}
 		}
@@ -689,7 +691,7 @@ public class AudioManager : Singleton<AudioManager> {
 			GameObject go = _sourcesFX[i];
 			// This assumes every listed source still has a clip. StopFX and UpdateAudioSourcesFX
 			// both clear the clip and remove the source from the list together.
-			if(go.audio.clip.name == name) {
+			if(go.audio.clip.name == name || (_clipsFX.ContainsKey(name) && _clipsFX[name].Contains(go.audio.clip))) {
 				if(!go.audio.isPlaying) {
 					alreadyStopped = true;
 					continue;

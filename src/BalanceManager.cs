@@ -133,7 +133,7 @@ public class BalanceManager : Singleton<BalanceManager>
             if (row[col]!=String.Empty)
                 value = GetObjectById(row[col]);
             col++;
-			if (value == null && row.Count >= 17)
+			if (value == null && row.Count >= 21)
             {
                 value = new ObjectData {
                     BaseId = id,
@@ -213,7 +213,7 @@ public class BalanceManager : Singleton<BalanceManager>
                 skip--;
                 continue;
             }
-            if (row.Count < 6)
+            if (row.Count < 7)
                 continue;
             var id = row[0];
             if (id == String.Empty)
@@ -258,7 +258,7 @@ public class BalanceManager : Singleton<BalanceManager>
                 skip--;
                 continue;
             }
-            if (row.Count < 2)
+            if (row.Count < 18)
                 continue;
             var id = row[0];
             if (id == String.Empty)

@@ -144,7 +144,7 @@ public class LevelManager : Singleton<LevelManager>
             }
 
             // skip rows with too few columns
-            if (data.Count < 42)
+            if (data.Count < 43)
             {
                 continue;
             }

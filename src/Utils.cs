@@ -145,9 +145,10 @@ public static class Utils
 		float result = 0;
 		try
 		{
-			// Parsing uses the current culture, so the decimal separator depends on device
-			// settings.
-			result = float.Parse(instance);
+			// Data strings use a dot whatever the device's culture; a value that culture wrote (a
+			// worker's saved position) is read with it.
+			if (!float.TryParse(instance, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result))
+				result = float.Parse(instance);
 		}
 		catch (Exception e)
 		{

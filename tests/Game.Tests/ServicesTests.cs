@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -127,6 +128,7 @@ public class ServicesTests : GameTest
 		Assert.Equal(0f, menuMusic.volume);
 		Host.Run(1f);
 		Near(0.2f, menuMusic.volume, 0.02f);   // half way to 0.8 (data) x 0.5
+		Host.LoadScene("splash");   // the fade goes on across a level load
 		Host.Run(1.1f);
 		Near(0.4f, menuMusic.volume);
 		audio.SetMusic("g_music01", 1f);
@@ -145,6 +147,8 @@ public class ServicesTests : GameTest
 		audio.ClearAmbient(0f);
 		Host.Frame();
 		Assert.Null(GameObject.Find("Fadeable Audio Source [mm_ambient]"));
+		audio.SetAmbient("mm_ambient", 0f);   // a track cleared at once plays again
+		Assert.NotNull(GameObject.Find("Fadeable Audio Source [mm_ambient]"));
 
 		// FX: volume and looping from the data; a one-shot source goes when its clip ends.
 		audio.PlayFX("g_anim_step");
@@ -161,6 +165,19 @@ public class ServicesTests : GameTest
 		audio.MuteFX = true;
 		audio.PlayFX("gui_button_click");
 		Assert.Equal(0f, UnityEngine.Object.FindObjectsOfType<AudioSource>().First(s => s.clip != null && s.clip.name == "gui_button_click").volume);
+	}
+
+	[Fact]
+	public void DataFractionsReadTheSameWhereTheDeviceWritesADecimalComma()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Assert.Equal(0.5f, Singleton<BalanceManager>.Instance.GetBonusById("fastWork").Modifier);
+			Assert.Equal(new Vector2(1.5f, -2.25f), Utils.ToVector2(1.5f + " " + -2.25f));   // a worker's saved position
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]

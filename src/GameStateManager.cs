@@ -72,11 +72,11 @@ public class GameStateManager : Singleton<GameStateManager> {
         Stream file = null;
         if (!File.Exists(PlayerFilePath(CurrentPlayer)))
             return;
-        file = File.Open(PlayerFilePath(CurrentPlayer), FileMode.Open);
-        BinaryFormatter bf = new BinaryFormatter();
-        bf.Binder = new VersionDeserializationBinder();
-        gameState = (GameState)bf.Deserialize(file);
-        file.Close();
+        using (file = File.Open(PlayerFilePath(CurrentPlayer), FileMode.Open)) {
+            BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new VersionDeserializationBinder();
+            gameState = (GameState)bf.Deserialize(file);
+        }
 
         GrabStates();
         foreach (StateBehaviour state in m_States) {

@@ -13,6 +13,7 @@ public class PauseMenu : MonoBehaviour {
 	public Vector2 m_InitPosition;
 	
 	private bool m_Visible;
+	private int m_ShownFrame;
 	private MenuButton m_MenuButton;
 	
 	private ConfirmMenu m_ConfirmMenu;
@@ -115,8 +116,9 @@ public class PauseMenu : MonoBehaviour {
 	}
 	
 	private void Update() {
-		// Escape is ignored while settings are open; SettingsMenu handles Escape itself.
-		if (!Input.GetKeyUp(KeyCode.Escape) || m_SettingsMenu.Visible) {
+		// Escape is ignored while settings are open; SettingsMenu handles Escape itself. It is also
+		// ignored while this menu is hidden or was opened this frame (by the same Escape, in MenuButton).
+		if (!Input.GetKeyUp(KeyCode.Escape) || m_SettingsMenu.Visible || !m_Visible || m_ShownFrame == Time.frameCount) {
 			return;
 		}
 		
@@ -166,6 +168,7 @@ public class PauseMenu : MonoBehaviour {
 	
 	public void show() {
 		showComponents(true);
+		m_ShownFrame = Time.frameCount;
 		// With timeScale at 0 the game freezes, so any tween in this UI must ignore the time
 		// scale.
 		Time.timeScale = 0;

@@ -100,9 +100,9 @@ public class PlayerList : MonoBehaviour {
 			return;
 		}
 		
-		// While the list is visible, Escape acts like the select button; this needs
-		// m_CurrentProfile to be set.
-		if (Input.GetKeyUp(KeyCode.Escape)) {
+		// While the list is visible, Escape acts like the select button, and like it only while
+		// a profile is selected (m_CurrentProfile is set).
+		if (Input.GetKeyUp(KeyCode.Escape) && m_CurrentProfile != null) {
 			OnSelectButtonClicked();
 		}
 	}
@@ -227,6 +227,8 @@ public class PlayerList : MonoBehaviour {
 		// Re-read the count after RemovePlayer, which updates playerCount in PlayerPrefs.
 		m_ProfileCount = PlayerPrefs.GetInt("playerCount");
 		if (m_ProfileCount == 0) {
+			// As with the create button, the list takes no input behind the create menu.
+			enableComponents(false);
 			m_PlayerCreateMenu.show();
 		} else {
 			// After a delete nothing is selected until the user picks a profile or updateButtons

@@ -125,6 +125,8 @@ public class SaveManager : Singleton<SaveManager>
 			PlayerPrefs.SetFloat("ambientVolume", DEFAULT_AMBIENT_VOLUME);
 		}
 		
+		Directory.CreateDirectory(Application.persistentDataPath + "/Saves");
+
 		if(!PlayerPrefs.HasKey("currentPlayer"))
 		{
 			CurrentPlayer = string.Empty;
@@ -133,8 +135,6 @@ public class SaveManager : Singleton<SaveManager>
 		{
 			LoadProfile();
 		}
-
-		Directory.CreateDirectory(Application.persistentDataPath + "/Saves");
 
 		PlayerPrefs.Save();
 	}
@@ -202,13 +202,14 @@ public class SaveManager : Singleton<SaveManager>
     public void SaveProfile()
 	{
 		string profilePath = m_SavePath + PlayerPrefs.GetString("currentPlayer") + ".sav";
-		Stream saveFile = File.Open(profilePath, FileMode.Create);
-		BinaryFormatter bf = new BinaryFormatter();
-		
-		bf.Binder = new VersionDeserializationBinder();
+		using (Stream saveFile = File.Open(profilePath, FileMode.Create))
+		{
+			BinaryFormatter bf = new BinaryFormatter();
+			
+			bf.Binder = new VersionDeserializationBinder();
 
-		bf.Serialize(saveFile, m_CurrentPlayerData);
-		saveFile.Close();
+			bf.Serialize(saveFile, m_CurrentPlayerData);
+		}
 	}
 	
 	public void LoadProfile()
@@ -218,11 +219,12 @@ public class SaveManager : Singleton<SaveManager>
 		
 		if(File.Exists(profilePath))
 		{
-			saveFile = File.Open(profilePath, FileMode.Open);
-			BinaryFormatter bf = new BinaryFormatter();
-			bf.Binder = new VersionDeserializationBinder();
-			m_CurrentPlayerData = (SaveData)bf.Deserialize(saveFile);
-			saveFile.Close();
+			using (saveFile = File.Open(profilePath, FileMode.Open))
+			{
+				BinaryFormatter bf = new BinaryFormatter();
+				bf.Binder = new VersionDeserializationBinder();
+				m_CurrentPlayerData = (SaveData)bf.Deserialize(saveFile);
+			}
 		}
 		else
 		{

@@ -52,8 +52,8 @@ public class SettingsSlider : MonoBehaviour {
 	public void OnMouseDrag() {
 		float xPos = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
 		xPos -= transform.position.x;
-		xPos -= m_SliderCenterX;
 		xPos *= m_InvertLossyScaleX;
+		xPos -= m_SliderCenterX;
 		
 		// Maps the local x position to 0..1. With size 4 and a local x of 1, (1 + 2) / 4 = 0.75.
 		// Values past the ends are clamped in UpdateButtonPosition.

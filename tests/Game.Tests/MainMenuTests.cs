@@ -68,6 +68,8 @@ public class MainMenuTests : GameTest
 		Assert.False(PlayerPrefs.HasKey("AnnState"));
 		Assert.Equal("Ann", PlayerPrefs.GetString("currentPlayer"));
 		Assert.Null(Find("playerSlot2"));   // hidden
+		Host.KeyUp(KeyCode.Escape);   // none selected: Escape, like Select, does nothing
+		Assert.True(Enabled("playerSlot1"));
 
 		Click("playerSlot1");
 		Click("playerListSelectBtn");
@@ -81,6 +83,24 @@ public class MainMenuTests : GameTest
 		Assert.False(File.Exists(Saved("Saves/Bob.sav")));
 		Assert.False(Find("playerCreateBtn").GetComponent<GuiBehavior>().Clickable);   // the create menu asks for a new one
 		Assert.True(Enabled("playerCreateBox"));
+		Assert.False(Enabled("playerListSelectBtn"));   // the list takes no input behind the create menu
+		Host.KeyUp(KeyCode.Escape);
+		Assert.True(Enabled("playerCreateBox"));
+	}
+
+	// Settings name a player but the saves folder is gone: the profile is made anew at startup.
+	[Fact]
+	public void StartupMakesTheSavesFolderForTheCurrentPlayer()
+	{
+		MainMenuWithAnn();
+		Directory.Delete(Saved("Saves"), true);
+		Host.Reset();
+		BootScenes.Register();
+		Host.LoadScene("mainMenu");
+		Host.Run(1f);
+		Assert.True(File.Exists(Saved("Saves/Ann.sav")));
+		Click("mmStartButton");
+		Assert.Equal("cutsceneMenu", Application.loadedLevelName);
 	}
 
 	[Fact]

@@ -33,14 +33,15 @@ public class PauseTests : GameTest
 		Assert.True(GameWorld.Instance.TimeLeft < left - 1.5f);
 	}
 
-	// A system pause opens the menu only while the level runs; Escape closes it. (Escape also opens it through
-	// MenuButton.Update, but PauseMenu.Update, later in the same frame, reads the same key-up and closes it again.)
+	// A system pause or Escape opens the menu only while the level runs; Escape closes it.
 	[Fact]
 	public void ASystemPauseOpensThePauseMenuAndEscapeClosesIt()
 	{
 		StartLevel("f01");
 		Host.Pause(true);
 		Assert.False(Pause.Visible);   // not before the level starts
+		Host.KeyUp(KeyCode.Escape);
+		Assert.True(IngameMenu.Instance.MenuVisible);   // nothing was paused: the briefing keeps the game stopped
 		BeginLevel();
 		Host.Pause(true);
 		Assert.True(Pause.Visible);
@@ -50,6 +51,9 @@ public class PauseTests : GameTest
 		Host.KeyUp(KeyCode.Escape);
 		Assert.False(Pause.Visible);
 		Assert.Equal(1f, Time.timeScale);
+		Host.KeyUp(KeyCode.Escape);
+		Assert.True(Pause.Visible);
+		Assert.Equal(0f, Time.timeScale);
 	}
 
 	[Theory]

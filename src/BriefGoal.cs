@@ -47,7 +47,7 @@ public class BriefGoal : MonoBehaviour
 			m_Cross.transform.position = new Vector3(text.transform.position.x + size.x * 0.5f,
 				text.transform.position.y + size.y * 0.15f, text.transform.position.z);
 
-			m_Cross.transform.localScale = new Vector3(size.x / m_Cross.renderer.bounds.size.x,
+			m_Cross.transform.localScale = new Vector3(size.x / m_Cross.renderer.bounds.size.x * m_Cross.transform.localScale.x,
 				m_Cross.transform.localScale.y, m_Cross.transform.localScale.z);
 		}
 	}

@@ -245,7 +245,7 @@ public class ChoiceMenu : MonoBehaviour
         ActualSetName = m_Target.OriginalBalanceID;
 
         //show the buttons
-        for (var a = 0; a < finalLevel; ++a)
+        for (var a = 0; a < m_Buttons.Length; ++a)
         {
             var btn = m_Buttons[a];
 
@@ -268,6 +268,8 @@ public class ChoiceMenu : MonoBehaviour
 
                 btn.show();
             }
+            else
+                btn.hide();
 
         }
     }

@@ -341,7 +341,7 @@ public class CostTooltip : MonoBehaviour
 			if (i == 13) {	
 				guiBeh.Label.text = obj.HasWater + "/" + (-values[i]).ToString();
 			} else if (i == 14) {
-				guiBeh.Label.text = Utils.TimeToString(System.Convert.ToSingle(values[i]));
+				guiBeh.Label.text = Utils.TimeToString(System.Convert.ToSingle(-values[i]));
 			} else {				
 				guiBeh.Label.text = (-values[i]).ToString();
 			}

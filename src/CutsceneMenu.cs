@@ -262,7 +262,7 @@ public class CutsceneMenu : MonoBehaviour
 			case "SizeTo":
 				string[] arraySizeTo = param.Split(' ');
 				// One value scales both x and y.
-				ScaleTo(m_ActiveObject, new Vector3(arraySizeTo[0].ToFloat(), arraySizeTo[0].ToFloat(), 0f), arraySizeTo[1].ToFloat());
+				ScaleTo(m_ActiveObject, new Vector3(arraySizeTo[0].ToFloat(), arraySizeTo[0].ToFloat(), 1f), arraySizeTo[1].ToFloat());
 				break;
 			case "EndScene":
 				// The time scale is restored before loading, since it carries across scenes.

@@ -163,7 +163,9 @@ public class DebugMenu : MonoBehaviour
 	{
 		// Dividing by timeScale turns scaled frame time back into real time, so the interval and
 		// FPS are measured in real seconds whatever the slider says. At timeScale 0 these
-		// divisions are not finite.
+		// divisions are not finite, so such frames are not measured.
+		if (Time.timeScale == 0f)
+			return;
 		_fpsTimeLeft -= Time.deltaTime/Time.timeScale;
 		_fpsAccum += Time.timeScale/Time.deltaTime;
 		

@@ -88,8 +88,8 @@ public class Goal : StateBehaviour
 		base.Load(ctx);
 		m_Completed = Convert.ToBoolean(ctx["completed"]);
 		m_Amount = Convert.ToInt32(ctx["amount"]);
-		// The amount is clamped and the completion check rerun without replaying OnComplete,
-		// because m_Completed is already restored.
+		// The completion check is rerun without replaying OnComplete, because m_Completed is
+		// already restored.
 		UpdateInternal();
 	}
 	
@@ -133,8 +133,6 @@ public class Goal : StateBehaviour
 		// Check for Complete
 		if (m_Amount >= m_AmountRequired)
 		{
-			// Make sure amount doesn't overshoot.
-			m_Amount = m_AmountRequired;
 			if(!m_Completed)
 			{
 				m_Completed = true;
@@ -163,7 +161,8 @@ public class Goal : StateBehaviour
 	
 	public float UpdateText()
 	{
-		m_Text.text = Singleton<LangManager>.Instance.GetGoalText(m_Type, m_Subtype, m_Amount, m_AmountRequired, false, true);
+		// Make sure the shown amount doesn't overshoot.
+		m_Text.text = Singleton<LangManager>.Instance.GetGoalText(m_Type, m_Subtype, Mathf.Min(m_Amount, m_AmountRequired), m_AmountRequired, false, true);
 		
 		// recalculate the goal text and the cross over text
 		Vector2 currentTextSize = Utils.GetPixelSize(m_Text); 
@@ -235,6 +234,8 @@ public class Goal : StateBehaviour
 		
 		// Only count fully built objects as for the goal
 		if (obj.getRemainingWaterCost () != 0) return;
+		// Objects that Increment never counted are not taken off either
+		if (obj.IgnoreGoal()) return;
 		
 		if (m_Subtype == string.Empty || m_Subtype == levelObject.BalanceID || m_Subtype == data.BaseId || data.GoalType == m_Subtype)
         {

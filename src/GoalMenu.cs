@@ -185,7 +185,7 @@ public class GoalMenu : MonoBehaviour
     }
     else
     {
-      // With a null template, any later count change would throw in SetGoalsCount.
+      // With a null template, SetGoalsCount leaves the title as it is.
       this.m_GoalTextTemplate = (string) null;
       this.GoalTitle = Singleton<LangManager>.Instance.GetText("goals").Replace("[AMOUNT]", string.Empty);
     }
@@ -196,6 +196,8 @@ public class GoalMenu : MonoBehaviour
   /// </summary>
   private void SetGoalsCount()
   {
+    if (this.m_GoalTextTemplate == null)
+      return;
     this.GoalTitle = this.m_GoalTextTemplate.Replace("[AMOUNT]", string.Concat(new object[5]
     {
       (object) "(",

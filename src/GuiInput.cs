@@ -22,6 +22,10 @@ public class GuiInput : MonoBehaviour
 	{
 		get
 		{
+			if (m_TextMesh == null) {
+				m_TextMesh = GetComponent<TextMesh>();
+			}
+			
 			return m_TextMesh.text;
 		}
 		set

@@ -84,6 +84,7 @@ public class TutorialArrow : MonoBehaviour
 		transform.rotation = Quaternion.AngleAxis(angle, new Vector3(0.0f, 0.0f, 1.0f));
 		transform.localScale = new Vector3(0.6f, 0.6f);
 				
+		hide();
 		StartCoroutine("ActivateArrow");
 	}
 	

@@ -46,7 +46,7 @@ public class CutsceneTests : GameTest
 
 		RunTo(start, 7.5f);   // MoveBy and SizeTo at 6 s, the sound and the crossfade at 7 s
 		Assert.Equal(new Vector3(5f, -15f, 0f), pic.transform.position);
-		Assert.Equal(new Vector3(2f, 2f, 0f), pic.transform.localScale);
+		Assert.Equal(new Vector3(2f, 2f, 1f), pic.transform.localScale);
 		Assert.True(AudioManager.Instance.IsPlayingFX("gui_dialog_open"));
 
 		RunTo(start, 8.5f);

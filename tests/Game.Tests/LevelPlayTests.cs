@@ -92,6 +92,17 @@ public class LevelPlayTests : GameTest
 	}
 
 	[Fact]
+	public void AHeldObjectShowsItsCostsInTheTooltipAndATimeCostAsATime()
+	{
+		StartLevel("g01", s => LevelScene.Fields(Find("BushW"), "customtimeval", "-30"));   // costs 30 s of the clock
+		BeginLevel();
+		Obj("BushW").OnSortedMouseEnter();   // a touch held on it
+		Assert.True(Host.RunUntil(() => IngameMenu.Instance.Tooltip.IsVisible, 1f));
+		string[] costs = Find("costTooltip(Clone)/cost").GetComponentsInChildren<GuiBehavior>().Where(g => g.renderer.enabled).Select(Text).ToArray();
+		Assert.Contains("0:30", costs);
+	}
+
+	[Fact]
 	public void AllGoalsDoneFinishTheLevelWithItsSummaryAndSavedResults()
 	{
 		StartLevel("f01");

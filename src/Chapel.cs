@@ -68,7 +68,10 @@ public class Chapel : Obstacle
     {
         // Converts only once; Load is skipped when already a chapel.
         if (!m_isChapel && Convert.ToBoolean(ctx["isChapel"]))
+        {
             switchToChapel();
+            generatePrayValues();
+        }
         base.Load(ctx);
     }
 

@@ -55,6 +55,7 @@ public class Clock : MonoBehaviour
 		m_ExpertTime = time - expertTime;
 		m_Tag.renderer.enabled = true;	
 		m_GoldProgress.renderer.enabled = true;
+		m_SilverProgress.renderer.enabled = true;
 		// The silver bar starts at the gold threshold's share of the level, e.g. 180/300 = 0.6.
 		m_SilverProgress.Value = m_ExpertTime / m_LevelTime;
 		

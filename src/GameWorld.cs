@@ -171,7 +171,7 @@ public class GameWorld : StateBehaviour
 		// shorten it.
 		m_TimeOffset += timeVal;
 		
-		if (TimeLeft >= 1500000)
+		if (TimeLeft >= 1200)
 		{
 			Singleton<SaveManager>.Instance.ProfileData.UnlockTrophy("trophyRealTwentyMinutes", SaveData.TrophyValue.Gold);
 			Singleton<SocialManager>.Instance.UnlockAchievement("trophyRealTwentyMinutes", SaveData.TrophyValue.Gold);
@@ -192,7 +192,7 @@ public class GameWorld : StateBehaviour
 			if (m_bThiefModeTrophyCaughtCounter == 0)
 			{
 				Singleton<SaveManager>.Instance.ProfileData.UnlockTrophy("trophyRealInfiltrateH06", SaveData.TrophyValue.Gold);
-				Singleton<SocialManager>.Instance.UnlockAchievement("trophyRealInfiltrateH06", SaveData.TrophyValue.Bronze);	
+				Singleton<SocialManager>.Instance.UnlockAchievement("trophyRealInfiltrateH06", SaveData.TrophyValue.Gold);	
 			}
 		}
 		

@@ -229,6 +229,7 @@ public class ObjectBase : StateBehaviour
 	{
 		m_FrameAssist.Frame = Convert.ToInt32(ctx ["frame"]);
 		m_HasWater = Convert.ToInt32(ctx ["hasWater"]);
+		GaveResource = Convert.ToBoolean(ctx ["gaveResource"]);
 		string balanceId = Convert.ToString(ctx["balanceId"]);
 		
 		// The subtype is switched without killing the object or losing its counters' reset, and
@@ -343,6 +344,7 @@ public class ObjectBase : StateBehaviour
 		m_CreaturesNeeded = m_LevelObject.Balance.ActorCount;
 		m_CreaturesNeededList.Clear();
 		m_CreaturesArrivedTable.Clear();
+		if (m_CreaturesSentTable != null) m_CreaturesSentTable.Clear();
 
 		Dictionary<HumanResourceType, int> unitTypes = getCreatureTypesList();
 		foreach (HumanResourceType key in unitTypes.Keys)
@@ -920,6 +922,7 @@ public class ObjectBase : StateBehaviour
 			}
 			//keep cashspawn time in [0, normal spawntime]
 			m_CurrentCashSpawnTime = Math.Min(Math.Max(0, m_CurrentCashSpawnTime), m_CashSpawnTime);
+			m_CashSpawnStartTime = curTime;
 			Invoke("spawnCash", m_CurrentCashSpawnTime);
 		}
 	}

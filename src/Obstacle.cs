@@ -41,7 +41,7 @@ public class Obstacle : ObjectBase
 	public override void Load(StateContext ctx)
 	{
 		base.Load(ctx);
-		if (Convert.ToBoolean(ctx["reachable"]))
+		if (Convert.ToBoolean(ctx["reachable"]) && ParentField != null)
 		{
 			ParentField.makeReachable();
 		}
@@ -163,6 +163,7 @@ public class Obstacle : ObjectBase
 			// The clamp keeps the rescheduled finish between now and one full unmodified work
 			// time, so a stale start time can't give a negative or overlong delay.
 			m_CurrentActionTime = Math.Min(Math.Max(0f, m_CurrentActionTime), Convert.ToSingle(getWorkTime()) / 1000f);
+			m_ActionStartTime = timeSinceLevelLoad;
 			Invoke("OnActionFinish", m_CurrentActionTime);
 		}
 	}

@@ -205,9 +205,9 @@ public class Stand : LevelingObstacle
             Utils.SetVisible(m_UpgradeIcon, false);
         }
 
-        // Every stand reaching level 4 adds to the count; the trophy unlocks when the count equals
+        // Every counted stand reaching level 4 adds to the count; the trophy unlocks when the count equals
         // the number of counted stands.
-        if (level == 4)
+        if (level == 4 && m_StandType != StandType.GeneralStand && m_StandType != StandType.SwitchStand)
         {
             GameWorld.Instance.TrophyStandLevelFourCount++;
             if(GameWorld.Instance.TrophyStandCount > 0 && GameWorld.Instance.TrophyStandLevelFourCount == GameWorld.Instance.TrophyStandCount)
@@ -356,7 +356,7 @@ public class Stand : LevelingObstacle
             }
 
 
-            // calculate time that is left from the last call of restartSpawn() compared to current time
+            // calculate time that is left from the last scheduling (restartSpawn() or this) compared to current time
             float now = Time.timeSinceLevelLoad;
             // Remaining time is what is left of the running timer, e.g. 6 s started 2 s ago leaves
             // 4 s.
@@ -374,6 +374,7 @@ public class Stand : LevelingObstacle
 
             // Make sure the value is inside [0,MaxTime]
             m_CurrentResSpawnTime = Math.Min(Math.Max(0.0f, m_CurrentResSpawnTime), m_GeneratedResourceData.MaxTime);
+            m_ResSpawnStartTime = now;
 
             Invoke("respawnResource", m_CurrentResSpawnTime);
         }

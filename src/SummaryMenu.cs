@@ -134,9 +134,6 @@ public class SummaryMenu : MonoBehaviour
 		}
 		
 		m_LevelScore = levelScore;
-		// Cash is added here and again inside the resource bonus below, so it counts twice in the
-		// total while m_LevelScore excludes it.
-		levelScore += resManager.GetResource(ResourceType.Cash);
 
 		// Calculate resource and left time bonuses
 		int resTimeLeftBonus = Mathf.FloorToInt(m_TimeLeft) * m_TimeBonus;

@@ -93,6 +93,7 @@ public class SummaryReward : MonoBehaviour
 		m_IsTime = isTime;
 		m_FinalValue = finalValue;
 		m_StartValue = startValue;
+		m_DeltaTime = 0f;
 		m_DifferenceValue = finalValue - startValue;
 		// A falling value is not counted down; the counter just shows the start.
 		if(m_DifferenceValue < 0.0f)

@@ -52,4 +52,18 @@ public class SocialTests : GameTest
 		Assert.Equal(SaveData.TrophyValue.Gold, data.GetTrophyLevel("trophyRealAllTrophies"));
 		Assert.Equal(new[] { "android_alltrophies_gold" }, PlayGameServices.UnlockedAchievements);
 	}
+
+	// Issue 4: time gained up to twenty minutes left (1200 s) unlocks the twenty-minutes trophy and achievement.
+	[Fact]
+	public void TwentyMinutesLeftUnlockTheTwentyMinutesTrophy()
+	{
+		Singleton<SocialManager>.Instance.SignIn();
+		StartLevel("f01");   // 5 minutes
+		BeginLevel();
+		Singleton<ResourceManager>.Instance.AddSpecialResources(new[] { 0, 800, 0, 0, 0 });
+		Assert.Equal(0, SaveManager.Instance.ProfileData.GetTrophyLevel("trophyRealTwentyMinutes"));
+		Singleton<ResourceManager>.Instance.AddSpecialResources(new[] { 0, 200, 0, 0, 0 });
+		Assert.Equal(3, SaveManager.Instance.ProfileData.GetTrophyLevel("trophyRealTwentyMinutes"));
+		Assert.Contains("android_twentyminutes_gold", PlayGameServices.UnlockedAchievements);
+	}
 }

@@ -36,6 +36,15 @@ public class SpecialObjectTests : GameTest
 		Assert.Equal(1, Singleton<SaveManager>.Instance.ProfileData.TrophyAltarCount);
 		Host.Run(2.1f);
 		Assert.True(altar.isDead());   // ready to pray again
+
+		// Issue 20: saved and resumed after a restart, the built chapel asks its prayer costs again.
+		Host.Send("OnMemoryWarning", "");
+		Host.Reset();
+		BootScenes.Register();
+		GameStateManager.Instance.Load();
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "f06" && GameObject.Find("Chapel1") != null, 3f));
+		Host.Run(0.5f);
+		Assert.Equal(-2, Get<Chapel>("Chapel1").getObjectCosts()[(int)ResourceType.Wood]);
 	}
 
 	static int[] Stock() { return new[] { Res.GetResource(ResourceType.Tool), Res.GetResource(ResourceType.Seed), Res.GetResource(ResourceType.Wood) }; }

@@ -125,4 +125,20 @@ public class VillaTests : GameTest
 		Assert.Equal(0f, Alpha("villaUpPorch1"));
 		Assert.Equal(1f, BaseAlpha("villaUpPorch1"));
 	}
+
+	// Issue 14: the summary's total score is the sum of its shown parts, cash left over counted once, and it goes to the funds.
+	[Fact]
+	public void TheSummaryTotalIsItsShownPartsAndGoesToTheFunds()
+	{
+		StartLevel("g01");
+		BeginLevel();
+		Singleton<ResourceManager>.Instance.AddResources(new[] { 0, 0, 0, 0, 100 });   // g01: gather Cash 100
+		Assert.True(GameWorld.Instance.IsLevelFinished);
+		Transform summary = GameObject.Find("summaryMenu(Clone)").transform;
+		Assert.True(Host.RunUntil(() => summary.FindChild("summaryContinueButton").GetComponent<PolygonCollider2D>().enabled, 20f));
+		int[] parts = System.Array.ConvertAll(new[] { "summaryReward1", "summaryReward2", "summaryReward3", "summaryRewardTotal" },
+			n => int.Parse(summary.FindChild(n + "/summaryRewardAmountText").GetComponent<TextMesh>().text));
+		Assert.Equal(parts[0] + parts[1] + parts[2], parts[3]);
+		Assert.Equal(parts[3], Singleton<SaveManager>.Instance.ProfileData.VillaMoneyAmount);
+	}
 }

@@ -96,6 +96,8 @@ public class BurglarSpawner : StateBehaviour {
         base.Load(ctx);
         if (Convert.ToBoolean(ctx["spawnerActive"]))
             ActivateSpawner();
+        else
+            dectivateSpawner();
     }
 
 
@@ -210,7 +212,7 @@ public class BurglarSpawner : StateBehaviour {
         {
             foreach (Burglar burglar in m_Burglars)
             {
-                Destroy(burglar);
+                Destroy(burglar.gameObject);
             }
         }
         if (Singleton<EventManager>.Instance)

@@ -1051,7 +1051,7 @@ public class CreatureBase : StateBehaviour
 			{
 				continue;
 			}
-			if (findPath(current, true) && m_cachedDistanceToTarget <= minDist)
+			if (findPath(current, true, true) && m_cachedDistanceToTarget <= minDist)
             {
                 target = current;
                 minDist = m_cachedDistanceToTarget;

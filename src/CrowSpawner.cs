@@ -126,6 +126,10 @@ public class CrowSpawner : StateBehaviour
 		{
 			ActivateSpawner();
 		}
+		else
+		{
+			dectivateSpawner();
+		}
     }
     
     private Crow SpawnCreature()
@@ -176,7 +180,8 @@ public class CrowSpawner : StateBehaviour
 		}
 		
 		m_SpawnerActive = true;
-		BeginCrowSpawnEvent();
+		if (!IsInvoking("SpawnCrow"))
+			BeginCrowSpawnEvent();
 	}
 	
 	private void BeginCrowSpawnEvent()
@@ -247,7 +252,7 @@ public class CrowSpawner : StateBehaviour
 		{
 			foreach (Crow crow in m_Crows)
 			{
-				Destroy(crow);
+				Destroy(crow.gameObject);
 			}	
 		}
 	}

@@ -175,15 +175,15 @@ public class Field : MonoBehaviour {
 	public static Field FindNearest(ObjectBase obj)
 	{
 		Vector3 objectPosition = obj.transform.position;
-        // Boats snap only to water tiles, but the first tile seeds the search even if it is land,
-        // so a closer land tile can never win while that land seed can still be returned.
+        // Boats snap only to water tiles; a land tile seeding the search starts out infinitely far,
+        // so any water tile replaces it.
         bool isBoat = obj.ObjectLevelObject.BalanceID == "Boat";
 		Field[] allFields = FindObjectsOfType<Field>();
 		
 		if (allFields != null && allFields.Any())
 		{
 			Field nearest = allFields.First();
-			float dist = Vector2.Distance(objectPosition, nearest.transform.position);
+			float dist = (isBoat && !nearest.IsWater) ? float.MaxValue : Vector2.Distance(objectPosition, nearest.transform.position);
 			foreach (Field f in allFields)
 			{
 				// skip field if obstacle is a boat and the field isn't water

@@ -140,8 +140,9 @@ public class GhostSpawner : StateBehaviour
 	
 	void OnGhostCanRestartSpawn()
 	{
-		// Only one pending SpawnGhost invoke is allowed, so the restart event cannot stack timers.
-		if (!IsInvoking("SpawnGhost"))
+		// Only an active spawner restarts, and only one pending SpawnGhost invoke is allowed, so the
+		// restart event cannot stack timers.
+		if (m_SpawnerActive && !IsInvoking("SpawnGhost"))
 			BeginGhostSpawnEvent();
 	}
 	
@@ -186,9 +187,9 @@ public class GhostSpawner : StateBehaviour
 	
 	public void GhostKilled(Ghost ghost)
 	{
-		// The timer chain stopped when this spawner hit its limit, so it restarts here. This check
-		// runs before the decrement.
-		if (m_GhostsSpawned == m_SpawnLimit) // If we can't spawn any more ghosts, tell the world a ghost is now spawnable
+		// The timer chain stopped when this spawner hit its limit, so it restarts here unless the
+		// restart event already started one. This check runs before the decrement.
+		if (m_GhostsSpawned == m_SpawnLimit && !IsInvoking("SpawnGhost")) // If we can't spawn any more ghosts, tell the world a ghost is now spawnable
 			BeginGhostSpawnEvent();
 		
 		m_GhostsSpawned--;
@@ -207,7 +208,7 @@ public class GhostSpawner : StateBehaviour
 	{
 		if (m_Ghosts != null)
 			foreach (Ghost ghost in m_Ghosts)
-				Destroy(ghost);
+				Destroy(ghost.gameObject);
 		
 		if (Singleton<EventManager>.Instance)
             Singleton<EventManager>.Instance.Unbind(this);

@@ -143,9 +143,8 @@ public class PathfindingManager : Singleton<PathfindingManager>
 
                 var newPath = foundPath.AddStep(field, Vector3.Distance(foundPath.Head.transform.position, field.transform.position));
 
-                // The remaining-distance estimate is measured from the current head, not from the
-                // new field.
-                double restMov = Vector3.Distance(foundPath.Head.transform.position, destination.transform.position);
+                // The remaining-distance estimate is measured from the new field.
+                double restMov = Vector3.Distance(field.transform.position, destination.transform.position);
 
                 // Doubling the travelled cost weighs distance already walked twice as heavily as
                 // the estimate. For example, 3 walked and 4 remaining gives a priority of 10.

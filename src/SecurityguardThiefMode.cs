@@ -123,11 +123,12 @@ public class SecurityguardThiefMode : CreatureBase
     
     private void OnLevelFinished()
     {
-        // The level end cancels pending idle timers so the guard stays idle.
+        // The level end cancels pending idle and chase-off timers so the guard stays idle.
         if(IsInvoking("EndIdleAction"))
         {
             CancelInvoke("EndIdleAction");
         }
+        CancelInvoke("SwitchToRandomMove");
 
         m_ActingRandomly = false;
         setIdle();

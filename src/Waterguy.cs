@@ -183,7 +183,7 @@ public class Waterguy : CreatureBase
 			}
 			
 			// The <= means that among equally distant pumps the last one checked wins.
-			if(findPath(pump, true, false) && m_cachedDistanceToTarget <= shortestDist)
+			if(findPath(pump, true, true) && m_cachedDistanceToTarget <= shortestDist)
 			{
 				closestPump = pump;
 				shortestDist = m_cachedDistanceToTarget;
@@ -308,6 +308,7 @@ public class Waterguy : CreatureBase
 			m_Spawner.clearSpawnReservation(this);
 			CancelInvoke("respawn");
 			readyForNextAction();
+			m_LockedToPump = false;
 		}
 	}
 	

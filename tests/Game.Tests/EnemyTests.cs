@@ -40,6 +40,8 @@ public class EnemyTests : GameTest
 	public void AGhostScaresTheWorkersUntilAHunterLaysIt()
 	{
 		Play("f06", null);
+		Singleton<EventManager>.Instance.Trigger(GameEvent.GhostCanRestartSpawn, null);   // as when a 3rd ghost goes: not yet active here
+		Assert.False(Host.RunUntil(() => GameWorld.Instance.IsScaredMode, 21f));
 		Host.ClickObject(GameObject.Find("GhostStand1"));
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<Ghosthunter>() != null, 15f));
 		Host.Run(1f);
@@ -70,5 +72,23 @@ public class EnemyTests : GameTest
 		Assert.True(Host.RunUntil(() => !burglar.IsAlive, 120f));   // home again
 		Assert.Equal(caught, pile.isDead());
 		Assert.Equal(caught ? 1 : 0, Profile.TrophyBurglarCount);
+	}
+
+	// A spawner saved inactive (as a cleared deactivateburglarspawner leaves g01's) stays so when the level is loaded:
+	// no burglar comes in g01, no crow in f02.
+	[Theory]
+	[InlineData("g01")]
+	[InlineData("f02")]
+	public void ASpawnerSavedInactiveStaysInactiveOnLoad(string level)
+	{
+		Play(level, null);
+		BurglarSpawner burglars = UnityEngine.Object.FindObjectOfType<BurglarSpawner>();
+		if (burglars != null) burglars.dectivateSpawner(); else UnityEngine.Object.FindObjectOfType<CrowSpawner>().dectivateSpawner();
+		GameStateManager.Instance.Save();
+		GameStateManager.Instance.Load();
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == level && !GameStateManager.Instance.PlayerStateExist("Ann"), 3f));
+		BeginLevel();
+		Assert.False(Host.RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<Burglar>(), b => b.IsAlive)
+			|| Array.Exists(UnityEngine.Object.FindObjectsOfType<Crow>(), c => c.IsAlive), 45f));
 	}
 }

@@ -233,9 +233,9 @@ public class Waterguy : CreatureBase
             ChangeVisibility(false);
         }
         
-		// When the Waterstand's OnActionFinished is still pending, the carrier only hides the
+		// When the Waterstand's OnActionFinish is still pending, the carrier only hides the
 		// heads and starts no new task.
-		if(m_isAtHome && m_Home.GetComponent<Waterstand>().IsInvoking("OnActionFinished")) // if both were done very shortly already and arrive at home at the same time
+		if(m_isAtHome && m_Home.GetComponent<Waterstand>().IsInvoking("OnActionFinish")) // if both were done very shortly already and arrive at home at the same time
 		{
 			m_Home.HideAllHeads();
 		}
@@ -341,7 +341,7 @@ public class Waterguy : CreatureBase
 
 	public bool IsStuckHome()
 	{
-		if(IsAtHome && m_Home.GetComponent<Waterstand>().IsInvoking("OnActionFinished"))
+		if(IsAtHome && m_Home.GetComponent<Waterstand>().IsInvoking("OnActionFinish"))
 		{
 			return true;
 		}

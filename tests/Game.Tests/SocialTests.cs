@@ -53,7 +53,7 @@ public class SocialTests : GameTest
 		Assert.Equal(new[] { "android_alltrophies_gold" }, PlayGameServices.UnlockedAchievements);
 	}
 
-	// Issue 4: time gained up to twenty minutes left (1200 s) unlocks the twenty-minutes trophy and achievement.
+	// Time gained up to twenty minutes left (1200 s) unlocks the twenty-minutes trophy and achievement.
 	[Fact]
 	public void TwentyMinutesLeftUnlockTheTwentyMinutesTrophy()
 	{

@@ -15,7 +15,7 @@ public class SpecialObjectTests : GameTest
 		BeginLevel();
 	}
 
-	// Issue 5: f06's chapel, built (frame 1), asks praycosts "wood 2 2 time 3 3" (sum 5): the prayer takes 2 wood from
+	// f06's chapel, built (frame 1), asks praycosts "wood 2 2 time 3 3" (sum 5): the prayer takes 2 wood from
 	// the Wood slot and 3 s from the clock (the Time slot), then the chapel rests praytimeout (2 s); a prayer
 	// also respawns the bonuses that cool down.
 	[Fact]
@@ -37,7 +37,7 @@ public class SpecialObjectTests : GameTest
 		Host.Run(2.1f);
 		Assert.True(altar.isDead());   // ready to pray again
 
-		// Issue 20: saved and resumed after a restart, the built chapel asks its prayer costs again.
+		// Saved and resumed after a restart, the built chapel asks its prayer costs again.
 		Host.Send("OnMemoryWarning", "");
 		Host.Reset();
 		BootScenes.Register();

@@ -126,7 +126,7 @@ public class VillaTests : GameTest
 		Assert.Equal(1f, BaseAlpha("villaUpPorch1"));
 	}
 
-	// Issue 14: the summary's total score is the sum of its shown parts, cash left over counted once, and it goes to the funds.
+	// The summary's total score is the sum of its shown parts, cash left over counted once, and it goes to the funds.
 	[Fact]
 	public void TheSummaryTotalIsItsShownPartsAndGoesToTheFunds()
 	{

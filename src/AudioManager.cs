@@ -111,9 +111,7 @@ public class AudioManager : Singleton<AudioManager> {
 			// the group, main and per-clip values.
 			float volume = _volFX * _volMain;
 						
-			// PlayFX looks up the requested name; a numbered variant's clip is found under it in
-			// _clipsFX, any other clip under its own name.
-			string id = _clipsFX.FirstOrDefault(p => p.Value.Contains(fx.audio.clip)).Key ?? fx.audio.clip.name;
+			string id = RequestedNameFX(fx.audio.clip);
 			if(_data.ContainsKey(id)) {
 				volume *= _data[id].Volume;
 			}
@@ -138,7 +136,7 @@ public class AudioManager : Singleton<AudioManager> {
 		foreach(var fx in _sourcesFX) {
 			float volume = _volFX * _volMain;
 						
-			string id = _clipsFX.FirstOrDefault(p => p.Value.Contains(fx.audio.clip)).Key ?? fx.audio.clip.name;
+			string id = RequestedNameFX(fx.audio.clip);
 			if(_data.ContainsKey(id)) {
 				volume *= _data[id].Volume;
 			}
@@ -386,6 +384,16 @@ public class AudioManager : Singleton<AudioManager> {
 		
 		_clipsFX[name] = list;
 		return list[UnityEngine.Random.Range(0, list.Count)];
+	}
+
+	// PlayFX plays a clip under the requested name, which a numbered variant's clip doesn't carry:
+	// the variant is found under that name in _clipsFX, any other clip under its own name.
+	bool IsClipFX(AudioClip clip, string name) {
+		return clip.name == name || (_clipsFX.ContainsKey(name) && _clipsFX[name].Contains(clip));
+	}
+
+	string RequestedNameFX(AudioClip clip) {
+		return _clipsFX.FirstOrDefault(p => p.Value.Contains(clip)).Key ?? clip.name;
 	}
 
 	// FX
@@ -666,7 +674,7 @@ public class AudioManager : Singleton<AudioManager> {
 	
 	public bool IsPlayingFX(string name) {
 		foreach(var fx in _sourcesFX) {
-			if(fx.audio.isPlaying && (fx.audio.clip.name == name || (_clipsFX.ContainsKey(name) && _clipsFX[name].Contains(fx.audio.clip)))) {
+			if(fx.audio.isPlaying && IsClipFX(fx.audio.clip, name)) {
 				return true;
 			}
 		}
@@ -691,7 +699,7 @@ public class AudioManager : Singleton<AudioManager> {
 			GameObject go = _sourcesFX[i];
 			// This assumes every listed source still has a clip. StopFX and UpdateAudioSourcesFX
 			// both clear the clip and remove the source from the list together.
-			if(go.audio.clip.name == name || (_clipsFX.ContainsKey(name) && _clipsFX[name].Contains(go.audio.clip))) {
+			if(IsClipFX(go.audio.clip, name)) {
 				if(!go.audio.isPlaying) {
 					alreadyStopped = true;
 					continue;
